@@ -168,7 +168,7 @@ public class Common_Loading : MonoBehaviour {
 		return false;
 	}
 	
-	private void ShowLoadingScreen(bool show) {
+	public void ShowLoadingScreen(bool show) {
 		if (show) {
 			if (!transLoadingScreen.gameObject.active) {				
 				startTime = Time.realtimeSinceStartup;

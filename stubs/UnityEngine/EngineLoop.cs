@@ -288,6 +288,9 @@ namespace UnityEngine
 			return true;
 		}
 
+		/// <summary>Whether a WWW request is still awaiting its reply.</summary>
+		public static bool NetworkBusy { get { return WWW.AnyPending(); } }
+
 		public static void PressKey(KeyCode key) { keysUp.Add(key); }
 		internal static bool KeyUp(KeyCode key) { return keysUp.Contains(key); }
 

@@ -108,3 +108,12 @@ namespace UnityEngine
 		public static void LogException(Exception e) { Sink("[exception] " + e); }
 	}
 }
+
+namespace UnityEngine
+{
+	public static class SystemInfo
+	{
+		/// <summary>The device's id: the setting DEVICE_ID, else the machine's name.</summary>
+		public static string deviceUniqueIdentifier = System.Environment.GetEnvironmentVariable("DEVICE_ID") ?? System.Environment.MachineName;
+	}
+}

@@ -1,0 +1,7 @@
+public enum NotifyPopUp
+{
+	NOTIFY_OK,
+	NOTIFY_YES_NO,
+	NOTIFY_YES_NO_CHECKBOX,
+	NOTIFY_INPROGRESS
+}

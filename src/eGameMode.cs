@@ -1,0 +1,6 @@
+public enum eGameMode
+{
+	Practice,
+	FreeSparring,
+	AsyncMultiplayer
+}

@@ -1,0 +1,5 @@
+public enum eSound
+{
+	Button_Click,
+	Popup_Display
+}

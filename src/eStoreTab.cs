@@ -1,0 +1,5 @@
+public enum eStoreTab
+{
+	BANK,
+	ROBOT
+}
