@@ -89,6 +89,7 @@ public class AsyncGlobals {
 	public static bool bRequestFriendList = false;
 	
 	public static float challengeScore = 0.0f;
+	public const string kAsyncChallengeScore = "AsyncChallengeScore";
 	public static float fAsyncOpponentScore = -1.0f;
 	public static FIGHT_STATUS fightStatus = FIGHT_STATUS.INVALID;
 	public static string challengeArena = null;

@@ -1,8 +1,8 @@
-// which players the create-challenge list shows
+// which players the create-challenge list shows (All and ALL_FRIENDS are one filter under two names)
 public enum EPlayerFilter
 {
 	All,
-	ALL_FRIENDS,
+	ALL_FRIENDS = All,
 	PLAYING_FRIENDS,
 	PLAYING_ONLINE_FRIENDS,
 	PLAYING_OFFLINE_FRIENDS,

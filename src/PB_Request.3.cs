@@ -8,19 +8,19 @@ public partial class PB_Request
 	// Response ObjectState
 	public object ParseRequestResponse(string jsonString)
 	{
-		CyrovelrManager.PB_DebugLog ("ParseRequestResponse " + request.ToString () + " " + status.ToString ());
+		PlayblazerManager.PB_DebugLog ("ParseRequestResponse " + request.ToString () + " " + status.ToString ());
 		
 		object responseObject = null;
-		if (jsonString != null && CyrovelrManager.IsJson (jsonString)) {
+		if (jsonString != null && PlayblazerManager.IsJson (jsonString)) {
 			switch (request) {
 
-			case CyrovelrRequest.PB_CREATE_PROFILE:
+			case PlayblazerRequest.PB_CREATE_PROFILE:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}
 			break;
 
-			case CyrovelrRequest.PB_GET_PROFILE:
+			case PlayblazerRequest.PB_GET_PROFILE:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -805,7 +805,7 @@ public partial class PB_Request
 			}
 			break;
 
-			case CyrovelrRequest.PB_LIST_PROFILES:
+			case PlayblazerRequest.PB_LIST_PROFILES:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -1043,13 +1043,13 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_SET_FB_TOKEN:
+			case PlayblazerRequest.PB_SET_FB_TOKEN:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}
 			break; 
 			
-			case CyrovelrRequest.PB_UPDATE_PROFILE:
+			case PlayblazerRequest.PB_UPDATE_PROFILE:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -1152,19 +1152,19 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_SET_USER_LOGIN:
+			case PlayblazerRequest.PB_SET_USER_LOGIN:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}
 			break;
 			
-			case CyrovelrRequest.PB_SET_USER_LOGOUT:
+			case PlayblazerRequest.PB_SET_USER_LOGOUT:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_NOTIFICATIONS:
+			case PlayblazerRequest.PB_GET_NOTIFICATIONS:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -1195,7 +1195,7 @@ public partial class PB_Request
 
 												if (nCount <= 0) {
 													bErrorRes = true;
-													CyrovelrManager.PB_DebugLog ("PB_Notifications count := " + nCount);
+													PlayblazerManager.PB_DebugLog ("PB_Notifications count := " + nCount);
 													newNotification.setType (PB_Notifications.PB_NotificationsType.NONE);
 													break;
 												}
@@ -1476,17 +1476,17 @@ public partial class PB_Request
 
 																				bool bChallengeOutOfCurrentTimer = false;
 																				
-																				if (CyrovelrManager.currentLeague != null) {
-																					bChallengeOutOfCurrentTimer = !CyrovelrManager.currentLeague.belongsToLeague (newChallenge.timeStamp);
+																				if (PlayblazerManager.currentLeague != null) {
+																					bChallengeOutOfCurrentTimer = !PlayblazerManager.currentLeague.belongsToLeague (newChallenge.timeStamp);
 																				}
 																				
 
 																				if (newChallenge.sessId != null && !bChallengeOutOfCurrentTimer) {
 																					int challengeIndex = -1;
-																					PB_Challenge challenge = CyrovelrManager.FindChallenge (newChallenge.sessId);
+																					PB_Challenge challenge = PlayblazerManager.FindChallenge (newChallenge.sessId);
 
 																					if (challenge == null) {
-																						challengeIndex = CyrovelrManager.AddChallenge (newChallenge);
+																						challengeIndex = PlayblazerManager.AddChallenge (newChallenge);
 																						challenge = newChallenge;
 																					} else {
 																						challenge.copyChalenge (newChallenge);
@@ -1494,7 +1494,7 @@ public partial class PB_Request
 																						newChallenge = null;
 																					}
 
-																					CyrovelrManager.AssignSeqCode(challenge);
+																					PlayblazerManager.AssignSeqCode(challenge);
 
 																					if (challengeIndex != -1) {
 																						newNotification.addIndex (PB_Notifications.PB_NotificationsType.CHALLENGE, challengeIndex);
@@ -1657,8 +1657,8 @@ public partial class PB_Request
 																											break;
 																										if (reader.Token.ToString () == "PropertyName" && reader.Value.ToString () == "currency") {
 																											reader.Read ();
-																											if (reader.Value != null && CyrovelrManager.userProfile != null) {
-																												CyrovelrManager.userProfile.currency = System.Convert.ToSingle(reader.Value.ToString ());
+																											if (reader.Value != null && PlayblazerManager.userProfile != null) {
+																												PlayblazerManager.userProfile.currency = System.Convert.ToSingle(reader.Value.ToString ());
 																											}
 																										}
 																									}
@@ -1768,8 +1768,8 @@ public partial class PB_Request
 																			if (newChallengeResult != null) {
 																				bool bChallengeOutOfCurrentTimer = false;
 																				
-																				if (CyrovelrManager.currentLeague != null) {
-																					bChallengeOutOfCurrentTimer = !CyrovelrManager.currentLeague.belongsToLeague (newChallengeResult.timeStamp);
+																				if (PlayblazerManager.currentLeague != null) {
+																					bChallengeOutOfCurrentTimer = !PlayblazerManager.currentLeague.belongsToLeague (newChallengeResult.timeStamp);
 																				}
 																				
 																				
@@ -1777,18 +1777,18 @@ public partial class PB_Request
 																					newChallengeResult.state = PB_ChallengeResult.ResultState.PREV_RESULT;
 																					
 																					int challengeIndex = -1;
-																					PB_Challenge challenge = CyrovelrManager.FindChallenge (newChallengeResult.sessId);
+																					PB_Challenge challenge = PlayblazerManager.FindChallenge (newChallengeResult.sessId);
 
 																					if (challenge == null) {
 																						challenge = new PB_Challenge ();
 																						challenge.addResult (newChallengeResult);
-																						challengeIndex = CyrovelrManager.AddChallenge (challenge);
+																						challengeIndex = PlayblazerManager.AddChallenge (challenge);
 																					} else {
 																						challenge.addResult (newChallengeResult);
 																						challengeIndex = challenge.index;
 																					}
 																					
-																					CyrovelrManager.AssignSeqCode(challenge);
+																					PlayblazerManager.AssignSeqCode(challenge);
 																					
 																					if (challengeIndex != -1) {
 																						newNotification.addIndex (PB_Notifications.PB_NotificationsType.CHALLENGE, challengeIndex);
@@ -1802,7 +1802,7 @@ public partial class PB_Request
 																	}
 																} 
 																else if (reader.Value.ToString () == "event") {
-																	CyrovelrManager.PB_IMP_DebugLog("****** event *******");
+																	PlayblazerManager.PB_IMP_DebugLog("****** event *******");
 																	reader.Read ();
 																	if (reader.Token.ToString () == "ObjectStart") {
 																		bool	bTimerExpired = false;
@@ -1820,7 +1820,7 @@ public partial class PB_Request
 																				if (reader.Value.ToString () == "type") {
 																					reader.Read ();
 																					if (reader.Token.ToString () == "String" && reader.Value != null) {
-																						CyrovelrManager.PB_IMP_DebugLog("****** type := " + reader.Value.ToString());
+																						PlayblazerManager.PB_IMP_DebugLog("****** type := " + reader.Value.ToString());
 																						if (reader.Value.ToString () == "timer") {
 																							bTimerExpired = true;
 																						} 
@@ -1877,12 +1877,12 @@ public partial class PB_Request
 																										reader.Read ();
 																										if (reader.Token.ToString () == "String" && reader.Value != null) {
 																											string sessId = reader.Value.ToString ();
-																											CyrovelrManager.PB_IMP_DebugLog("sessId := " + sessId);
-																											PB_Challenge challenge = CyrovelrManager.FindChallenge (sessId);
+																											PlayblazerManager.PB_IMP_DebugLog("sessId := " + sessId);
+																											PB_Challenge challenge = PlayblazerManager.FindChallenge (sessId);
 																											if (challenge != null) {
 																												challenge.setDeleted ();
 																												newNotification.addIndex (PB_Notifications.PB_NotificationsType.CHALLENGE, challenge.index);
-																												CyrovelrManager.PB_IMP_DebugLog("challenge.setDeleted()  " + challenge.index);
+																												PlayblazerManager.PB_IMP_DebugLog("challenge.setDeleted()  " + challenge.index);
 																											}
 																										}
 																									}
@@ -1954,7 +1954,7 @@ public partial class PB_Request
 																										newEnergyGift = new PB_EnergyGift();
 																									}
 
-																									CyrovelrManager.PB_IMP_DebugLog ("** bIsEnergyGiftReceived " + reader.Value.ToString ());
+																									PlayblazerManager.PB_IMP_DebugLog ("** bIsEnergyGiftReceived " + reader.Value.ToString ());
 
 																									if (reader.Value.ToString () == "amount") {
 																										reader.Read();
@@ -2018,10 +2018,10 @@ public partial class PB_Request
 																									}
 
 																									if (newEnergyGift != null && newEnergyGift.giftId != null) {
-																										PB_EnergyGift energyGift = CyrovelrManager.FindEnergyGift (newEnergyGift.giftId);
+																										PB_EnergyGift energyGift = PlayblazerManager.FindEnergyGift (newEnergyGift.giftId);
 																										int	nEnergyGiftIndex = -1;
 																										if (energyGift == null) {
-																											nEnergyGiftIndex = CyrovelrManager.AddEnergyGift (newEnergyGift);
+																											nEnergyGiftIndex = PlayblazerManager.AddEnergyGift (newEnergyGift);
 																										}
 																										else  {
 																											energyGift.copyGift (newEnergyGift);
@@ -2213,7 +2213,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_FRIEND_LIST:
+			case PlayblazerRequest.PB_GET_FRIEND_LIST:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -2340,13 +2340,13 @@ public partial class PB_Request
 											friend.setMode ();
 
 											int	nFriendIndex = -1;
-											PB_Friend dupFriend = CyrovelrManager.FindFriend (friend.userId);
+											PB_Friend dupFriend = PlayblazerManager.FindFriend (friend.userId);
 											if (dupFriend != null) {
 												dupFriend.copyFriend (friend);
 												nFriendIndex = dupFriend.index;
 												friend = null;
 											} else {
-												nFriendIndex = CyrovelrManager.AddFriend (friend);
+												nFriendIndex = PlayblazerManager.AddFriend (friend);
 											}
 
 											if (nFriendIndex != -1) {
@@ -2367,7 +2367,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_RANDOM_PROFILES:
+			case PlayblazerRequest.PB_GET_RANDOM_PROFILES:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				PB_RandomUsers	randomUsers = new PB_RandomUsers();
@@ -2543,7 +2543,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_SEND_NEW_CHALLENGE:
+			case PlayblazerRequest.PB_SEND_NEW_CHALLENGE:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 
@@ -2717,7 +2717,7 @@ public partial class PB_Request
 									if (reader.Token.ToString () == "PropertyName" && reader.Value.ToString () == "currency") {
 										reader.Read ();
 										if (reader.Value != null) {
-											CyrovelrManager.userProfile.currency = System.Convert.ToSingle(reader.Value.ToString ());
+											PlayblazerManager.userProfile.currency = System.Convert.ToSingle(reader.Value.ToString ());
 										}
 									}
 								}
@@ -2769,7 +2769,7 @@ public partial class PB_Request
 							}
 						}
 						else if (reader.Value.ToString () == "your_profile_scores") {
-							if (CyrovelrManager.userProfile != null) {
+							if (PlayblazerManager.userProfile != null) {
 								reader.Read ();
 								if (reader.Token.ToString () == "ObjectStart") {
 									if (parsedChallenge == null) {
@@ -2783,49 +2783,49 @@ public partial class PB_Request
 											if (reader.Value.ToString () == "level") {
 												reader.Read ();
 												if (reader.Token.ToString () == "Int" && reader.Value != null) {
-													CyrovelrManager.userProfile.level = System.Convert.ToInt32 (reader.Value.ToString ());
+													PlayblazerManager.userProfile.level = System.Convert.ToInt32 (reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "played") {
 												reader.Read ();
 												if (reader.Token.ToString () == "Int" && reader.Value != null) {
-													CyrovelrManager.userProfile.played = System.Convert.ToInt32 (reader.Value.ToString ());
+													PlayblazerManager.userProfile.played = System.Convert.ToInt32 (reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "wins") {
 												reader.Read ();
 												if (reader.Token.ToString () == "Int" && reader.Value != null) {
-													CyrovelrManager.userProfile.wins = System.Convert.ToInt32 (reader.Value.ToString ());
+													PlayblazerManager.userProfile.wins = System.Convert.ToInt32 (reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "losses") {
 												reader.Read ();
 												if (reader.Token.ToString () == "Int" && reader.Value != null) {
-													CyrovelrManager.userProfile.losses = System.Convert.ToInt32 (reader.Value.ToString ());
+													PlayblazerManager.userProfile.losses = System.Convert.ToInt32 (reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "xp") {
 												reader.Read ();
 												if (reader.Value != null) {
-													CyrovelrManager.userProfile.xp = System.Convert.ToSingle(reader.Value.ToString ());
+													PlayblazerManager.userProfile.xp = System.Convert.ToSingle(reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "hp") {
 												reader.Read ();
 												if (reader.Value != null) {
-													CyrovelrManager.userProfile.hp = System.Convert.ToSingle(reader.Value.ToString ());
+													PlayblazerManager.userProfile.hp = System.Convert.ToSingle(reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "rp") {
 												reader.Read ();
 												if (reader.Value != null) {
-													CyrovelrManager.userProfile.rp = System.Convert.ToSingle(reader.Value.ToString ());
+													PlayblazerManager.userProfile.rp = System.Convert.ToSingle(reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "level_completion") {
 												reader.Read ();
 												if (reader.Value != null) {
-													CyrovelrManager.userProfile.level_completion = System.Convert.ToSingle(reader.Value.ToString ());
+													PlayblazerManager.userProfile.level_completion = System.Convert.ToSingle(reader.Value.ToString ());
 												}
 											}
 										}
@@ -2903,15 +2903,15 @@ public partial class PB_Request
 				
 				if (parsedChallenge != null && parsedChallenge.sessId != null) {
 					int	nChallengeIndex = -1;
-					PB_Challenge	dupChallenge = CyrovelrManager.FindChallenge (parsedChallenge.sessId);
+					PB_Challenge	dupChallenge = PlayblazerManager.FindChallenge (parsedChallenge.sessId);
 					if (dupChallenge != null) {
 						dupChallenge.copyChalenge (parsedChallenge);
 						nChallengeIndex = dupChallenge.index;
 						parsedChallenge = null;
-						CyrovelrManager.AssignSeqCode(dupChallenge);
+						PlayblazerManager.AssignSeqCode(dupChallenge);
 					} else {
-						nChallengeIndex = CyrovelrManager.AddChallenge (parsedChallenge);
-						CyrovelrManager.AssignSeqCode(parsedChallenge);
+						nChallengeIndex = PlayblazerManager.AddChallenge (parsedChallenge);
+						PlayblazerManager.AssignSeqCode(parsedChallenge);
 					}
 					if (nChallengeIndex != -1) {
 						newNotification.addIndex(PB_Notifications.PB_NotificationsType.CHALLENGE, nChallengeIndex);
@@ -2924,7 +2924,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_SEND_CHALLENGE_REPLY:
+			case PlayblazerRequest.PB_SEND_CHALLENGE_REPLY:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 
@@ -3046,7 +3046,7 @@ public partial class PB_Request
 							}
 						}
 						else if (reader.Value.ToString () == "your_profile_scores") {
-							if (CyrovelrManager.userProfile != null) {
+							if (PlayblazerManager.userProfile != null) {
 								reader.Read ();
 								if (reader.Token.ToString () == "ObjectStart") {
 									while (reader.Read ()) {
@@ -3057,49 +3057,49 @@ public partial class PB_Request
 											if (reader.Value.ToString () == "level") {
 												reader.Read ();
 												if (reader.Token.ToString () == "Int" && reader.Value != null) {
-													CyrovelrManager.userProfile.level = System.Convert.ToInt32 (reader.Value.ToString ());
+													PlayblazerManager.userProfile.level = System.Convert.ToInt32 (reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "played") {
 												reader.Read ();
 												if (reader.Token.ToString () == "Int" && reader.Value != null) {
-													CyrovelrManager.userProfile.played = System.Convert.ToInt32 (reader.Value.ToString ());
+													PlayblazerManager.userProfile.played = System.Convert.ToInt32 (reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "wins") {
 												reader.Read ();
 												if (reader.Token.ToString () == "Int" && reader.Value != null) {
-													CyrovelrManager.userProfile.wins = System.Convert.ToInt32 (reader.Value.ToString ());
+													PlayblazerManager.userProfile.wins = System.Convert.ToInt32 (reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "losses") {
 												reader.Read ();
 												if (reader.Token.ToString () == "Int" && reader.Value != null) {
-													CyrovelrManager.userProfile.losses = System.Convert.ToInt32 (reader.Value.ToString ());
+													PlayblazerManager.userProfile.losses = System.Convert.ToInt32 (reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "xp") {
 												reader.Read ();
 												if (reader.Value != null) {
-													CyrovelrManager.userProfile.xp = System.Convert.ToSingle(reader.Value.ToString ());
+													PlayblazerManager.userProfile.xp = System.Convert.ToSingle(reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "hp") {
 												reader.Read ();
 												if (reader.Value != null) {
-													CyrovelrManager.userProfile.hp = System.Convert.ToSingle(reader.Value.ToString ());
+													PlayblazerManager.userProfile.hp = System.Convert.ToSingle(reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "rp") {
 												reader.Read ();
 												if (reader.Value != null) {
-													CyrovelrManager.userProfile.rp = System.Convert.ToSingle(reader.Value.ToString ());
+													PlayblazerManager.userProfile.rp = System.Convert.ToSingle(reader.Value.ToString ());
 												}
 											}
 											else if (reader.Value.ToString () == "level_completion") {
 												reader.Read ();
 												if (reader.Value != null) {
-													CyrovelrManager.userProfile.level_completion = System.Convert.ToSingle(reader.Value.ToString ());
+													PlayblazerManager.userProfile.level_completion = System.Convert.ToSingle(reader.Value.ToString ());
 												}
 											}
 										}
@@ -3119,8 +3119,8 @@ public partial class PB_Request
 									
 									if (reader.Token.ToString () == "PropertyName" && reader.Value.ToString () == "currency") {
 										reader.Read ();
-										if (reader.Value != null && CyrovelrManager.userProfile != null) {
-											CyrovelrManager.userProfile.currency = System.Convert.ToSingle(reader.Value.ToString ());
+										if (reader.Value != null && PlayblazerManager.userProfile != null) {
+											PlayblazerManager.userProfile.currency = System.Convert.ToSingle(reader.Value.ToString ());
 										}
 									}
 								}
@@ -3229,18 +3229,18 @@ public partial class PB_Request
 					parsedChallengeResult.state = PB_ChallengeResult.ResultState.NEW_RESULT;
 
 					int	nChallengeIndex = -1;
-					PB_Challenge	dupChallenge = CyrovelrManager.FindChallenge (parsedChallengeResult.sessId);
+					PB_Challenge	dupChallenge = PlayblazerManager.FindChallenge (parsedChallengeResult.sessId);
 					if (dupChallenge == null) {
 						dupChallenge = new PB_Challenge ();
 						dupChallenge.addResult (parsedChallengeResult);
-						nChallengeIndex = CyrovelrManager.AddChallenge (dupChallenge);
+						nChallengeIndex = PlayblazerManager.AddChallenge (dupChallenge);
 					} 
 					else {
 						dupChallenge.addResult (parsedChallengeResult);
 						nChallengeIndex = dupChallenge.index;
 					}
 					
-					CyrovelrManager.AssignSeqCode(dupChallenge);
+					PlayblazerManager.AssignSeqCode(dupChallenge);
 
 					if (nChallengeIndex != -1) {
 						newNotification.addIndex(PB_Notifications.PB_NotificationsType.CHALLENGE, nChallengeIndex);
@@ -3253,7 +3253,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_CHECK_CHALLENGE_POSSIBLITY:
+			case PlayblazerRequest.PB_CHECK_CHALLENGE_POSSIBLITY:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -3276,7 +3276,7 @@ public partial class PB_Request
 							}
 							else {
 								hashTable.Add ("status", "ok");
-								hashTable.Add ("type", CyrovelrRequestError.PB_NO_ERROR);
+								hashTable.Add ("type", PlayblazerRequestError.PB_NO_ERROR);
 								if (extraInfo != null) {
 									hashTable.Add ("extraInfo", extraInfo);
 								}
@@ -3523,15 +3523,15 @@ public partial class PB_Request
 				}
 
 				if (sessId != null && bCanChallenge) {
-					PB_Challenge dupChallenge = CyrovelrManager.FindChallenge (sessId);
+					PB_Challenge dupChallenge = PlayblazerManager.FindChallenge (sessId);
 					float	yourScore = -1.0f;
 					float	oppnScore = -1.0f;
 					if (dupChallenge != null) {
 						if (user_1_roundScore != null && user_1_roundScore.fbId != null) {
 							dupChallenge.copyChalenge (user_1_roundScore);							
-							if ((user_1_roundScore.userId != null && user_1_roundScore.userId == CyrovelrManager.USER_LOGIN_ID) 
-							    || (user_1_roundScore.fbId != null && user_1_roundScore.fbId == CyrovelrManager.USER_LOGIN_ID)
-							    || (user_1_roundScore.deviceId != null && user_1_roundScore.deviceId == CyrovelrManager.USER_LOGIN_ID)) {
+							if ((user_1_roundScore.userId != null && user_1_roundScore.userId == PlayblazerManager.USER_LOGIN_ID) 
+							    || (user_1_roundScore.fbId != null && user_1_roundScore.fbId == PlayblazerManager.USER_LOGIN_ID)
+							    || (user_1_roundScore.deviceId != null && user_1_roundScore.deviceId == PlayblazerManager.USER_LOGIN_ID)) {
 								yourScore = dupChallenge.yourScore;
 							}
 							else if ((user_1_roundScore.userId != null && dupChallenge.userId != null && user_1_roundScore.userId == dupChallenge.userId) 
@@ -3544,9 +3544,9 @@ public partial class PB_Request
 						
 						if (user_2_roundScore != null && user_2_roundScore.fbId != null) {
 							dupChallenge.copyChalenge (user_2_roundScore);							
-							if ((user_2_roundScore.userId != null && user_2_roundScore.userId == CyrovelrManager.USER_LOGIN_ID) 
-							    || (user_2_roundScore.fbId != null && user_2_roundScore.fbId == CyrovelrManager.USER_LOGIN_ID)
-							    || (user_2_roundScore.deviceId != null && user_2_roundScore.deviceId == CyrovelrManager.USER_LOGIN_ID)) {
+							if ((user_2_roundScore.userId != null && user_2_roundScore.userId == PlayblazerManager.USER_LOGIN_ID) 
+							    || (user_2_roundScore.fbId != null && user_2_roundScore.fbId == PlayblazerManager.USER_LOGIN_ID)
+							    || (user_2_roundScore.deviceId != null && user_2_roundScore.deviceId == PlayblazerManager.USER_LOGIN_ID)) {
 								yourScore = dupChallenge.yourScore;
 							}
 							else if ((user_2_roundScore.userId != null && dupChallenge.userId != null && user_2_roundScore.userId == dupChallenge.userId) 
@@ -3584,7 +3584,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_USER_LEADERBOARD:
+			case PlayblazerRequest.PB_GET_USER_LEADERBOARD:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -3624,21 +3624,21 @@ public partial class PB_Request
 																leaderBoard.you = new PB_Score();
 															}
 
-															if (CyrovelrManager.userProfile != null) {
-																if (CyrovelrManager.userProfile.userId != null) {
-																    leaderBoard.you.userId = string.Empty + CyrovelrManager.userProfile.userId;
+															if (PlayblazerManager.userProfile != null) {
+																if (PlayblazerManager.userProfile.userId != null) {
+																    leaderBoard.you.userId = string.Empty + PlayblazerManager.userProfile.userId;
 																}
-																if (CyrovelrManager.userProfile.mode != null) {
-																    leaderBoard.you.mode = string.Empty + CyrovelrManager.userProfile.mode;
+																if (PlayblazerManager.userProfile.mode != null) {
+																    leaderBoard.you.mode = string.Empty + PlayblazerManager.userProfile.mode;
 																}
-																if (CyrovelrManager.userProfile.first_name != null) {
-																    leaderBoard.you.first_name = string.Empty + CyrovelrManager.userProfile.first_name;
+																if (PlayblazerManager.userProfile.first_name != null) {
+																    leaderBoard.you.first_name = string.Empty + PlayblazerManager.userProfile.first_name;
 																}
-																if (CyrovelrManager.userProfile.last_name != null) {
-																    leaderBoard.you.last_name = string.Empty + CyrovelrManager.userProfile.last_name;
+																if (PlayblazerManager.userProfile.last_name != null) {
+																    leaderBoard.you.last_name = string.Empty + PlayblazerManager.userProfile.last_name;
 																}
-																if (CyrovelrManager.userProfile.icon_url != null) {
-																    leaderBoard.you.icon_url = string.Empty + CyrovelrManager.userProfile.icon_url;
+																if (PlayblazerManager.userProfile.icon_url != null) {
+																    leaderBoard.you.icon_url = string.Empty + PlayblazerManager.userProfile.icon_url;
 																}
 															}
 
@@ -3929,19 +3929,19 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_INVITE_FRIEND:
+			case PlayblazerRequest.PB_INVITE_FRIEND:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}
 			break;
 			
-			case CyrovelrRequest.PB_SHARE_SCORE:
+			case PlayblazerRequest.PB_SHARE_SCORE:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}
 			break;	
 			   
-			case CyrovelrRequest.PB_SET_PROFILE_SCORES:
+			case PlayblazerRequest.PB_SET_PROFILE_SCORES:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -4034,19 +4034,19 @@ public partial class PB_Request
 			}
 			break;
 			 
-			case CyrovelrRequest.PB_REGISTER_DEVICE_TOKEN:
+			case PlayblazerRequest.PB_REGISTER_DEVICE_TOKEN:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}
 			break;
 			 
-			case CyrovelrRequest.PB_UN_REGISTER_DEVICE_TOKEN:
+			case PlayblazerRequest.PB_UN_REGISTER_DEVICE_TOKEN:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_CURRENT_TIME:
+			case PlayblazerRequest.PB_GET_CURRENT_TIME:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -4063,7 +4063,7 @@ public partial class PB_Request
 							}
 							else {
 								hashTable.Add ("status", "ok");
-								hashTable.Add ("type", CyrovelrRequestError.PB_NO_ERROR);
+								hashTable.Add ("type", PlayblazerRequestError.PB_NO_ERROR);
 								if (extraInfo != null) {
 									hashTable.Add ("extraInfo", extraInfo);
 								}
@@ -4090,7 +4090,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_PROFILE_SCORES:
+			case PlayblazerRequest.PB_GET_PROFILE_SCORES:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -4183,13 +4183,13 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_POST_NOTIFICATION:
+			case PlayblazerRequest.PB_POST_NOTIFICATION:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_LEAGUE_TIME:
+			case PlayblazerRequest.PB_GET_LEAGUE_TIME:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -4306,7 +4306,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_ENERGY_REGEN_TIME:
+			case PlayblazerRequest.PB_GET_ENERGY_REGEN_TIME:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -4339,7 +4339,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_WALLET_CURRENCY:
+			case PlayblazerRequest.PB_GET_WALLET_CURRENCY:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -4381,8 +4381,8 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_CREDIT_WALLET_CURRENCY:
-			case CyrovelrRequest.PB_DEBIT_WALLET_CURRENCY:
+			case PlayblazerRequest.PB_CREDIT_WALLET_CURRENCY:
+			case PlayblazerRequest.PB_DEBIT_WALLET_CURRENCY:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -4424,13 +4424,13 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_DELETE_SESSION:
+			case PlayblazerRequest.PB_DELETE_SESSION:
 			{
 				responseObject = getCommonResponse(jsonString);
 			}
 			break;
 			
-			case CyrovelrRequest.PB_BULK_DELETE_SESSIONS:
+			case PlayblazerRequest.PB_BULK_DELETE_SESSIONS:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -4459,11 +4459,11 @@ public partial class PB_Request
 								List<string> inputSessions = JsonMapper.ToObject<List<string>>(extraInfo);
 								if (failedSessionCounts == 0) {
 									foreach (string sessId in inputSessions) {
-										PB_Challenge sessionToDelete = CyrovelrManager.FindChallenge(sessId);
+										PB_Challenge sessionToDelete = PlayblazerManager.FindChallenge(sessId);
 										if (sessionToDelete != null) {
 											sessionToDelete.setDeleted();
 											sessionToDelete.setRemoved();
-											CyrovelrManager.PB_IMP_DebugLog("Session Deleted index := " + sessionToDelete.index);
+											PlayblazerManager.PB_IMP_DebugLog("Session Deleted index := " + sessionToDelete.index);
 											newNotification.addIndex(PB_Notifications.PB_NotificationsType.SESSIONS_DELETED, sessionToDelete.index);
 
 										}
@@ -4540,12 +4540,12 @@ public partial class PB_Request
 												}
 											}
 
-											PB_Challenge sessionToDelete = CyrovelrManager.FindChallenge(sessId);
+											PB_Challenge sessionToDelete = PlayblazerManager.FindChallenge(sessId);
 											if (!bFound) {
 												if (sessionToDelete != null) {
 													sessionToDelete.setDeleted();
 													sessionToDelete.setRemoved();
-													CyrovelrManager.PB_IMP_DebugLog("Session Deleted index := " + sessionToDelete.index);
+													PlayblazerManager.PB_IMP_DebugLog("Session Deleted index := " + sessionToDelete.index);
 													newNotification.addIndex(PB_Notifications.PB_NotificationsType.SESSIONS_DELETED, sessionToDelete.index);
 												}
 											}
@@ -4568,7 +4568,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_WEEKLY_RESULTS:
+			case PlayblazerRequest.PB_GET_WEEKLY_RESULTS:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -4973,7 +4973,7 @@ public partial class PB_Request
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_USER_STATS:
+			case PlayblazerRequest.PB_GET_USER_STATS:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -5069,13 +5069,13 @@ public partial class PB_Request
 			break;
 			
 			
-			case CyrovelrRequest.PB_GIFT_ENERGY_TO_FRIEND:
+			case PlayblazerRequest.PB_GIFT_ENERGY_TO_FRIEND:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}
 			break;
 			
-			case CyrovelrRequest.PB_GET_GIFTS_RECEIVED_LIST:
+			case PlayblazerRequest.PB_GET_GIFTS_RECEIVED_LIST:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -5120,7 +5120,7 @@ public partial class PB_Request
 												break;
 											
 											if (reader.Token.ToString () == "PropertyName") {
-												CyrovelrManager.PB_IMP_DebugLog("energy gift prop := " + reader.Value.ToString());
+												PlayblazerManager.PB_IMP_DebugLog("energy gift prop := " + reader.Value.ToString());
 												if (reader.Value.ToString () == "req_id") {
 													reader.Read();
 													if (reader.Token.ToString () == "String" && reader.Value != null) {
@@ -5194,14 +5194,14 @@ public partial class PB_Request
 										}
 										
 										if (energyGift != null && energyGift.giftId != null) {
-											CyrovelrManager.PB_IMP_DebugLog("************ energyGift **********");
+											PlayblazerManager.PB_IMP_DebugLog("************ energyGift **********");
 											energyGift.console();
-											CyrovelrManager.PB_IMP_DebugLog("************ ********** **********");
+											PlayblazerManager.PB_IMP_DebugLog("************ ********** **********");
 											
-											PB_EnergyGift	dupEnergyGift = CyrovelrManager.FindEnergyGift (energyGift.giftId);
+											PB_EnergyGift	dupEnergyGift = PlayblazerManager.FindEnergyGift (energyGift.giftId);
 											int	nEnergyGiftIndex = -1;
 											if (dupEnergyGift == null) {
-												nEnergyGiftIndex = CyrovelrManager.AddEnergyGift (energyGift);
+												nEnergyGiftIndex = PlayblazerManager.AddEnergyGift (energyGift);
 											}
 											else {
 												dupEnergyGift.copyGift (energyGift);
@@ -5227,7 +5227,7 @@ public partial class PB_Request
 			break;
 			
 			
-			case CyrovelrRequest.PB_REDEEM_GIFTS:
+			case PlayblazerRequest.PB_REDEEM_GIFTS:
 			{
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
@@ -5260,49 +5260,49 @@ public partial class PB_Request
 										if (reader.Value.ToString () == "level") {
 											reader.Read ();
 											if (reader.Token.ToString () == "Int" && reader.Value != null) {
-												CyrovelrManager.userProfile.level = System.Convert.ToInt32 (reader.Value.ToString ());
+												PlayblazerManager.userProfile.level = System.Convert.ToInt32 (reader.Value.ToString ());
 											}
 										} 
 										else if (reader.Value.ToString () == "played") {
 											reader.Read ();
 											if (reader.Token.ToString () == "Int" && reader.Value != null) {
-												CyrovelrManager.userProfile.played = System.Convert.ToInt32 (reader.Value.ToString ());
+												PlayblazerManager.userProfile.played = System.Convert.ToInt32 (reader.Value.ToString ());
 											}
 										} 
 										else if (reader.Value.ToString () == "wins") {
 											reader.Read ();
 											if (reader.Token.ToString () == "Int" && reader.Value != null) {
-												CyrovelrManager.userProfile.wins = System.Convert.ToInt32 (reader.Value.ToString ());
+												PlayblazerManager.userProfile.wins = System.Convert.ToInt32 (reader.Value.ToString ());
 											}
 										} 
 										else if (reader.Value.ToString () == "losses") {
 											reader.Read ();
 											if (reader.Token.ToString () == "Int" && reader.Value != null) {
-												CyrovelrManager.userProfile.losses = System.Convert.ToInt32 (reader.Value.ToString ());
+												PlayblazerManager.userProfile.losses = System.Convert.ToInt32 (reader.Value.ToString ());
 											}
 										} 
 										else if (reader.Value.ToString () == "xp") {
 											reader.Read ();
 											if (reader.Value != null) {
-												CyrovelrManager.userProfile.xp = System.Convert.ToSingle (reader.Value.ToString ());
+												PlayblazerManager.userProfile.xp = System.Convert.ToSingle (reader.Value.ToString ());
 											}
 										} 
 										else if (reader.Value.ToString () == "hp") {
 											reader.Read ();
 											if (reader.Value != null) {
-												CyrovelrManager.userProfile.hp = System.Convert.ToSingle (reader.Value.ToString ());
+												PlayblazerManager.userProfile.hp = System.Convert.ToSingle (reader.Value.ToString ());
 											}
 										} 
 										else if (reader.Value.ToString () == "rp") {
 											reader.Read ();
 											if (reader.Value != null) {
-												CyrovelrManager.userProfile.rp = System.Convert.ToSingle (reader.Value.ToString ());
+												PlayblazerManager.userProfile.rp = System.Convert.ToSingle (reader.Value.ToString ());
 											}
 										} 
 										else if (reader.Value.ToString () == "level_completion") {
 											reader.Read ();
 											if (reader.Value != null) {
-												CyrovelrManager.userProfile.level_completion = System.Convert.ToSingle (reader.Value.ToString ());
+												PlayblazerManager.userProfile.level_completion = System.Convert.ToSingle (reader.Value.ToString ());
 											}
 										} 
 									}
@@ -5316,7 +5316,7 @@ public partial class PB_Request
 								List<string> inputGifts = JsonMapper.ToObject<List<string>>(extraInfo);
 								if (failedGiftCounts == 0) {
 									foreach (string giftId in inputGifts) {
-										PB_EnergyGift giftToDelete = CyrovelrManager.FindEnergyGift(giftId);
+										PB_EnergyGift giftToDelete = PlayblazerManager.FindEnergyGift(giftId);
 										if (giftToDelete != null) {
 											giftToDelete.setRedeemed();
 											newNotification.addIndex(PB_Notifications.PB_NotificationsType.ENERGY_GIFT, giftToDelete.index);
@@ -5388,7 +5388,7 @@ public partial class PB_Request
 													break;
 												}
 											}
-											PB_EnergyGift giftToRedeem = CyrovelrManager.FindEnergyGift(giftId);
+											PB_EnergyGift giftToRedeem = PlayblazerManager.FindEnergyGift(giftId);
 											
 											if (!bFound) {
 												if (giftToRedeem != null) {
@@ -5424,7 +5424,7 @@ public partial class PB_Request
 		    }
 			break;
 			
-			case CyrovelrRequest.PB_MIGRATE_PROFILE:
+			case PlayblazerRequest.PB_MIGRATE_PROFILE:
 			{
 				responseObject = getCommonResponse (jsonString);
 			}

@@ -53,8 +53,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	{
 		public const string NONE                         = "NONE";
 		public const string HOME_PANELGROUP              = "player_character_panel,home_panel,current_status_right_panel";
-		public const string CHAR_SEL_PANELGROUP          = "player_character_panel,home_panel,character_selection_right_panel";
-		public const string GIFTS_PANELGROUP             = "player_character_panel,send_gifts_left_panel,send_gifts_right_panel,fb_login_right_panel";
+		public const string CHAR_SELECTION_PANELGROUP    = "player_character_panel,home_panel,character_selection_right_panel";
+		public const string SEND_GIFTS_PANELGROUP        = "player_character_panel,send_gifts_left_panel,send_gifts_right_panel,fb_login_right_panel";
 		public const string LEADERBOARD_PANELGROUP       = "player_character_panel,leaderboard_left_panel,leaderboard_right_panel,fb_login_right_panel";
 		public const string CREATE_CHALLENGE_PANELGROUP  = "player_character_panel,create_challenge_left_panel,create_challenge_right_panel,fb_login_right_panel";
 		public const string WEEKLY_RESULT_PANELGROUP     = "player_character_panel,weekly_result_left_panel,weekly_result_right_panel";

@@ -430,7 +430,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
 
    public void HideVsLoadingScreen()
    {
-       HideLoadingScreen();
+       HideLoadingScreen(null);
    }
 
 

@@ -11,7 +11,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	
 	public void GetAllHandler()
 	{
-        sPlayerRobot = MiveriaManager.userProfile.robot;
+        sPlayerRobot = PlayblazerManager.userProfile.robot;
         if (AsyncGlobals.ProfileImagesHash == null)
             AsyncGlobals.ProfileImagesHash = new Hashtable();
 
@@ -80,7 +80,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         UIButton objCoinBtn = AsyncUtility.FindTransform(this.transform, "coin").GetComponent<UIButton>();
         if (objCoinBtn != null)
         {
-            objCoinBtn.Text = string.Format("get {0} coins", MiveriaManager.FB_FREE_COINS);
+            objCoinBtn.Text = string.Format("get {0} coins", PlayblazerManager.FB_FREE_COINS);
             objCoinBtn.scriptWithMethodToInvoke = null;
             objCoinBtn.methodToInvoke = null;
         }
@@ -126,7 +126,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 
 		Transform trans = AsyncUtility.FindTransform(this.m_trans_settings_panel, "fb_logout_text");
 		if (trans != null) {
-			trans.GetComponent<SpriteText>().Text = (MiveriaManager.GetUserLogin () == MiveriaLogin.GUEST_LOGIN) ? "Sign In" : "Log out";
+			trans.GetComponent<SpriteText>().Text = (PlayblazerManager.GetUserLogin () == PlayblazerLogin.GUEST_LOGIN) ? "Sign In" : "Log out";
 		}
 
         m_obj_overview_button = AsyncUtility.FindTransform(this.m_trans_help_panel, "overview_button").GetComponent<UIButton>();

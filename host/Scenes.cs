@@ -1,0 +1,42 @@
+// Does Unity's part for this program's scenes: builds, for each scene, only the objects that a script must find by
+// enumerating children or that hold the script the scene starts; everything else comes from placeholders.
+using UnityEngine;
+
+public static class Scenes
+{
+	/// <summary>The panels that PlayerHomeScreen finds by enumerating its children (JOBS.md §3).</summary>
+	static readonly string[] homePanels = {
+		"current_status_right_panel", "character_selection_right_panel", "create_challenge_right_panel",
+		"send_gifts_right_panel", "leaderboard_right_panel", "weekly_result_right_panel", "profile_stats_right_panel",
+		"fb_login_right_panel", "missions_right_panel", "home_panel", "create_challenge_left_panel",
+		"player_character_panel", "leaderboard_left_panel", "weekly_result_left_panel", "send_gifts_left_panel",
+		"powercore_panel", "settings_panel", "info_panel", "help_panel", "overview_panel", "command_list_panel",
+		"difficulty_selection_panel", "free_robot_selection_panel", "level_up_panel", "daily_login_reward_panel",
+		"vsloading_panel", "achievement_panel", "fight_panel", "fight_result_panel", "byor_gallery_purchase" };
+
+	/// <summary>Registers the scene loader with the player loop.</summary>
+	public static void Register() { EngineLoop.SceneLoader = Load; }
+
+	static bool Load(string name)
+	{
+		switch (name)
+		{
+			case "WelcomeScreen":
+				new GameObject("WelcomeScreen").AddComponent<WelcomeScreen>();
+				return true;
+			case "HomeScreen":
+				GameObject root = GameObject.CreatePlaceholder("AsyncMultiplayer");
+				GameObject home = GameObject.CreatePlaceholder("PlayerHomeScreen");
+				home.transform.parent = root.transform;
+				foreach (string panel in homePanels)
+					GameObject.CreatePlaceholder(panel).transform.parent = home.transform;
+				PlayerHomeScreen screen = home.AddComponent<PlayerHomeScreen>();
+				screen.InfoScrollList = (TextAsset)AssetBundles.LoadResource("AsyncMultiplayer/data/credits.txt", AssetBundles.abMenuPrefabs);
+				screen.UpdatedProfileText = (TextAsset)AssetBundles.LoadResource("ConfigData/UpdatedDefaultProfile.txt", AssetBundles.abMenuPrefabs);
+				GameObject.CreatePlaceholder("MenuUIController").AddComponent<AsyncMainController>();
+				GameObject.CreatePlaceholder("popup_message_screen").AddComponent<PopupMessageScreen>();
+				return true;
+		}
+		return false;
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// A button that glows while enabled
+public class GlowingButton : MonoBehaviour
+{
+	public bool enable = true;
+}

@@ -1,0 +1,5 @@
+public enum InAppFeatures
+{
+	BYOR,
+	GALLERY
+}

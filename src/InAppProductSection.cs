@@ -1,0 +1,8 @@
+public enum InAppProductSection
+{
+	ROBOTS,
+	BANK_PACKS,
+	FEATURES,
+	UPGRADES,
+	BOOSTS
+}

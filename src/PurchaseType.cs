@@ -1,0 +1,5 @@
+public enum PurchaseType
+{
+	CASH,
+	STEEL_COINS
+}
