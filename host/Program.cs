@@ -47,7 +47,7 @@ public static class Program
 	static float Seconds(string[] words) { return words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f; }
 
 	/// <summary>Runs the loop for at least that much game time, then until no reply has been awaited for half a second.</summary>
-	static void Settle(float seconds)
+	public static void Settle(float seconds)
 	{
 		EngineLoop.Run(seconds);
 		for (int i = 0; i < 20 && EngineLoop.RunUntil(() => !EngineLoop.NetworkBusy, 10f); i++)
@@ -58,7 +58,7 @@ public static class Program
 	}
 
 	/// <summary>The fight arena's part: hands the fight back to the home screen as the arena would.</summary>
-	static void Fight(float seconds)
+	public static void Fight(float seconds)
 	{
 		AsyncGlobals.challengeScore = seconds;
 		AsyncGlobals.challengeArena = Globals.arena;
@@ -76,7 +76,7 @@ public static class Program
 	static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 
 	/// <summary>What the screen shows: the loaded scene, the active panels, and the visible texts.</summary>
-	static List<string> Screen()
+	public static List<string> Screen()
 	{
 		List<string> lines = new List<string> { "scene " + Application.loadedLevelName };
 		foreach (GameObject go in EngineLoop.Objects().Where(g => Visible(g.transform)))
@@ -94,7 +94,7 @@ public static class Program
 		return lines;
 	}
 
-	static string Tap(string path)
+	public static string Tap(string path)
 	{
 		string[] parts = path.Split('/');
 		foreach (GameObject go in EngineLoop.Objects().Where(g => g.name == parts[parts.Length - 1] && Visible(g.transform)))
