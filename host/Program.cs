@@ -67,10 +67,14 @@ public static class Program
 		Application.LoadLevel("HomeScreen");
 	}
 
+	/// <summary>Active, not pushed back out of sight, and not in a popup whose popup_bg is off.</summary>
 	static bool Visible(Transform t)
 	{
 		for (; t != null; t = t.parent)
+		{
 			if (!t.gameObject.activeInHierarchy || t.localPosition.z <= -10f) return false;
+			if (t.parent == null && t.childCount > 0 && t.GetChild(0).name == "popup_bg" && !t.GetChild(0).gameObject.activeSelf) return false;
+		}
 		return true;
 	}
 	static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
@@ -81,15 +85,16 @@ public static class Program
 		List<string> lines = new List<string> { "scene " + Application.loadedLevelName };
 		foreach (GameObject go in EngineLoop.Objects().Where(g => Visible(g.transform)))
 		{
-			if (go.transform.parent != null && go.transform.parent.GetComponents<PlayerHomeScreen>().Length > 0)
+			if (go.transform.parent != null && go.transform.parent.GetComponents<PlayerHomeScreen>().Length > 0 && (go.name.EndsWith("_panel") || go.name == "byor_gallery_purchase"))
 				lines.Add("panel " + go.name);
-			foreach (Component c in go.GetComponents<Component>())
-			{
-				string text = c is SpriteText st ? st.Text : c is UIProgressBar pb ? pb.Value.ToString("0.##") + " " + pb.Text
-					: c is AutoSpriteControlBase b ? "[" + (b.Text ?? "") + "]" : null;
-				if (!string.IsNullOrEmpty(text) && text != "[]" || c is UIButton)
-					lines.Add(Path(go.transform) + ": " + text);
-			}
+			AutoSpriteControlBase control = go.GetComponents<AutoSpriteControlBase>().FirstOrDefault();
+			SpriteText label = go.GetComponents<SpriteText>().FirstOrDefault();
+			if (control is UIProgressBar bar)
+				lines.Add(Path(go.transform) + ": " + bar.Value.ToString("0.##") + " " + bar.Text);
+			else if (control != null)
+				lines.Add(Path(go.transform) + ": [" + control.Text + "]");
+			else if (label != null && !string.IsNullOrEmpty(label.Text))
+				lines.Add(Path(go.transform) + ": " + label.Text);
 		}
 		return lines;
 	}
@@ -102,7 +107,7 @@ public static class Program
 			Transform t = go.transform;
 			bool match = true;
 			for (int i = parts.Length - 2; i >= 0 && match; i--) { t = t.parent; match = t != null && t.name == parts[i]; }
-			AutoSpriteControlBase control = go.GetComponents<AutoSpriteControlBase>().FirstOrDefault();
+			AutoSpriteControlBase control = go.GetComponentsInChildren<AutoSpriteControlBase>().FirstOrDefault();
 			if (match && control != null) { control.Tap(); return "tapped " + Path(go.transform); }
 		}
 		return "no visible control " + path;

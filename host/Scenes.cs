@@ -14,6 +14,9 @@ public static class Scenes
 		"difficulty_selection_panel", "free_robot_selection_panel", "level_up_panel", "daily_login_reward_panel",
 		"vsloading_panel", "achievement_panel", "fight_panel", "fight_result_panel", "byor_gallery_purchase" };
 
+	/// <summary>The items of the menu list; the home screen tells them apart by the name of the radio button's parent.</summary>
+	static readonly string[] menuItems = { "store", "profile", "leaderboards", "missions", "gifts", "free_nbg", "gallery", "free_coins" };
+
 	/// <summary>Registers the scene loader with the player loop.</summary>
 	public static void Register() { EngineLoop.SceneLoader = Load; }
 
@@ -30,11 +33,31 @@ public static class Scenes
 				home.transform.parent = root.transform;
 				foreach (string panel in homePanels)
 					GameObject.CreatePlaceholder(panel).transform.parent = home.transform;
+				GameObject menu = GameObject.CreatePlaceholder("menu");
+				menu.transform.parent = home.transform;
+				GameObject list = GameObject.CreatePlaceholder("menu_scroll_list");
+				list.transform.parent = menu.transform;
+				UIScrollList scroll = list.AddComponent<UIScrollList>();
+				scroll.sceneItems = new GameObject[menuItems.Length];
+				for (int i = 0; i < menuItems.Length; i++)
+				{
+					scroll.sceneItems[i] = GameObject.CreatePlaceholder(menuItems[i]);
+					scroll.sceneItems[i].transform.parent = list.transform;
+					scroll.sceneItems[i].transform.Find("option").gameObject.AddComponent<UIRadioBtn>();
+				}
+				// level/trophy and friends/global are two radio groups under one parent
+				Transform board = home.transform.Find("leaderboard_left_panel");
+				board.Find("level_button").gameObject.AddComponent<UIRadioBtn>().radioGroup = 1;
+				board.Find("trophy_button").gameObject.AddComponent<UIRadioBtn>().radioGroup = 1;
 				PlayerHomeScreen screen = home.AddComponent<PlayerHomeScreen>();
 				screen.InfoScrollList = (TextAsset)AssetBundles.LoadResource("AsyncMultiplayer/data/credits.txt", AssetBundles.abMenuPrefabs);
 				screen.UpdatedProfileText = (TextAsset)AssetBundles.LoadResource("ConfigData/UpdatedDefaultProfile.txt", AssetBundles.abMenuPrefabs);
 				GameObject.CreatePlaceholder("MenuUIController").AddComponent<AsyncMainController>();
-				GameObject.CreatePlaceholder("popup_message_screen").AddComponent<PopupMessageScreen>();
+				GameObject popup = GameObject.CreatePlaceholder("popup_message_screen");
+				popup.AddComponent<PopupMessageScreen>();
+				popup.transform.Find("CM/popup_bg/popup_header_text").gameObject.AddComponent<SpriteText>();
+				popup.transform.Find("CM/popup_bg/popup_msg_text").gameObject.AddComponent<SpriteText>();
+				popup.transform.Find("CM/checkbox_button/checkbox").gameObject.AddComponent<UIRadioBtn>();
 				return true;
 		}
 		return false;
