@@ -108,8 +108,8 @@ public static class Program
 			bool match = true;
 			for (int i = parts.Length - 2; i >= 0 && match; i--) { t = t.parent; match = t != null && t.name == parts[i]; }
 			AutoSpriteControlBase control = go.GetComponentsInChildren<AutoSpriteControlBase>().FirstOrDefault();
-			if (match && control != null) { control.Tap(); return "tapped " + Path(go.transform); }
+			if (match && control != null && control.controlIsEnabled) { control.Tap(); return "tapped " + Path(go.transform); }
 		}
-		return "no visible control " + path;
+		return "no visible enabled control " + path;
 	}
 }

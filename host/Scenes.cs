@@ -49,12 +49,21 @@ public static class Scenes
 				Transform board = home.transform.Find("leaderboard_left_panel");
 				board.Find("level_button").gameObject.AddComponent<UIRadioBtn>().radioGroup = 1;
 				board.Find("trophy_button").gameObject.AddComponent<UIRadioBtn>().radioGroup = 1;
+				// the settings' notifications, sound and sfx on/off buttons are three radio groups under one parent
+				Transform settings = home.transform.Find("settings_panel");
+				settings.Find("sound_status_btn").gameObject.AddComponent<UIRadioBtn>().radioGroup = 1;
+				UIRadioBtn sfx = settings.Find("sfx_status_btn").gameObject.AddComponent<UIRadioBtn>();
+				sfx.radioGroup = 2;
+				sfx.Value = true;	// on, as Globals.gSFXVol starts (the screen sets only the sound button's state)
 				PlayerHomeScreen screen = home.AddComponent<PlayerHomeScreen>();
 				screen.InfoScrollList = (TextAsset)AssetBundles.LoadResource("AsyncMultiplayer/data/credits.txt", AssetBundles.abMenuPrefabs);
 				screen.UpdatedProfileText = (TextAsset)AssetBundles.LoadResource("ConfigData/UpdatedDefaultProfile.txt", AssetBundles.abMenuPrefabs);
 				GameObject.CreatePlaceholder("MenuUIController").AddComponent<AsyncMainController>();
 				GameObject popup = GameObject.CreatePlaceholder("popup_message_screen");
 				popup.AddComponent<PopupMessageScreen>();
+				popup.transform.Find("CM/ok_button/ok_button_text").gameObject.AddComponent<SpriteText>().Text = "OK";
+				popup.transform.Find("CM/yes_button/yes_button_text").gameObject.AddComponent<SpriteText>().Text = "YES";
+				popup.transform.Find("CM/no_button/no_button_text").gameObject.AddComponent<SpriteText>().Text = "NO";
 				popup.transform.Find("CM/popup_bg/popup_header_text").gameObject.AddComponent<SpriteText>();
 				popup.transform.Find("CM/popup_bg/popup_msg_text").gameObject.AddComponent<SpriteText>();
 				popup.transform.Find("CM/checkbox_button/checkbox").gameObject.AddComponent<UIRadioBtn>();

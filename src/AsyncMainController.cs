@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The "MenuUIController" script: the menu's settings, quit, back and Noisy Boy Gold buttons, the sounds, and the robots'
-// list read from the character selection data
+// The "MenuUIController" script: the settings button, the quit, back and Noisy Boy Gold buttons that the home screen
+// shows and hides, the sounds, and the robots' list read from the character selection data
 public class AsyncMainController : MonoBehaviour
 {
 	public UIButton m_obj_quit_button = null;
@@ -15,9 +15,9 @@ public class AsyncMainController : MonoBehaviour
 	void Awake()
 	{
 		m_obj_settings_button = AddButton("settings_button", "SETTINGS", SettingsButtonPressed);
-		m_obj_quit_button = AddButton("quit_button", "QUIT", BackButtonPressed);
-		m_obj_back_button = AddButton("menu_back_button", "BACK", BackButtonPressed);
-		m_obj_nbg_banner = AddButton("nbg_banner", "FREE NOISY BOY GOLD", DisplayAchievementScreen);
+		m_obj_quit_button = AddButton("quit_button", "QUIT", null);
+		m_obj_back_button = AddButton("menu_back_button", "BACK", null);
+		m_obj_nbg_banner = AddButton("nbg_banner", "FREE NOISY BOY GOLD", null);
 
 		robots = new List<AsyncRobotInfo>();
 		TextAsset characterSelectionData = (TextAsset)AssetBundles.LoadResource("AsyncMultiplayer/data/character_selection_data.txt", AssetBundles.abMenuPrefabs);
@@ -81,11 +81,6 @@ public class AsyncMainController : MonoBehaviour
 	void SettingsButtonPressed(IUIObject obj)
 	{
 		FindObjectOfType<PlayerHomeScreen>().SettingsButtonsPressed();
-	}
-
-	void BackButtonPressed(IUIObject obj)
-	{
-		FindObjectOfType<PlayerHomeScreen>().HandleBackKeyPress();
 	}
 
 	public void DisplayAchievementScreen(IUIObject obj)

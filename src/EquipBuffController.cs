@@ -898,6 +898,7 @@ public class EquipBuffController : MonoBehaviour
 
     static void RefreshSlots()
     {
+        slots_unlocked = 0;
         buff_slot_1.controlIsEnabled = InAppEventListener.IsProductPurchased("buff_slot_1");
         if (buff_slot_1.controlIsEnabled)
         {

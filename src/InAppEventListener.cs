@@ -41,6 +41,7 @@ public class InAppEventListener : MonoBehaviour
 		int cost = Convert.ToInt32(product.cost);
 		if (PlayblazerManager.GetWalletSteelCoins() < cost)
 		{
+			PurchasePopUpController.Show(PurchasePopUpController.DisplayMode.WITH_YES_NO_BUTTONS, "You need " + cost + " coins\nGet more coins?");
 			OnPurchaseFailed(null);
 			return;
 		}

@@ -1131,7 +1131,7 @@ public class PlayblazerManager : MonoBehaviour
 				onFailed(hash);
 				return;
 			}
-			Send(PlayblazerRequest.PB_CREATE_PROFILE, Data("robot", robot), delegate(object r)
+			Send(PlayblazerRequest.PB_CREATE_PROFILE, Data("robot", robot, "robotsUnlocked", InAppEventListener.GetRobotsUnlocked()), delegate(object r)
 			{
 				bNewUser = true;
 				LoadProfile(null, onLoggedIn, onFailed);
@@ -1486,14 +1486,14 @@ public class PlayblazerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Sends the user's score to the selected opponent: a new challenge when challengeIndex is -1, else the reply to that challenge.
+	/// Sends the user's score to the selected opponent: a new challenge (or round) when challengeIndex is -1 or the user starts the round, else the reply to that challenge.
 	/// </summary>
 	public void SendChallenge(string score, int challengeIndex, string arena, string buffsUsed, int bet)
 	{
 		Hashtable data = Data("score", score, "user_robot", userProfile.robot, "oppn_robot", oppnProfile.robot, "user_rp", userProfile.rp,
 			"user_level", userProfile.level, "oppn_rp", oppnProfile.rp, "oppn_level", oppnProfile.level, "arena", arena, "buff_used", buffsUsed,
 			"bet_amount", (bet >= 0) ? (object)bet : null);
-		if (challengeIndex == -1)
+		if (challengeIndex == -1 || GetChallenge(challengeIndex).playState == PB_Challenge.ChallengeState.SEND_CHALLENGE)
 		{
 			data.Add("oppn_userId", oppnProfile.userId);
 			data.Add("oppn_mode", oppnProfile.mode);

@@ -297,14 +297,14 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		if(selItemData.type == EScrollItemDataType.WEEKLY_RESULT_WIN)
 		{
 			PB_User user = PlayblazerManager.weeklyResults.win_list[selItemData.index];
-			userID = user.fbId;
+			userID = user.userId;
 			userMode = user.mode;
 			energy_cost = 1;
 		}
 		else if(selItemData.type == EScrollItemDataType.WEEKLY_RESULT_LOSS)
 		{
 			PB_User user = PlayblazerManager.weeklyResults.loss_list[selItemData.index];
-			userID = user.fbId;
+			userID = user.userId;
 			userMode = user.mode;
 			energy_cost = 1;
 		}

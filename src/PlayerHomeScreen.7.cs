@@ -258,9 +258,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	{
 		Transform transform;
 		ItemData component;
-		if (this.WeeklyResultContainerHash.ContainsKey(a_user.fbId))
+		if (this.WeeklyResultContainerHash.ContainsKey(a_user.userId))
 		{
-			UIListItemContainer uIListItemContainer = (UIListItemContainer)this.WeeklyResultContainerHash[a_user.fbId];
+			UIListItemContainer uIListItemContainer = (UIListItemContainer)this.WeeklyResultContainerHash[a_user.userId];
 			a_container = uIListItemContainer.gameObject;
 			transform = a_container.transform;
 			component = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
@@ -270,7 +270,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			a_container = UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs)) as GameObject;
 			transform = a_container.transform;
 			UIListItemContainer component2 = transform.GetComponent<UIListItemContainer>();
-			this.WeeklyResultContainerHash[a_user.fbId] = component2;
+			this.WeeklyResultContainerHash[a_user.userId] = component2;
 			AsyncUtility.FindTransform(transform, "profile_name").GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_user.first_name + " " + a_user.last_name);
 			component = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
 		}

@@ -17,6 +17,7 @@ public static class PurchasePopUpController
 	public enum DisplayMode
 	{
 		WITH_OK_BUTTON,
+		WITH_YES_NO_BUTTONS,
 		CUSTOM
 	}
 
@@ -35,7 +36,10 @@ public static class PurchasePopUpController
 
 	public static void Show(DisplayMode mode, string message, string tag = null, Action<ButtonType> onButtonPressed = null)
 	{
-		Open(mode, message, new string[] { "OK" }, null, new ButtonType[] { ButtonType.OK }, onButtonPressed, tag);
+		if (mode == DisplayMode.WITH_YES_NO_BUTTONS)
+			Open(mode, message, new string[] { "YES", "NO" }, null, new ButtonType[] { ButtonType.YES, ButtonType.NO }, onButtonPressed, tag);
+		else
+			Open(mode, message, new string[] { "OK" }, null, new ButtonType[] { ButtonType.OK }, onButtonPressed, tag);
 	}
 
 	public static void ShowCustom(string message, string[] buttonTexts, string[] texts, Action<ButtonType> onButtonPressed, string tag = null)

@@ -1,5 +1,5 @@
 // Stand-in for EZ GUI's scroll list, list item container and UIManager (Above and Beyond Software): the list holds
-// its items as children; nothing scrolls or is drawn. UIManager is made on first use.
+// its items as children (an item taken out and kept is hidden until it is put back); nothing scrolls or is drawn. UIManager is made on first use.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,6 +26,7 @@ public class UIScrollList : MonoBehaviour
 	{
 		items.Insert(position, item);
 		item.transform.parent = transform;
+		item.gameObject.SetActive(true);
 	}
 	public IUIListObject GetItem(int index) { return items[index]; }
 	public void ClearList(bool destroy)
@@ -33,7 +34,7 @@ public class UIScrollList : MonoBehaviour
 		foreach (IUIListObject item in items)
 		{
 			if (destroy) Object.Destroy(item.gameObject);
-			else item.transform.parent = null;
+			else { item.transform.parent = null; item.gameObject.SetActive(false); }
 		}
 		items.Clear();
 	}

@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Numerics;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
@@ -22,13 +21,15 @@ namespace PlayblazerServer
 			int port = 8400;
 			string appId = Environment.GetEnvironmentVariable("APP_ID") ?? "robotboxing";
 			string secretKey = Environment.GetEnvironmentVariable("SECRET_KEY") ?? "local-secret";
+			long leagueSeconds = 0;
 			for (int k = 0; k + 1 < args.Length; k += 2)
 			{
 				if (args[k] == "--port") port = int.Parse(args[k + 1]);
 				else if (args[k] == "--app-id") appId = args[k + 1];
 				else if (args[k] == "--secret-key") secretKey = args[k + 1];
+				else if (args[k] == "--league-seconds") leagueSeconds = long.Parse(args[k + 1]);
 			}
-			Console.WriteLine("Playblazer stand-in listening at " + new Server(appId, secretKey).Start(port) + appId + "/");
+			Console.WriteLine("Playblazer stand-in listening at " + new Server(appId, secretKey, leagueSeconds).Start(port) + appId + "/");
 			Thread.Sleep(Timeout.Infinite);
 		}
 	}
@@ -52,7 +53,7 @@ namespace PlayblazerServer
 		public JObject FromCustom, ToCustom;
 		public int Bet;
 		public long Start, End;
-		public bool Closed;
+		public bool Closed, Idle; // Idle: the session is open between rounds; either player may start the next one
 		public List<User> DeletedBy = new List<User>();
 	}
 
@@ -67,7 +68,8 @@ namespace PlayblazerServer
 	public class Server
 	{
 		public const double MaxHp = 5, StartCurrency = 1000;
-		const long RegenSeconds = 1200, Week = 7 * 86400, LeagueEpoch = 4 * 86400; // leagues run Monday to Monday (UTC)
+		const long RegenSeconds = 1200;
+		readonly long Week = 7 * 86400, LeagueEpoch = 4 * 86400; // leagues run Monday to Monday (UTC), or leagueSeconds each from the start
 		static readonly string[] Routes = {
 			"POST profile/{m}/{i}/new", "GET profile/{m}/{i}", "POST profile/{m}/{i}", "POST profile/details",
 			"POST profile/{m}/{i}/login", "POST profile/{m}/{i}/logout", "GET profile/{m}/{i}/stats", "POST profile/{m}/{i}/migrate",
@@ -88,10 +90,11 @@ namespace PlayblazerServer
 		HttpListener listener;
 		long lastLeague, nextId;
 
-		public Server(string appId = "robotboxing", string secretKey = "local-secret")
+		public Server(string appId = "robotboxing", string secretKey = "local-secret", long leagueSeconds = 0)
 		{
 			this.appId = appId;
 			this.secretKey = secretKey;
+			if (leagueSeconds > 0) { Week = leagueSeconds; LeagueEpoch = Now; }
 			lastLeague = League(Now);
 		}
 
@@ -144,7 +147,7 @@ namespace PlayblazerServer
 			string[] raw = req.RawUrl.Split('?');
 			if (req.HasEntityBody) Parse(new StreamReader(req.InputStream).ReadToEnd(), f);
 			if (raw.Length > 1) Parse(raw[1], f);
-			string[] segs = raw[0].Split('/', StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
+			string[] segs = raw[0].Split('/', StringSplitOptions.RemoveEmptyEntries).Select(x => Uri.UnescapeDataString(x.Replace('+', ' '))).ToArray(); // WWW.EscapeURL writes a space as '+'
 			if (segs.Length == 0 || segs[0] != appId) return Error(-10002, "unknown app id", "UNKNOWN_APP");
 			if (!f.ContainsKey("secret_key") || f["secret_key"] != secretKey) return Error(-10001, "invalid secret key", "INVALID_SECRET_KEY");
 			string route = null, m = null, i = null, s = null;
@@ -182,6 +185,7 @@ namespace PlayblazerServer
 				{
 					u = new User { Mode = m, Id = i };
 					u.Attribs[m == "fb" ? "fbid" : "deviceid"] = i;
+					u.Attribs["bodyPartsUnlocked"] = "0";
 					users[m + "/" + i] = u;
 				}
 				SetAttribs(u, f);
@@ -205,11 +209,11 @@ namespace PlayblazerServer
 				u.Login = "offline";
 				return res;
 			case "GET profile/{m}/{i}/stats":
-				List<double> times = sessions.Where(x => x.From == u).Select(x => x.FromScore).Concat(sessions.Where(x => x.To == u && x.End > 0).Select(x => x.ToScore)).ToList();
+				List<double> times = sessions.Where(x => x.From == u && !x.Idle).Select(x => x.FromScore).Concat(sessions.Where(x => x.To == u && x.End > 0).Select(x => x.ToScore)).ToList();
 				int robots;
 				int.TryParse(Attr(u, "robotsUnlocked"), out robots);
 				res["stats"] = new JObject { ["challenges_played"] = u.Played, ["challenges_won"] = u.Wins, ["challenges_lost"] = u.Losses,
-					["win_loss_ratio"] = Ratio(u), ["robots_unlocked"] = BitOperations.PopCount((uint)robots), ["energy_gifts_sent"] = u.GiftsSent,
+					["win_loss_ratio"] = Ratio(u), ["robots_unlocked"] = robots, ["energy_gifts_sent"] = u.GiftsSent,
 					["best_challenge_time"] = times.Where(t => t > 0).DefaultIfEmpty(0).Min(), ["fights_played"] = times.Count,
 					["total_time_spent_in_seconds"] = u.TimeSpent + (u.Login == "online" ? now - u.LoginAt : 0) };
 				return res;
@@ -249,26 +253,19 @@ namespace PlayblazerServer
 			{
 				User o = Find(f["oppn:mode"], f["oppn:id"], now);
 				if (o == null) return NoUser();
-				Session x = new Session { Id = "s" + ++nextId, From = u, To = o, FromScore = Num(f, "score"), FromCustom = Custom(f), Bet = Int(f, "bet_amount", 0), Start = now };
-				sessions.Add(x);
-				JObject c = (JObject)x.FromCustom.DeepClone();
-				Merge(c, new JObject { ["sessid"] = x.Id, ["score"] = x.FromScore, ["timestamp"] = now, ["time_str"] = Time(now), ["from"] = Person(u),
-					["states"] = Pair("play", "waiting"), ["sess_scores"] = Pair(Tally(o, u), Tally(u, o)), ["wallet"] = Wallet(o) });
-				if (x.Bet > 0) c["bet"] = new JObject { ["amount"] = x.Bet };
-				o.Notes.Add(new JObject { ["msg"] = "new_challenge", ["custom"] = c });
-				Merge(res, new JObject { ["sess_id"] = x.Id, ["states"] = Pair("waiting", "play"), ["to"] = Person(o), ["wallet"] = Wallet(u),
-					["sess_scores"] = Pair(Tally(u, o), Tally(o, u)), ["your_profile_scores"] = Scores(u), ["custom"] = x.FromCustom });
-				if (x.Bet > 0) res["bet"] = new JObject { ["amount"] = x.Bet };
-				return res;
+				Session x = sessions.LastOrDefault(y => y.Idle && !y.Closed && (y.From == u && y.To == o || y.From == o && y.To == u));
+				if (x == null) sessions.Add(x = new Session { Id = "s" + ++nextId });
+				return NewRound(x, u, o, f, now, res);
 			}
 			case "POST session/challenge/{s}/{m}/{i}/reply":
 			{
-				Session x = sessions.FirstOrDefault(y => y.Id == s);
-				if (x == null || x.Closed || x.To != u) return Error(-40007, "opponent quit the challenge", "SESSION_CLOSED");
+				Session x = sessions.LastOrDefault(y => y.Id == s);
+				if (x == null || x.Closed || x.To != u || x.Idle) return Error(-40007, "opponent quit the challenge", "SESSION_CLOSED");
 				x.ToScore = Num(f, "score");
 				x.ToCustom = Custom(f);
 				x.Closed = true;
 				x.End = now;
+				sessions.Add(new Session { Id = x.Id, From = u, To = x.From, Start = now, Idle = true });
 				int won = Compare(x.ToScore, x.FromScore);
 				x.Winner = won > 0 ? u : won < 0 ? x.From : null;
 				Fought(u, won, now);
@@ -287,8 +284,8 @@ namespace PlayblazerServer
 				if (o == null) return NoUser();
 				Session x = sessions.LastOrDefault(y => !y.Closed && (y.From == u && y.To == o || y.From == o && y.To == u));
 				if (x != null) res["sess_id"] = x.Id;
-				res["can_challenge"] = x == null || x.To == u ? "True" : "False";
-				if (x != null) res["round_scores"] = new JArray(Round(x));
+				res["can_challenge"] = x == null || x.To == u || x.Idle ? "True" : "False";
+				if (x != null && !x.Idle) res["round_scores"] = new JArray(Round(x));
 				return res;
 			}
 			case "POST session/{s}/{m}/{i}/delete":
@@ -392,6 +389,27 @@ namespace PlayblazerServer
 			}
 		}
 
+		// u starts a round of session x against o with the posted score; o is told of it
+		JObject NewRound(Session x, User u, User o, Dictionary<string, string> f, long now, JObject res)
+		{
+			x.From = u;
+			x.To = o;
+			x.Idle = false;
+			x.FromScore = Num(f, "score");
+			x.FromCustom = Custom(f);
+			x.Bet = Int(f, "bet_amount", 0);
+			x.Start = now;
+			JObject c = (JObject)x.FromCustom.DeepClone();
+			Merge(c, new JObject { ["sessid"] = x.Id, ["score"] = x.FromScore, ["timestamp"] = now, ["time_str"] = Time(now), ["from"] = Person(u),
+				["states"] = Pair("play", "waiting"), ["sess_scores"] = Pair(Tally(o, u), Tally(u, o)), ["wallet"] = Wallet(o) });
+			if (x.Bet > 0) c["bet"] = new JObject { ["amount"] = x.Bet };
+			o.Notes.Add(new JObject { ["msg"] = "new_challenge", ["custom"] = c });
+			Merge(res, new JObject { ["sess_id"] = x.Id, ["states"] = Pair("waiting", "play"), ["to"] = Person(o), ["wallet"] = Wallet(u),
+				["sess_scores"] = Pair(Tally(u, o), Tally(o, u)), ["your_profile_scores"] = Scores(u), ["custom"] = x.FromCustom });
+			if (x.Bet > 0) res["bet"] = new JObject { ["amount"] = x.Bet };
+			return res;
+		}
+
 		static void Parse(string text, Dictionary<string, string> f)
 		{
 			foreach (string kv in text.Split('&', StringSplitOptions.RemoveEmptyEntries))
@@ -402,7 +420,7 @@ namespace PlayblazerServer
 		}
 
 		static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
-		static long League(long t) { return (t - LeagueEpoch) / Week; }
+		long League(long t) { return (t - LeagueEpoch) / Week; }
 		static string Time(long t) { return DateTimeOffset.FromUnixTimeSeconds(t).UtcDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 		static double Num(Dictionary<string, string> f, string key) { return double.Parse(f[key], CultureInfo.InvariantCulture); }
 		static int Int(Dictionary<string, string> f, string key, int otherwise) { return f.ContainsKey(key) ? (int)Num(f, key) : otherwise; }
@@ -531,11 +549,11 @@ namespace PlayblazerServer
 			if (withSessions)
 				p["active_sessions"] = new JArray(sessions.Where(x => !x.Closed && (x.From == u || x.To == u)).Select(x => new JObject {
 					["sess_id"] = x.Id, ["has_rounds"] = true, ["start_time"] = Time(x.Start), ["start_time_timestamp"] = x.Start,
-					["users"] = new JArray(new JObject { ["attribs"] = Attribs(x.From), ["profile_scores"] = Scores(x.From), ["state"] = "waiting" },
+					["users"] = new JArray(new JObject { ["attribs"] = Attribs(x.From), ["profile_scores"] = Scores(x.From), ["state"] = x.Idle ? "play" : "waiting" },
 						new JObject { ["attribs"] = Attribs(x.To), ["profile_scores"] = Scores(x.To), ["state"] = "play" }),
 					["session_scores"] = new JArray(new JObject { ["user"] = Attribs(x.From), ["score"] = Tally(x.From, x.To) },
 						new JObject { ["user"] = Attribs(x.To), ["score"] = Tally(x.To, x.From) }),
-					["round_scores"] = new JArray(Round(x)) }));
+					["round_scores"] = x.Idle ? new JArray() : new JArray(Round(x)) }));
 			return p;
 		}
 
@@ -559,7 +577,7 @@ namespace PlayblazerServer
 			return sessions.Where(x => x.End > 0 && (x.From == u || x.To == u) && League(x.Start) == league);
 		}
 
-		static JObject LeagueJson(long id)
+		JObject LeagueJson(long id)
 		{
 			long start = LeagueEpoch + id * Week;
 			return new JObject { ["league_id"] = id, ["start_time"] = Time(start), ["end_time"] = Time(start + Week - 1),
@@ -574,7 +592,7 @@ namespace PlayblazerServer
 		// removes the session from u's list; an open one is closed and the other player told so
 		bool Delete(string id, User u, long now)
 		{
-			Session x = sessions.FirstOrDefault(y => y.Id == id && (y.From == u || y.To == u) && !y.DeletedBy.Contains(u));
+			Session x = sessions.LastOrDefault(y => y.Id == id && (y.From == u || y.To == u) && !y.DeletedBy.Contains(u));
 			if (x == null) return false;
 			x.DeletedBy.Add(u);
 			if (!x.Closed) Event(x.From == u ? x.To : x.From, "session_closed", new JObject { ["sessid"] = x.Id, ["by_user"] = Attribs(u), ["time"] = now, ["time_str"] = Time(now) });
