@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using Xunit;
 
 [Collection("Game")]
@@ -24,5 +25,26 @@ public class HomeScreenTests
 
 		TestGame.Start(device);
 		Assert.False(PlayblazerManager.GetInstance().IsNewUser());
+	}
+
+	[Fact]
+	public void AStartWithAWrongSecretKeyIsRefusedAndStaysOnTheWelcomeScreen()
+	{
+		TestGame.NewServer();
+		string key = PlayblazerManager.SECRET_KEY;
+		PlayblazerManager.SECRET_KEY = "not-the-key";
+		try
+		{
+			EngineLoop.Reset();
+			Scenes.Register();
+			Application.LoadLevel("WelcomeScreen");
+			Program.Settle(2);
+			Assert.Equal("WelcomeScreen", Application.loadedLevelName);
+			Assert.DoesNotContain("HomeScreen", EngineLoop.ScenesAsked);
+		}
+		finally
+		{
+			PlayblazerManager.SECRET_KEY = key;
+		}
 	}
 }
