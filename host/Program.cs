@@ -83,6 +83,9 @@ public static class Program
 	public static List<string> Screen()
 	{
 		List<string> lines = new List<string> { "scene " + Application.loadedLevelName };
+		string asked = EngineLoop.ScenesAsked.LastOrDefault();
+		if (asked != null && asked != Application.loadedLevelName)
+			lines.Add("scene asked for, not part of this program: " + asked + (asked.EndsWith("Loading") ? " (next level " + Globals.nextLevelToLoad + ")" : ""));
 		foreach (GameObject go in EngineLoop.Objects().Where(g => Visible(g.transform)))
 		{
 			if (go.transform.parent != null && go.transform.parent.GetComponents<PlayerHomeScreen>().Length > 0 && (go.name.EndsWith("_panel") || go.name == "byor_gallery_purchase"))
@@ -108,7 +111,7 @@ public static class Program
 			bool match = true;
 			for (int i = parts.Length - 2; i >= 0 && match; i--) { t = t.parent; match = t != null && t.name == parts[i]; }
 			AutoSpriteControlBase control = go.GetComponentsInChildren<AutoSpriteControlBase>().FirstOrDefault();
-			if (match && control != null && control.controlIsEnabled) { control.Tap(); return "tapped " + Path(go.transform); }
+			if (match && control != null && control.controlIsEnabled) { string tapped = "tapped " + Path(go.transform); control.Tap(); return tapped; }
 		}
 		return "no visible enabled control " + path;
 	}
