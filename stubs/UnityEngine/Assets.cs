@@ -36,7 +36,6 @@ namespace UnityEngine
 			mainTextureScale = source.mainTextureScale;
 			color = source.color;
 		}
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { Texture t; textures.TryGetValue(propertyName, out t); return t; }
 	}
@@ -46,7 +45,6 @@ namespace UnityEngine
 		Material mat;
 		public bool enabled = true;
 		public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 
 	public class Camera : Behaviour
@@ -56,6 +54,5 @@ namespace UnityEngine
 			get { return FindObjectOfType<Camera>() ?? GameObject.Find("Main Camera").GetComponent<Camera>(); }
 		}
 		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
 	}
 }

@@ -235,7 +235,6 @@ namespace UnityEngine
 		{
 			Time.deltaTime = dt;
 			Time.time += dt;
-			Time.frameCount++;
 			inFrame = true;
 			try
 			{

@@ -28,7 +28,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object o) { EngineLoop.Destroy(o); }
 		public static void Destroy(Object o, float t) { EngineLoop.Destroy(o); }
-		public static void DestroyImmediate(Object o) { EngineLoop.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
@@ -187,9 +186,7 @@ namespace UnityEngine
 			get { return parentT == null ? localPosition : parentT.position + localPosition; }
 			set { localPosition = parentT == null ? value : value - parentT.position; }
 		}
-		public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
 		public void Rotate(float x, float y, float z) { eulerAngles = eulerAngles + new Vector3(x, y, z); }
-		public void Translate(Vector3 v) { localPosition = localPosition + v; }
 
 		public int childCount { get { return children.Count; } }
 		[Obsolete("Use childCount")]
@@ -215,7 +212,6 @@ namespace UnityEngine
 		}
 		[Obsolete("Use Find")]
 		public Transform FindChild(string path) { return Find(path); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
 		internal IEnumerable<Transform> SelfAndDescendants()
 		{
@@ -260,8 +256,6 @@ namespace UnityEngine
 			MethodInfo m = EngineLoop.FindMethod(GetType(), methodName, 0);
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
-		public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this); }
 	}
 
 	public class YieldInstruction { }

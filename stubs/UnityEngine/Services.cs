@@ -52,7 +52,6 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
 		public static void DeleteKey(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); Save(); }
-		public static void DeleteAll() { store = new Store(); Save(); }
 
 		static void Set<T>(Dictionary<string, T> d, string key, T value) { DeleteQuiet(key); d[key] = value; Save(); }
 		static void DeleteQuiet(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
@@ -71,7 +70,7 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 	}
 
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(100) };
 		static readonly List<WWW> pending = new List<WWW>();
@@ -120,7 +119,6 @@ namespace UnityEngine
 		static int ReadInt(byte[] b, int at) { return (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3]; }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-		public void Dispose() { }
 
 		internal static bool AnyPending() { lock (pending) { pending.RemoveAll(w => w.isDone); return pending.Count > 0; } }
 		/// <summary>Waits up to ms real milliseconds for a pending request to finish; true if none is pending after.</summary>
