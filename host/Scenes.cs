@@ -57,7 +57,6 @@ public static class Scenes
 				sfx.Value = true;	// on, as Globals.gSFXVol starts (the screen sets only the sound button's state)
 				PlayerHomeScreen screen = home.AddComponent<PlayerHomeScreen>();
 				screen.InfoScrollList = (TextAsset)AssetBundles.LoadResource("AsyncMultiplayer/data/credits.txt", AssetBundles.abMenuPrefabs);
-				screen.UpdatedProfileText = (TextAsset)AssetBundles.LoadResource("ConfigData/UpdatedDefaultProfile.txt", AssetBundles.abMenuPrefabs);
 				GameObject.CreatePlaceholder("MenuUIController").AddComponent<AsyncMainController>();
 				GameObject popup = GameObject.CreatePlaceholder("popup_message_screen");
 				popup.AddComponent<PopupMessageScreen>();
