@@ -43,14 +43,6 @@ public class BackendTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(done), "no reply in time");
 	}
 
-	static object Request(PlayblazerRequest type, Hashtable data)
-	{
-		object reply = null;
-		new PB_Request(type, data, r => reply = r, r => reply = r);
-		Wait(() => reply != null);
-		return reply;
-	}
-
 	static void Login(string id)
 	{
 		bool done = false;
@@ -91,11 +83,11 @@ public class BackendTests : IDisposable
 			PlayblazerManager.USER_LOGIN_MODE = "guest";
 			PlayblazerManager.ResetEnergyGiftsBadge();
 
-			PB_Profile profile = (PB_Profile)Request(PlayblazerRequest.PB_GET_PROFILE, new Hashtable());
+			PB_Profile profile = (PB_Profile)TestGame.Request(PlayblazerRequest.PB_GET_PROFILE, new Hashtable());
 			Assert.Equal(new object[] { "dev-a", "guest", "Ann", "ambush", 3, 250.5f, 4f, 20f, 250f },
 				new object[] { profile.userId, profile.mode, profile.first_name, profile.robot, profile.level, profile.xp, profile.hp, profile.rp, profile.currency });
 
-			PB_Notifications notifications = (PB_Notifications)Request(PlayblazerRequest.PB_GET_NOTIFICATIONS, new Hashtable());
+			PB_Notifications notifications = (PB_Notifications)TestGame.Request(PlayblazerRequest.PB_GET_NOTIFICATIONS, new Hashtable());
 			PB_Challenge challenge = PlayblazerManager.GetChallenge(notifications.getData(PB_Notifications.PB_NotificationsType.CHALLENGE).Single());
 			Assert.Equal(new object[] { "s9", "dev-b", "guest", "dev-b", "Bo", "zeus", 12.5f, "play", "waiting" },
 				new object[] { challenge.sessId, challenge.userId, challenge.mode, challenge.deviceId, challenge.first_name, challenge.robot, challenge.oppnScore, challenge.yourState, challenge.oppnState });
@@ -103,7 +95,7 @@ public class BackendTests : IDisposable
 			Assert.Equal(new object[] { "g1", 1, "dev-b", "guest" }, new object[] { gift.giftId, gift.amount, gift.userId, gift.mode });
 			Assert.Equal(1, PlayblazerManager.GetEnergyGiftsBadge());
 
-			Hashtable error = (Hashtable)Request(PlayblazerRequest.PB_CREATE_PROFILE, new Hashtable { { "robot", "ambush" } });
+			Hashtable error = (Hashtable)TestGame.Request(PlayblazerRequest.PB_CREATE_PROFILE, new Hashtable { { "robot", "ambush" } });
 			Assert.Equal(new object[] { PlayblazerRequest.PB_CREATE_PROFILE, "error", PlayblazerRequestError.PB_REQUEST_RESPONSE_ERROR, -40005, "challenge limit reached" },
 				new object[] { error["request"], error["status"], error["type"], error["code"], error["msg"] });
 			Assert.Equal("POST /robotboxing/profile/guest/dev-a/new", listener.Asked[2]);
@@ -119,7 +111,7 @@ public class BackendTests : IDisposable
 			PlayblazerManager.USER_LOGIN_ID = "dev-a";
 			PlayblazerManager.USER_LOGIN_MODE = "guest";
 
-			Hashtable failed = (Hashtable)Request(PlayblazerRequest.PB_SET_USER_LOGOUT, new Hashtable());
+			Hashtable failed = (Hashtable)TestGame.Request(PlayblazerRequest.PB_SET_USER_LOGOUT, new Hashtable());
 			Assert.Equal(PlayblazerRequestError.PB_NETWORK_ERROR, failed["type"]);
 
 			object reply = null;
@@ -191,7 +183,7 @@ public class BackendTests : IDisposable
 		Assert.Equal(1500f, currency);
 		Assert.Equal(1500, PlayblazerManager.GetWalletSteelCoins());
 
-		Hashtable debited = (Hashtable)Request(PlayblazerRequest.PB_DEBIT_WALLET_CURRENCY, new Hashtable { { "amount", 200 } });
+		Hashtable debited = (Hashtable)TestGame.Request(PlayblazerRequest.PB_DEBIT_WALLET_CURRENCY, new Hashtable { { "amount", 200 } });
 		Assert.Equal("1300", debited["currency"]);
 	}
 
@@ -325,7 +317,7 @@ public class BackendTests : IDisposable
 		Manager.GiftEnergy("dev-p", "guest");
 		Wait(() => gifted);
 		Login("dev-p");
-		Request(PlayblazerRequest.PB_SET_PROFILE_SCORES, new Hashtable { { "xp", 150 } });
+		TestGame.Request(PlayblazerRequest.PB_SET_PROFILE_SCORES, new Hashtable { { "xp", 150 } });
 		Assert.Equal(1, PlayblazerManager.userProfile.level);
 
 		PB_Notifications polled = null;

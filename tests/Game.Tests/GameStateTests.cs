@@ -56,7 +56,7 @@ public class GameStateTests
 		bool loggedIn = false;
 		PlayblazerManager.GetInstance().GuestLogin("daily-" + Guid.NewGuid(), OpponentAvtarController.GetStringEncodedRobotCustomization("ambush"), () => loggedIn = true, null);
 		Assert.True(EngineLoop.RunUntil(() => loggedIn));
-		PB_Profile before = (PB_Profile)Request(PlayblazerRequest.PB_GET_PROFILE, new Hashtable());
+		PB_Profile before = (PB_Profile)TestGame.Request(PlayblazerRequest.PB_GET_PROFILE, new Hashtable());
 
 		DateTime today = DateTime.Now;
 		Assert.Equal(DailyRewards.Days.DAY_1, DailyRewards.CheckRewardAvailable(today));
@@ -69,7 +69,7 @@ public class GameStateTests
 		// day 1: 500 coins; day 2: 1000 coins and a power core
 		PB_Profile after = null;
 		Assert.True(EngineLoop.RunUntil(() => {
-			after = (PB_Profile)Request(PlayblazerRequest.PB_GET_PROFILE, new Hashtable());
+			after = (PB_Profile)TestGame.Request(PlayblazerRequest.PB_GET_PROFILE, new Hashtable());
 			return after.currency >= before.currency + 1500 && after.hp >= before.hp + 1;
 		}));
 		Assert.Equal(before.currency + 1500, after.currency);
@@ -107,13 +107,5 @@ public class GameStateTests
 		CItemData selected = new CItemData();
 		selected.copyFrom(row);
 		return selected.GetUserID() + " " + selected.GetUserMode();
-	}
-
-	static object Request(PlayblazerRequest type, Hashtable data)
-	{
-		object reply = null;
-		new PB_Request(type, data, r => reply = r, r => reply = r);
-		Assert.True(EngineLoop.RunUntil(() => reply != null));
-		return reply;
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -38,4 +39,13 @@ public static class TestGame
 
 	/// <summary>What the screen shows, one line a text.</summary>
 	public static string Shown() { return string.Join("\n", Program.Screen()); }
+
+	/// <summary>Sends one request as the logged-in user and waits for its reply (a success or a failure).</summary>
+	public static object Request(PlayblazerRequest type, Hashtable data)
+	{
+		object reply = null;
+		new PB_Request(type, data, r => reply = r, r => reply = r);
+		Assert.True(EngineLoop.RunUntil(() => reply != null), "no reply in time");
+		return reply;
+	}
 }
