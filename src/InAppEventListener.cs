@@ -41,6 +41,7 @@ public class InAppEventListener : MonoBehaviour
 		int cost = Convert.ToInt32(product.cost);
 		if (PlayblazerManager.GetWalletSteelCoins() < cost)
 		{
+			AsyncGlobals.ProductToScroll = productId;		// the popup's YES goes to the bank for it
 			PurchasePopUpController.Show(PurchasePopUpController.DisplayMode.WITH_YES_NO_BUTTONS, "You need " + cost + " coins\nGet more coins?");
 			OnPurchaseFailed(null);
 			return;
@@ -65,7 +66,7 @@ public class InAppEventListener : MonoBehaviour
 
 	void OnWalletDebited(object result)
 	{
-		PlayblazerManager.userProfile.currency = Convert.ToSingle(((Hashtable)result)["currency"]);
+		PlayblazerManager.SetWalletCurrency(Convert.ToSingle(((Hashtable)result)["currency"]));
 		OnPurchaseDone();
 	}
 
@@ -73,6 +74,7 @@ public class InAppEventListener : MonoBehaviour
 	{
 		string productId = pendingProductId;
 		UnlockPurchase(GetProductInfo(productId));
+		if (GetProductInfo(productId).section == InAppProductSection.ROBOTS) PlayblazerManager.GetInstance().SetUserRobotsUnlocked(GetRobotsUnlocked());
 		if (purchaseSuccessfull != null) purchaseSuccessfull(productId);
 	}
 

@@ -1405,11 +1405,13 @@ public class PlayblazerManager : MonoBehaviour
 
 	public void CreditWalletCurrency(float amount)
 	{
-		Send(PlayblazerRequest.PB_CREDIT_WALLET_CURRENCY, Data("amount", amount), delegate(object res)
-		{
-			userProfile.currency = Convert.ToSingle(((Hashtable)res)["currency"]);
-			if (walletCurrencyUpdated != null) walletCurrencyUpdated(userProfile.currency);
-		});
+		Send(PlayblazerRequest.PB_CREDIT_WALLET_CURRENCY, Data("amount", amount), res => SetWalletCurrency(Convert.ToSingle(((Hashtable)res)["currency"])));
+	}
+
+	public static void SetWalletCurrency(float currency)
+	{
+		userProfile.currency = currency;
+		if (walletCurrencyUpdated != null) walletCurrencyUpdated(currency);
 	}
 
 	public void GetEnergyRegenTime()

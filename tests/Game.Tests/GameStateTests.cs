@@ -23,17 +23,17 @@ public class GameStateTests
 	[Fact]
 	public void RobotStatsLoadFromTheDataAnUpgradeUsesAPackAndTheResetReturnsIt()
 	{
-		Assert.Equal("zeus,17,17,15,30,1,1", AsyncGlobals.GetRobotAPS("Zeus"));
+		Assert.Equal("Zeus,17,17,15,30,1,1", AsyncGlobals.GetRobotAPS("Zeus"));
 
 		APS aps = new APS("17,17,15,30");
 		aps.Upgrade(APS.PARAMS.ARMOR, 1);
 		AsyncGlobals.UpdateAPS("zeus", aps);
 		Assert.Equal(0, PlayerPrefs.GetInt("ARMOR_BUFF_COUNT"));
 		AsyncGlobals.robotAPSData = null;
-		Assert.Equal("zeus,18,17,15,29,1,1", AsyncGlobals.GetRobotAPS("zeus"));
+		Assert.Equal("Zeus,18,17,15,29,1,1", AsyncGlobals.GetRobotAPS("zeus"));
 
 		AsyncGlobals.ResetAPSToDefault();
-		Assert.Equal("zeus,17,17,15,30,1,1", AsyncGlobals.GetRobotAPS("zeus"));
+		Assert.Equal("Zeus,17,17,15,30,1,1", AsyncGlobals.GetRobotAPS("zeus"));
 		Assert.Equal(1, PlayerPrefs.GetInt("ARMOR_BUFF_COUNT"));
 	}
 

@@ -44,9 +44,9 @@ public class RobotAndStoreJobsTests
 		TestGame.Tap("free_robot_selection_panel/next_button");
 		string shown = TestGame.Shown();
 		Assert.DoesNotContain("panel free_robot_selection_panel", shown);
-		Assert.Contains("aquabot/select_button_text: SELECT", shown);
+		Assert.Contains("Aquabot/select_button_text: SELECT", shown);
 
-		TestGame.Tap("aquabot_select_button");
+		TestGame.Tap("Aquabot_select_button");
 		Assert.Contains("home_panel/robot_name: Aquabot", TestGame.Shown());
 		TestGame.Tap("FTUE_NARRATOR_ROBOT_SELECTED");
 		TestGame.Tap("FTUE_NARRATOR_WELCOME");
@@ -69,14 +69,17 @@ public class RobotAndStoreJobsTests
 		TestGame.Tap("select_pc_button");
 		TestGame.Tap("free_robot_selection_panel/next_button");
 
-		TestGame.Tap("aquabot_buy_button");
+		TestGame.Tap("Aquabot_buy_button");
 		string shown = TestGame.Shown();
-		Assert.DoesNotContain("aquabot_buy_button", shown);
+		Assert.DoesNotContain("Aquabot_buy_button", shown);
+		Assert.Contains("Aquabot_upgrade_button", shown);
+		Assert.Contains("player_character_panel/currency_text: 500\n", shown);
 		Assert.Contains("home_panel/robot_name: Aquabot", shown);
 
 		TestGame.Start(device);
 		Assert.Equal(500, PlayblazerManager.GetWalletSteelCoins());
 		Assert.True(InAppEventListener.IsRobotUnlocked(InAppRobots.AQUABOT));
+		Assert.Equal((int)(InAppRobots.AMBUSH | InAppRobots.BLUEBOT | InAppRobots.AQUABOT), PlayblazerManager.userProfile.robotsUnlocked);
 	}
 
 	[Fact]
@@ -84,7 +87,7 @@ public class RobotAndStoreJobsTests
 	{
 		string device = NewPlayer("dear");
 		TestGame.Tap("select_pc_button");
-		TestGame.Tap("bluebot_buy_button");
+		TestGame.Tap("Bluebot_buy_button");
 		Assert.Contains("purchase_popup/message_text: You need 1500 coins", TestGame.Shown());
 
 		TestGame.Tap("purchase_popup/button_1");
@@ -103,9 +106,9 @@ public class RobotAndStoreJobsTests
 		NewPlayer("unlock");
 		TestGame.Tap("select_pc_button");
 		TestGame.Tap("free_robot_selection_panel/next_button");
-		Assert.Contains("newnoisyboy/buy_button_text: UNLOCK", TestGame.Shown());
+		Assert.Contains("Newnoisyboy/buy_button_text: UNLOCK", TestGame.Shown());
 
-		TestGame.Tap("newnoisyboy_buy_button");
+		TestGame.Tap("Newnoisyboy_buy_button");
 		Assert.Contains("panel achievement_panel", TestGame.Shown());
 	}
 
@@ -115,7 +118,7 @@ public class RobotAndStoreJobsTests
 		string device = NewPlayer("upgrade");
 		TestGame.Tap("select_pc_button");
 		TestGame.Tap("free_robot_selection_panel/next_button");
-		TestGame.Tap("ambush_upgrade_button");
+		TestGame.Tap("Ambush_upgrade_button");
 		TestGame.Tap("upgradePopUp/power_button");
 		TestGame.Tap("power/selection/upgrade_button");
 		Assert.Contains("Instant refill will give you 5 Power Pack for 100 coins.", TestGame.Shown());
@@ -129,7 +132,7 @@ public class RobotAndStoreJobsTests
 		string shown = TestGame.Shown();
 		Assert.DoesNotContain("upgradePopUp", shown);
 		Assert.Contains("home_panel/power: 0.3 9", shown);
-		Assert.Contains("ambush/capacity_left: Capacity Left 29", shown);
+		Assert.Contains("Ambush/capacity_left: Capacity Left 29", shown);
 
 		TestGame.Start(device);
 		Assert.Equal(900, PlayblazerManager.GetWalletSteelCoins());
@@ -231,11 +234,20 @@ public class RobotAndStoreJobsTests
 	public void J17_TheGalleryUnlockIsBoughtWithCoinsThenTheGalleryOpens()
 	{
 		string device = NewPlayer("gallery");
+		TestGame.Request(PlayblazerRequest.PB_DEBIT_WALLET_CURRENCY, new System.Collections.Hashtable { { "amount", 600 } });
+		TestGame.Start(device);
 		TestGame.Tap("gallery");
 		string shown = TestGame.Shown();
 		Assert.Contains("byor_gallery_purchase/purchase_gallery_image", shown);
 		Assert.DoesNotContain("purchase_byor_image", shown);
+		TestGame.Tap("purchase_gallery_image");
+		Assert.Contains("purchase_popup/message_text: You need 500 coins", TestGame.Shown());
+		TestGame.Tap("purchase_popup/button_1");
+		Assert.Equal("Loading", LastScene());
+		Assert.Equal(eStoreTab.BANK, Globals.gStoreTabSelected);
 
+		GiveCoins(device, 600);
+		TestGame.Tap("gallery");
 		TestGame.Tap("purchase_gallery_image");
 		TestGame.Tap("gallery");
 		Assert.Equal("LD_Loading", LastScene());
