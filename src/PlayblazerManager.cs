@@ -1566,7 +1566,7 @@ public class PlayblazerManager : MonoBehaviour
 
 	public static List<string> GetGameOverChallenges()
 	{
-		return challenges.Where(c => !c.bDeleted && c.yourState == "game over").Select(c => c.sessId).ToList();
+		return challenges.Where(c => !c.bRemoved && c.yourState == "game over").Select(c => c.sessId).ToList();
 	}
 
 	public static PB_Challenge GetNonDeletedChallenge(string userId, string mode)

@@ -147,6 +147,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					}
 					
 					InitCurrentStatus();
+					SetTextForNoChallenges();
 					Common_Loading.GetInstance().ForceCLose();;
 					RalletecMobileAnalyticsManager.getInstance().SendEvent("MP_Delete_Challenge", "Delete_All");
 				}

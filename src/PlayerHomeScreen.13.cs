@@ -256,11 +256,12 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_trophy_value")).GetComponent<SpriteText>().Text = user_result;
 				((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_trophy_value")).GetComponent<SpriteText>().Text = opp_result;
 		
-				if(AsyncGlobals.bResultSendPending == true)
+				if(AsyncGlobals.bResultSendPending == true || bRemoveResultFromChallenge)
 				{					
 					PlayblazerManager.GetInstance().SetUserRespectPoints(user_rp_change);
 					PlayblazerManager.GetInstance().SetOpponentRespectPoints(opp_rp_change);
 					AsyncGlobals.bResultSendPending = false;
+					bRemoveResultFromChallenge = false;
 				}
 				
 				

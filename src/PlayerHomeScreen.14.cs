@@ -664,7 +664,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	{
 		int index = -1;
 		
-		PB_Challenge challenge = PlayblazerManager.GetNonDeletedChallenge(a_userID,"fb");
+		PB_Challenge challenge = PlayblazerManager.GetNonDeletedChallenge(a_userID,a_mode);
 		if(challenge != null)
 		{
 			index = challenge.index;

@@ -493,7 +493,6 @@ namespace PlayblazerServer
 			u.Played++;
 			if (won > 0) u.Wins++;
 			if (won < 0) u.Losses++;
-			u.Rp += won > 0 ? 10 : won == 0 ? 5 : 0;
 			SetXp(u, u.Xp + (won > 0 ? 10 : 4), now);
 		}
 
@@ -547,13 +546,13 @@ namespace PlayblazerServer
 			p["wallet"] = Wallet(u);
 			p["login_status"] = u.Login;
 			if (withSessions)
-				p["active_sessions"] = new JArray(sessions.Where(x => !x.Closed && (x.From == u || x.To == u)).Select(x => new JObject {
+				p["active_sessions"] = new JArray(sessions.Where(x => (!x.Closed || x.DeletedBy.Count > 0 && !x.DeletedBy.Contains(u)) && (x.From == u || x.To == u)).Select(x => new JObject {
 					["sess_id"] = x.Id, ["has_rounds"] = true, ["start_time"] = Time(x.Start), ["start_time_timestamp"] = x.Start,
-					["users"] = new JArray(new JObject { ["attribs"] = Attribs(x.From), ["profile_scores"] = Scores(x.From), ["state"] = x.Idle ? "play" : "waiting" },
-						new JObject { ["attribs"] = Attribs(x.To), ["profile_scores"] = Scores(x.To), ["state"] = "play" }),
+					["users"] = new JArray(new JObject { ["attribs"] = Attribs(x.From), ["profile_scores"] = Scores(x.From), ["state"] = x.Closed ? "game over" : x.Idle ? "play" : "waiting" },
+						new JObject { ["attribs"] = Attribs(x.To), ["profile_scores"] = Scores(x.To), ["state"] = x.Closed ? "game over" : "play" }),
 					["session_scores"] = new JArray(new JObject { ["user"] = Attribs(x.From), ["score"] = Tally(x.From, x.To) },
 						new JObject { ["user"] = Attribs(x.To), ["score"] = Tally(x.To, x.From) }),
-					["round_scores"] = x.Idle ? new JArray() : new JArray(Round(x)) }));
+					["round_scores"] = x.Idle || x.Closed ? new JArray() : new JArray(Round(x)) }));
 			return p;
 		}
 

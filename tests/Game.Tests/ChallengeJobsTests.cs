@@ -62,6 +62,9 @@ public class ChallengeJobsTests
 		TestGame.Tap("create_challenge_scroll_list/profile_scroll_item(Clone)/action_button");
 		TestGame.Tap("fightBtn");
 		Fight(40);
+		TestGame.Tap("create_challenge_button");
+		TestGame.Tap("random_button");
+		Assert.Contains("create_challenge_scroll_list/profile_scroll_item(Clone)/waiting_button_text: WAITING", TestGame.Shown());
 
 		TestGame.Start(bob);
 		TestGame.Tap("accept_button");
@@ -73,6 +76,7 @@ public class ChallengeJobsTests
 		Assert.Contains("user_score_value: 30.00s", shown);
 		Assert.Contains("oppo_score_value: 40.00s", shown);
 		Assert.True(Active("win_image"));
+		Assert.Contains("user_trophy_value: +50\n", shown);
 		Assert.Equal(1, PlayblazerManager.userProfile.wins);
 		string sessId = PlayblazerManager.GetChallengeList().Single().sessId;
 
@@ -91,8 +95,13 @@ public class ChallengeJobsTests
 		TestGame.Tap("action_button");
 		Assert.True(Active("lost_image"));
 		Assert.Contains("user_score_value: 40.00s", TestGame.Shown());
+		Assert.Contains("user_trophy_value: -25\n", TestGame.Shown());
 		TestGame.Tap("fight_result_panel/next_button");
 		Assert.Contains("Beat your opponent's time of 35.00s", TestGame.Shown());
+		TestGame.Start(alice);
+		Assert.Equal(-25f, PlayblazerManager.userProfile.rp);
+		TestGame.Start(bob);
+		Assert.Equal(50f, PlayblazerManager.userProfile.rp);
 	}
 
 	[Fact]

@@ -42,20 +42,28 @@ public class SocialJobsTests
 		TestGame.NewServer();
 		string me = NewPlayer("guest", "me-" + Guid.NewGuid());
 		Challenge(NewPlayer("guest", "b-" + Guid.NewGuid()), me, "30");
-		Challenge(NewPlayer("guest", "c-" + Guid.NewGuid()), me, "40");
+		string[] quitters = { NewPlayer("guest", "c-" + Guid.NewGuid()), NewPlayer("guest", "d-" + Guid.NewGuid()) };
+		foreach (string quitter in quitters) Challenge(quitter, me, "40");
 		TestGame.Start(me);
-		Assert.Equal(2, TestGame.Shown().Split('\n').Count(l => l.Contains("current_status_scroll_list/profile_scroll_item(Clone)/accept_button")));
+		foreach (string quitter in quitters)
+			Server("session/" + Server("profile/guest/" + quitter)["active_sessions"][0]["sess_id"] + "/guest/" + quitter + "/delete", "x", "");
+		TestGame.Start(me);
+		Assert.Equal(1, TestGame.Shown().Split('\n').Count(l => l.Contains("current_status_scroll_list/profile_scroll_item(Clone)/accept_button")));
+		Assert.Equal(2, TestGame.Shown().Split('\n').Count(l => l.EndsWith("profile_scroll_item(Clone)/gameover_button_text: GAME OVER")));
 
 		TestGame.Tap("delete_button");
 		Assert.Contains("popup_header_text: DELETE CHALLENGE", TestGame.Shown());
 		TestGame.Tap("yes_button");
-		Assert.Equal(1, TestGame.Shown().Split('\n').Count(l => l.Contains("current_status_scroll_list/profile_scroll_item(Clone)/accept_button")));
-		Assert.Equal(1, Sessions(me));
+		Assert.Equal(1, TestGame.Shown().Split('\n').Count(l => l.EndsWith("profile_scroll_item(Clone)/gameover_button_text: GAME OVER")));
+		Assert.Equal(2, Sessions(me));
 
-		TestGame.Tap("current_status_scroll_list/profile_scroll_item(Clone)/delete_button"); // the list keeps the deleted row's item, out of the list
+		// the checkbox on the open challenge's row deletes it with every finished one
+		EngineLoop.Objects().Single(g => g.name == "accept_button" && g.transform.localPosition.z > -10f).transform.parent.Find("delete_button").GetComponent<UIButton>().Tap();
+		Program.Settle(1);
 		TestGame.Tap("checkbox_button");
 		TestGame.Tap("yes_button");
 		Assert.DoesNotContain("current_status_scroll_list/profile_scroll_item", TestGame.Shown());
+		Assert.Contains("no_challenges_exists: NO ACTIVE CHALLENGES", TestGame.Shown());
 		Assert.Equal(0, Sessions(me));
 	}
 
