@@ -94,6 +94,8 @@ public static class Program
 			SpriteText label = go.GetComponents<SpriteText>().FirstOrDefault();
 			if (control is UIProgressBar bar)
 				lines.Add(Path(go.transform) + ": " + bar.Value.ToString("0.##") + " " + bar.Text);
+			else if (control is UIRadioBtn radio)
+				lines.Add(Path(go.transform) + ": [" + control.Text + "] " + (radio.Value ? "on" : "off"));
 			else if (control != null)
 				lines.Add(Path(go.transform) + ": [" + control.Text + "]");
 			else if (label != null && !string.IsNullOrEmpty(label.Text))

@@ -54,7 +54,7 @@ public static class Scenes
 				settings.Find("sound_status_btn").gameObject.AddComponent<UIRadioBtn>().radioGroup = 1;
 				UIRadioBtn sfx = settings.Find("sfx_status_btn").gameObject.AddComponent<UIRadioBtn>();
 				sfx.radioGroup = 2;
-				sfx.Value = true;	// on, as Globals.gSFXVol starts (the screen sets only the sound button's state)
+				sfx.Value = Globals.gSFXVol > 0.001f;	// as loaded at the start (the screen sets only the sound button's state)
 				PlayerHomeScreen screen = home.AddComponent<PlayerHomeScreen>();
 				screen.InfoScrollList = (TextAsset)AssetBundles.LoadResource("AsyncMultiplayer/data/credits.txt", AssetBundles.abMenuPrefabs);
 				GameObject.CreatePlaceholder("MenuUIController").AddComponent<AsyncMainController>();

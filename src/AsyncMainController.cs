@@ -15,9 +15,9 @@ public class AsyncMainController : MonoBehaviour
 	void Awake()
 	{
 		m_obj_settings_button = AddButton("settings_button", "SETTINGS", SettingsButtonPressed);
-		m_obj_quit_button = AddButton("quit_button", "QUIT", null);
-		m_obj_back_button = AddButton("menu_back_button", "BACK", null);
-		m_obj_nbg_banner = AddButton("nbg_banner", "FREE NOISY BOY GOLD", null);
+		m_obj_quit_button = AddButton("quit_button", "QUIT", BackPressed);
+		m_obj_back_button = AddButton("menu_back_button", "BACK", BackPressed);
+		m_obj_nbg_banner = AddButton("nbg_banner", "FREE NOISY BOY GOLD", DisplayAchievementScreen);
 
 		robots = new List<AsyncRobotInfo>();
 		TextAsset characterSelectionData = (TextAsset)AssetBundles.LoadResource("AsyncMultiplayer/data/character_selection_data.txt", AssetBundles.abMenuPrefabs);
@@ -81,6 +81,12 @@ public class AsyncMainController : MonoBehaviour
 	void SettingsButtonPressed(IUIObject obj)
 	{
 		FindObjectOfType<PlayerHomeScreen>().SettingsButtonsPressed();
+	}
+
+	// BACK and QUIT do what the device's back key does on the panel shown
+	void BackPressed(IUIObject obj)
+	{
+		FindObjectOfType<PlayerHomeScreen>().HandleBackKeyPress();
 	}
 
 	public void DisplayAchievementScreen(IUIObject obj)

@@ -9,6 +9,8 @@ public class WelcomeScreen : MonoBehaviour
 {
 	void Start()
 	{
+		Globals.gMusicVol = PlayerPrefs.GetFloat("MusicVolume", Globals.gMusicVol);
+		Globals.gSFXVol = PlayerPrefs.GetFloat("SFXVolume", Globals.gSFXVol);
 		Common_Loading.Init();
 		AsyncGlobals.LoadBuffs();
 		PlayblazerManager.GetInstance().GuestLogin(SystemInfo.deviceUniqueIdentifier,

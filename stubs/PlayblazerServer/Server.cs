@@ -425,7 +425,7 @@ namespace PlayblazerServer
 		static double Num(Dictionary<string, string> f, string key) { return double.Parse(f[key], CultureInfo.InvariantCulture); }
 		static int Int(Dictionary<string, string> f, string key, int otherwise) { return f.ContainsKey(key) ? (int)Num(f, key) : otherwise; }
 		static string Attr(User u, string key) { return u.Attribs.ContainsKey(key) ? u.Attribs[key] : null; }
-		static double Ratio(User u) { return u.Losses == 0 ? u.Wins : (double)u.Wins / u.Losses; }
+		static double Ratio(User u) { return u.Played == 0 ? 0 : (double)u.Wins / u.Played; }		// the fraction of fights won
 		static string Result(int won) { return won > 0 ? "win" : won < 0 ? "loss" : "tie"; }
 		static JObject Ok() { return new JObject { ["status"] = "ok" }; }
 		static JObject NoUser() { return Error(-20001, "user not found", "USER_NOT_FOUND"); }

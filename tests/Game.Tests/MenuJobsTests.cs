@@ -41,7 +41,8 @@ public class MenuJobsTests
 	[Fact]
 	public void SettingsLeadsToHelpInfoSoundTheLinksAndRateUs()
 	{
-		TestGame.Start(Device());
+		string device = Device();
+		TestGame.Start(device);
 		TestGame.Tap("MenuUIController/settings_button");
 		TestGame.Tap("settings_panel/help_button");
 		TestGame.Tap("help_panel/overview_button");
@@ -61,6 +62,11 @@ public class MenuJobsTests
 		Assert.Equal(music > 0.001f ? 0.001f : 0.75f, PlayerPrefs.GetFloat("MusicVolume"));
 		TestGame.Tap("settings_panel/sfx_button");
 		Assert.Equal(0.001f, PlayerPrefs.GetFloat("SFXVolume"));
+		Globals.gMusicVol = Globals.gSFXVol = 0.75f;	// as a new run starts
+		TestGame.Start(device);
+		TestGame.Tap("MenuUIController/settings_button");
+		Assert.Equal(music > 0.001f ? 0.001f : 0.75f, Globals.gMusicVol);
+		Assert.Contains("settings_panel/sfx_status_btn: [] off", TestGame.Shown());
 
 		TestGame.Tap("settings_panel/youtube_button");
 		TestGame.Tap("settings_panel/rate_us_button");
@@ -102,7 +108,7 @@ public class MenuJobsTests
 		Assert.DoesNotContain("Quit Game", TestGame.Shown());
 		Assert.False(EngineLoop.QuitRequested);
 
-		Back();
+		TestGame.Tap("MenuUIController/quit_button");
 		TestGame.Tap("yes_button");
 		Assert.True(EngineLoop.QuitRequested);
 	}
@@ -144,6 +150,11 @@ public class MenuJobsTests
 		Assert.DoesNotContain("panel achievement_panel", shown);
 		Assert.Contains("panel home_panel", shown);
 		Assert.Contains("settings_button", shown);
+
+		TestGame.Tap("MenuUIController/nbg_banner");
+		Assert.Contains("panel achievement_panel", TestGame.Shown());
+		TestGame.Tap("MenuUIController/menu_back_button");
+		Assert.Contains("panel home_panel", TestGame.Shown());
 	}
 
 	[Fact]

@@ -158,7 +158,9 @@ public class SocialJobsTests
 	{
 		TestGame.NewServer();
 		string me = NewPlayer("guest", "me-" + Guid.NewGuid(), "attrib:robotsUnlocked", "7");
-		Challenge(me, NewPlayer("guest", "b-" + Guid.NewGuid()), "30");
+		string b = NewPlayer("guest", "b-" + Guid.NewGuid()), c = NewPlayer("guest", "c-" + Guid.NewGuid());
+		Server("session/challenge/" + Server("session/challenge/guest/" + me + "/new", "oppn:mode", "guest", "oppn:id", b, "score", "30")["sess_id"] + "/guest/" + b + "/reply", "score", "40");
+		Server("session/challenge/" + Server("session/challenge/guest/" + me + "/new", "oppn:mode", "guest", "oppn:id", c, "score", "35")["sess_id"] + "/guest/" + c + "/reply", "score", "20");
 		TestGame.Start(me);
 		Assert.Equal(0, PlayblazerManager.userProfile.bodyPartsUnlocked);
 		Assert.DoesNotContain("New Part of Noisy Boy", TestGame.Shown());
@@ -168,7 +170,8 @@ public class SocialJobsTests
 		Assert.Contains("panel profile_stats_right_panel", shown);
 		Func<string, string> value = name => shown[Array.FindIndex(shown, l => l.EndsWith("profile_stats_item: " + name)) + 1].Split(": ")[1];
 		Assert.Equal("3", value("Robots Owned: "));
-		Assert.Equal("1", value("Fights Played: "));
+		Assert.Equal("50.00%", value("Win Percentage: "));
+		Assert.Equal("2", value("Fights Played: "));
 		Assert.Equal("30.00s", value("Best Challenge Time: "));
 	}
 
