@@ -13,6 +13,8 @@ public static class Program
 		PlayblazerManager.BASE_URL = Setting("PLAYBLAZER_URL", PlayblazerManager.BASE_URL);
 		PlayblazerManager.APP_ID = Setting("APP_ID", PlayblazerManager.APP_ID);
 		PlayblazerManager.SECRET_KEY = Setting("SECRET_KEY", PlayblazerManager.SECRET_KEY);
+		FB.AccountId = Setting("FACEBOOK_ID", null);
+		FB.AccountName = Setting("FACEBOOK_NAME", null);
 		PlayerPrefs.UseFolder(Setting("PLAYERPREFS_DIR", "prefs-" + SystemInfo.deviceUniqueIdentifier));
 		Scenes.Register();
 		Application.LoadLevel("WelcomeScreen");

@@ -977,6 +977,7 @@ public class PlayblazerManager : MonoBehaviour
 	static PlayblazerLogin loginState = PlayblazerLogin.NO_LOGIN;
 	static bool bNewUser = false;
 	static bool bMigrationNeeded = false;
+	static bool bFreeCurrencyDue = false;
 	static int pendingEnergyCredit = 0;
 
 	static List<PB_Challenge> challenges = new List<PB_Challenge>();
@@ -1114,15 +1115,42 @@ public class PlayblazerManager : MonoBehaviour
 		loginState = PlayblazerLogin.GUEST_LOGIN;
 		bNewUser = false;
 		ClearLists();
-		LoadProfile(robot, onLoggedIn, onFailed);
+		LoadProfile(robot, null, onLoggedIn, onFailed);
 	}
 
-	void LoadProfile(string robot, Action onLoggedIn, Action<Hashtable> onFailed)
+	/// <summary>
+	/// Logs in with the Facebook session's account: gets its profile, else moves the guest's profile to it (when the guest
+	/// asked to sign in) or creates it; then logs in with the name Facebook gives, sends the token and gets the friends.
+	/// </summary>
+	public void FacebookLogin(string deviceId, string robot, Action onLoggedIn, Action<Hashtable> onFailed)
+	{
+		string guestId = bMigrationNeeded ? deviceId : null;
+		bMigrationNeeded = false;
+		USER_LOGIN_ID = FB.UserId;
+		USER_LOGIN_MODE = "fb";
+		loginState = PlayblazerLogin.FB_LOGIN;
+		bNewUser = false;
+		ClearLists();
+		LoadProfile(robot, guestId, delegate
+		{
+			userProfile.first_name = FB.UserName;
+			Send(PlayblazerRequest.PB_UPDATE_PROFILE, Data("first_name", FB.UserName), null);
+			Send(PlayblazerRequest.PB_SET_FB_TOKEN, Data("token", FB.AccessToken), r => Send(PlayblazerRequest.PB_GET_FRIEND_LIST, new Hashtable(), delegate(object res)
+			{
+				Notified(res);
+				onLoggedIn();
+			}, f => onFailed((Hashtable)f)), r => onFailed((Hashtable)r));
+		}, onFailed);
+	}
+
+	// gets the profile, else makes it (moved from the guest's when guestId is given, else created with the robot); one made
+	// for a Facebook account earns the free coins
+	void LoadProfile(string robot, string guestId, Action onLoggedIn, Action<Hashtable> onFailed)
 	{
 		Send(PlayblazerRequest.PB_GET_PROFILE, new Hashtable(), delegate(object res)
 		{
 			SetProfile((PB_Profile)res);
-			Send(PlayblazerRequest.PB_SET_USER_LOGIN, Data("device_id", USER_LOGIN_ID), r => onLoggedIn(), r => onFailed((Hashtable)r));
+			Send(PlayblazerRequest.PB_SET_USER_LOGIN, Data("device_id", SystemInfo.deviceUniqueIdentifier), r => onLoggedIn(), r => onFailed((Hashtable)r));
 		}, delegate(object res)
 		{
 			Hashtable hash = (Hashtable)res;
@@ -1131,10 +1159,13 @@ public class PlayblazerManager : MonoBehaviour
 				onFailed(hash);
 				return;
 			}
-			Send(PlayblazerRequest.PB_CREATE_PROFILE, Data("robot", robot, "robotsUnlocked", InAppEventListener.GetRobotsUnlocked()), delegate(object r)
+			Send((guestId != null) ? PlayblazerRequest.PB_MIGRATE_PROFILE : PlayblazerRequest.PB_CREATE_PROFILE, (guestId != null)
+				? Data("mode", "guest", "userId", guestId, "to_mode", USER_LOGIN_MODE, "to_userId", USER_LOGIN_ID)
+				: Data("robot", robot, "robotsUnlocked", InAppEventListener.GetRobotsUnlocked()), delegate(object r)
 			{
-				bNewUser = true;
-				LoadProfile(null, onLoggedIn, onFailed);
+				bNewUser = (guestId == null);
+				bFreeCurrencyDue = (USER_LOGIN_MODE == "fb");
+				LoadProfile(null, null, onLoggedIn, onFailed);
 			}, r => onFailed((Hashtable)r));
 		});
 	}
@@ -1203,6 +1234,11 @@ public class PlayblazerManager : MonoBehaviour
 		bMigrationNeeded = true;
 	}
 
+	public static bool IsMigrationNeeded()
+	{
+		return bMigrationNeeded;
+	}
+
 	public void SetUserLogout()
 	{
 		Send(PlayblazerRequest.PB_SET_USER_LOGOUT, new Hashtable(), delegate(object res)
@@ -1212,6 +1248,7 @@ public class PlayblazerManager : MonoBehaviour
 			USER_LOGIN_MODE = null;
 			loginState = PlayblazerLogin.NO_LOGIN;
 			ClearLists();
+			FB.Logout();
 			if (facebookUserLogout != null) facebookUserLogout();
 		});
 	}
@@ -1409,6 +1446,21 @@ public class PlayblazerManager : MonoBehaviour
 		{
 			userProfile.currency = Convert.ToSingle(((Hashtable)res)["currency"]);
 			if (walletCurrencyUpdated != null) walletCurrencyUpdated(userProfile.currency);
+		});
+	}
+
+	// the coins of a first login through Facebook, credited once
+	public void CreditFreeCurrency()
+	{
+		if (!bFreeCurrencyDue)
+			return;
+
+		bFreeCurrencyDue = false;
+		Send(PlayblazerRequest.PB_CREDIT_WALLET_CURRENCY, Data("amount", FB_FREE_COINS), delegate(object res)
+		{
+			userProfile.currency = Convert.ToSingle(((Hashtable)res)["currency"]);
+			if (walletCurrencyUpdated != null) walletCurrencyUpdated(userProfile.currency);
+			if (freeCurrencyUpdated != null) freeCurrencyUpdated(FB_FREE_COINS);
 		});
 	}
 

@@ -2,8 +2,9 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The first scene: starts what runs at the start of the app, logs the player in as a guest with the device's id
-/// (the profile is created with Ambush on the first run) and goes on to the home screen.
+/// The first scene (the FB_LOGIN state): starts what runs at the start of the app, signs in with Facebook when the player
+/// asked for it or the Facebook session is still open, else (or when the sign-in is cancelled) logs the player in as a guest
+/// with the device's id (the profile is created with Ambush on the first run), and goes on to the home screen.
 /// </summary>
 public class WelcomeScreen : MonoBehaviour
 {
@@ -11,8 +12,19 @@ public class WelcomeScreen : MonoBehaviour
 	{
 		Common_Loading.Init();
 		AsyncGlobals.LoadBuffs();
-		PlayblazerManager.GetInstance().GuestLogin(SystemInfo.deviceUniqueIdentifier,
-			OpponentAvtarController.GetStringEncodedRobotCustomization("ambush"), OnLoggedIn, OnLoginFailed);
+		if (PlayblazerManager.IsMigrationNeeded() || FB.IsLoggedIn)
+			FB.Login("email,user_friends", LoginToPlayblazer);
+		else
+			LoginToPlayblazer();
+	}
+
+	void LoginToPlayblazer()
+	{
+		string robot = OpponentAvtarController.GetStringEncodedRobotCustomization("ambush");
+		if (FB.IsLoggedIn)
+			PlayblazerManager.GetInstance().FacebookLogin(SystemInfo.deviceUniqueIdentifier, robot, OnLoggedIn, OnLoginFailed);
+		else
+			PlayblazerManager.GetInstance().GuestLogin(SystemInfo.deviceUniqueIdentifier, robot, OnLoggedIn, OnLoginFailed);
 	}
 
 	// the popups read the wallet when they start, so they are made once the player is logged in
@@ -23,9 +35,11 @@ public class WelcomeScreen : MonoBehaviour
 		Invoke("LoadHomeScreen", 0.1f);
 	}
 
+	// the free coins' reply comes once the home screen listens
 	void LoadHomeScreen()
 	{
-		Application.LoadLevel("HomeScreen");
+		AsyncGlobals.NavigateFromTo(AsyncStates.FB_LOGIN, AsyncStates.ASYNC_HOME);
+		PlayblazerManager.GetInstance().CreditFreeCurrency();
 	}
 
 	void OnLoginFailed(Hashtable response)

@@ -26,7 +26,7 @@ public class UIScrollList : MonoBehaviour
 	{
 		items.Insert(position, item);
 		item.transform.parent = transform;
-		item.gameObject.SetActive(true);
+		item.gameObject.SetActiveRecursively(true);
 	}
 	public IUIListObject GetItem(int index) { return items[index]; }
 	public void ClearList(bool destroy)
