@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 // J10 delete challenges, J11 refresh, J12 leaderboard, J13 gifts, J18 profile statistics, J24 weekly league results.
-// The other players are made with raw requests to the server stand-in (a guest has no friends and this program has no Facebook login).
+// The other players are made with raw requests to the server stand-in.
 [Collection("Game")]
 public class SocialJobsTests
 {
