@@ -73,8 +73,9 @@ public class InAppEventListener : MonoBehaviour
 	void OnPurchaseDone()
 	{
 		string productId = pendingProductId;
-		UnlockPurchase(GetProductInfo(productId));
-		if (GetProductInfo(productId).section == InAppProductSection.ROBOTS) PlayblazerManager.GetInstance().SetUserRobotsUnlocked(GetRobotsUnlocked());
+		InAppProduct product = GetProductInfo(productId);
+		UnlockPurchase(product);
+		if (product.section == InAppProductSection.ROBOTS) PlayblazerManager.GetInstance().SetUserRobotsUnlocked(GetRobotsUnlocked());
 		if (purchaseSuccessfull != null) purchaseSuccessfull(productId);
 	}
 
