@@ -583,8 +583,8 @@ public partial class PB_Request
 			form = new WWWForm ();
 			form.AddField ("secret_key", PlayblazerManager.SECRET_KEY);
 			
-			form.AddField ("to:id", userId);
-			form.AddField ("to:mode", mode);
+			form.AddField ("to:id", oppn_userId2);
+			form.AddField ("to:mode", oppn_mode2);
 			if (reqData.ContainsKey ("message")) {
 				form.AddField ("message", reqData ["message"].ToString ());
 			}

@@ -3527,7 +3527,7 @@ public partial class PB_Request
 					float	yourScore = -1.0f;
 					float	oppnScore = -1.0f;
 					if (dupChallenge != null) {
-						if (user_1_roundScore != null && user_1_roundScore.fbId != null) {
+						if (user_1_roundScore != null && user_1_roundScore.userId != null) {
 							dupChallenge.copyChalenge (user_1_roundScore);							
 							if ((user_1_roundScore.userId != null && user_1_roundScore.userId == PlayblazerManager.USER_LOGIN_ID) 
 							    || (user_1_roundScore.fbId != null && user_1_roundScore.fbId == PlayblazerManager.USER_LOGIN_ID)
@@ -3542,7 +3542,7 @@ public partial class PB_Request
 							user_1_roundScore = null;
 						}
 						
-						if (user_2_roundScore != null && user_2_roundScore.fbId != null) {
+						if (user_2_roundScore != null && user_2_roundScore.userId != null) {
 							dupChallenge.copyChalenge (user_2_roundScore);							
 							if ((user_2_roundScore.userId != null && user_2_roundScore.userId == PlayblazerManager.USER_LOGIN_ID) 
 							    || (user_2_roundScore.fbId != null && user_2_roundScore.fbId == PlayblazerManager.USER_LOGIN_ID)

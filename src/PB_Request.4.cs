@@ -121,6 +121,7 @@ public partial class PB_Request
 		const float checkTimeTaken = 45.0f;
 
 		bool retVal = (startTime > 0.0f && Time.realtimeSinceStartup - pauseDelay - startTime > checkTimeTaken);
+		startTime += pauseDelay;
 		pauseDelay = 0.0f;
 
 		return retVal;

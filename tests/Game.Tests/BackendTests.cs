@@ -105,7 +105,7 @@ public class BackendTests : IDisposable
 	[Fact]
 	public void AQueuedRequestFailsOnAnHttpErrorAndWhenNoAnswerComesInTime()
 	{
-		using (Listener listener = new Listener("500", null))
+		using (Listener listener = new Listener("500", null, null))
 		{
 			PlayblazerManager.BASE_URL = listener.Url;
 			PlayblazerManager.USER_LOGIN_ID = "dev-a";
@@ -123,6 +123,19 @@ public class BackendTests : IDisposable
 			Wait(() => reply != null);
 			Assert.Equal(PlayblazerRequestError.PB_NETWORK_ERROR, ((Hashtable)reply)["type"]);
 			Assert.Equal("GET /robotboxing/scores/profile/guest/dev-a?secret_key=local-secret", listener.Asked[1]);
+
+			// time spent paused is not counted, however often the timeout is checked after the resume
+			reply = null;
+			new PB_Request(PlayblazerRequest.PB_GET_PROFILE_SCORES, new Hashtable(), r => reply = "success", r => reply = r);
+			Wait(() => listener.Asked.Count == 3);
+			EngineLoop.SetApplicationPause(true);
+			EngineLoop.SkipRealTime(50);
+			EngineLoop.SetApplicationPause(false);
+			EngineLoop.Run(1);
+			Assert.Null(reply);
+			EngineLoop.SkipRealTime(46);
+			Wait(() => reply != null);
+			Assert.Equal(PlayblazerRequestError.PB_NETWORK_ERROR, ((Hashtable)reply)["type"]);
 		}
 	}
 
@@ -143,6 +156,23 @@ public class BackendTests : IDisposable
 			Wait(() => loaded);
 			Assert.Equal(new[] { 7, 3, 2 }, new[] { PlayblazerManager.weeklyResults.league_id, PlayblazerManager.weeklyResults.total_played, PlayblazerManager.weeklyResults.total_wins });
 			Assert.Equal("GET /robotboxing/leagues/last/results/guest/dev-a?secret_key=local-secret", listener.Asked[1]);
+		}
+	}
+
+	[Fact]
+	public void AnInviteIsPostedToTheFriend()
+	{
+		using (Listener listener = new Listener("{\"status\":\"ok\"}"))
+		{
+			PlayblazerManager.BASE_URL = listener.Url;
+			PlayblazerManager.USER_LOGIN_ID = "fb-a";
+			PlayblazerManager.USER_LOGIN_MODE = "fb";
+			bool sent = false;
+			PlayblazerManager.inviteSentSuccessfully += () => sent = true;
+			Manager.InviteFriend(new PB_Friend { userId = "fb-b", mode = "fb" });
+			Wait(() => sent);
+			Assert.Equal("POST /robotboxing/social/publish/fb/fb-a/post", listener.Asked[0]);
+			Assert.Contains("to%3Aid=fb-b&to%3Amode=fb&", listener.Bodies[0]);
 		}
 	}
 
@@ -203,6 +233,9 @@ public class BackendTests : IDisposable
 		Manager.CheckChallengePossiblity("dev-a", "guest", received.sessId);
 		Wait(() => canSessId != null);
 		Assert.Equal(received.sessId, canSessId);
+		Hashtable check = (Hashtable)TestGame.Request(PlayblazerRequest.PB_CHECK_CHALLENGE_POSSIBLITY,
+			new Hashtable { { "oppn_userId", "dev-a" }, { "oppn_mode", "guest" }, { "sessId", received.sessId } });
+		Assert.Equal("challenge_reply", check["challenge_state"]);
 		PB_Challenge replied = Challenge("dev-a", "18.00", received.index);
 		Assert.Same(received, replied);
 		Assert.True(replied.bIsResultPresent);
@@ -352,11 +385,12 @@ public class BackendTests : IDisposable
 		Assert.Equal(2, PlayblazerManager.GetPendingEnergyCredit());
 	}
 
-	// a local HTTP server that answers each request with the test's next reply ("500": an HTTP error, null: no answer)
+	// a local HTTP server that keeps what was asked and answers each request with the test's next reply ("500": an HTTP error, null: no answer)
 	sealed class Listener : IDisposable
 	{
 		readonly HttpListener http = new HttpListener();
 		public readonly List<string> Asked = new List<string>();
+		public readonly List<string> Bodies = new List<string>();
 		public readonly string Url;
 
 		public Listener(params string[] replies)
@@ -374,7 +408,11 @@ public class BackendTests : IDisposable
 					foreach (string reply in replies)
 					{
 						HttpListenerContext c = http.GetContext();
-						lock (Asked) Asked.Add(c.Request.HttpMethod + " " + c.Request.RawUrl);
+						lock (Asked)
+						{
+							Asked.Add(c.Request.HttpMethod + " " + c.Request.RawUrl);
+							Bodies.Add(new StreamReader(c.Request.InputStream).ReadToEnd());
+						}
 						if (reply == null) continue;
 						if (reply == "500") c.Response.StatusCode = 500;
 						else c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(reply));
