@@ -69,6 +69,7 @@ public class PB_Friend
 		else
 		{
             picture          = picTex;
+            is_silhouette    = false;
             if ( challengeIndex >= 0 ) {
                 PB_Challenge c = PlayblazerManager.GetChallenge ( challengeIndex );
                 if ( c != null ) {

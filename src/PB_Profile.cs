@@ -128,7 +128,7 @@ public class PB_Profile
 			if (profile.robot != null)
 			{
 				robot = null;
-				robot = string.Format (profile.robot);
+				robot = string.Empty + profile.robot;
 			}
 
 			if (profile.timer_id != null)

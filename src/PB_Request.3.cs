@@ -784,6 +784,9 @@ public partial class PB_Request
 										}
 
 										if (activeSession != null && activeSession.user_1 != null && activeSession.user_2 != null) {
+											if (parsedProfile == null) {
+												parsedProfile = new PB_Profile();
+											}
 											if (parsedProfile.active_sessions == null) {
 												parsedProfile.active_sessions = new List<PB_Session> ();
 											}
@@ -2318,6 +2321,9 @@ public partial class PB_Request
 													}
 												}
 												else if (reader.Value.ToString () == "deviceid") {
+													if (friend == null) {
+														friend = new PB_Friend();
+													}
 													reader.Read ();
 													if (reader.Token.ToString () == "String" && reader.Value != null) {
 														friend.deviceId = reader.Value.ToString ();
@@ -2726,6 +2732,9 @@ public partial class PB_Request
 						else if (reader.Value.ToString () == "bet") {
 							reader.Read ();
 							if (reader.Token.ToString () == "ObjectStart") {
+								if (parsedChallenge == null) {
+									parsedChallenge = new PB_Challenge();
+								}
 								while (reader.Read ()) {
 									if (reader.Token.ToString () == "ObjectEnd")
 										break;
@@ -5404,7 +5413,6 @@ public partial class PB_Request
 												if (error != null) {
 													bErrorRes = true;
 													responseObject = error;
-													break;
 												}
 											}
 											
