@@ -784,6 +784,9 @@ public partial class PB_Request
 										}
 
 										if (activeSession != null && activeSession.user_1 != null && activeSession.user_2 != null) {
+											if (parsedProfile == null) {
+												parsedProfile = new PB_Profile();
+											}
 											if (parsedProfile.active_sessions == null) {
 												parsedProfile.active_sessions = new List<PB_Session> ();
 											}
@@ -2318,6 +2321,9 @@ public partial class PB_Request
 													}
 												}
 												else if (reader.Value.ToString () == "deviceid") {
+													if (friend == null) {
+														friend = new PB_Friend();
+													}
 													reader.Read ();
 													if (reader.Token.ToString () == "String" && reader.Value != null) {
 														friend.deviceId = reader.Value.ToString ();
@@ -2726,6 +2732,9 @@ public partial class PB_Request
 						else if (reader.Value.ToString () == "bet") {
 							reader.Read ();
 							if (reader.Token.ToString () == "ObjectStart") {
+								if (parsedChallenge == null) {
+									parsedChallenge = new PB_Challenge();
+								}
 								while (reader.Read ()) {
 									if (reader.Token.ToString () == "ObjectEnd")
 										break;
@@ -3527,7 +3536,7 @@ public partial class PB_Request
 					float	yourScore = -1.0f;
 					float	oppnScore = -1.0f;
 					if (dupChallenge != null) {
-						if (user_1_roundScore != null && user_1_roundScore.fbId != null) {
+						if (user_1_roundScore != null && user_1_roundScore.userId != null) {
 							dupChallenge.copyChalenge (user_1_roundScore);							
 							if ((user_1_roundScore.userId != null && user_1_roundScore.userId == PlayblazerManager.USER_LOGIN_ID) 
 							    || (user_1_roundScore.fbId != null && user_1_roundScore.fbId == PlayblazerManager.USER_LOGIN_ID)
@@ -3542,7 +3551,7 @@ public partial class PB_Request
 							user_1_roundScore = null;
 						}
 						
-						if (user_2_roundScore != null && user_2_roundScore.fbId != null) {
+						if (user_2_roundScore != null && user_2_roundScore.userId != null) {
 							dupChallenge.copyChalenge (user_2_roundScore);							
 							if ((user_2_roundScore.userId != null && user_2_roundScore.userId == PlayblazerManager.USER_LOGIN_ID) 
 							    || (user_2_roundScore.fbId != null && user_2_roundScore.fbId == PlayblazerManager.USER_LOGIN_ID)
@@ -5404,7 +5413,6 @@ public partial class PB_Request
 												if (error != null) {
 													bErrorRes = true;
 													responseObject = error;
-													break;
 												}
 											}
 											
