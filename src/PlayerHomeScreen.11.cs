@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System;
 using System.Linq;
 using	PlayHaven;
@@ -728,8 +729,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		if(userAD_FactorData != null)
 		{
 			string[] user_ad_factor = userAD_FactorData.Split(new char[]{',' });
-			Globals.userAttackFactor = Convert.ToSingle(user_ad_factor[0]);
-			Globals.userDefendFactor = Convert.ToSingle(user_ad_factor[1]);
+			Globals.userAttackFactor = Convert.ToSingle(user_ad_factor[0], CultureInfo.InvariantCulture);
+			Globals.userDefendFactor = Convert.ToSingle(user_ad_factor[1], CultureInfo.InvariantCulture);
 		}
 		
 		robotOwnerName = Globals.opponentRobot;
@@ -742,8 +743,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		if(userAD_FactorData != null)
 		{
 			string[] user_ad_factor = userAD_FactorData.Split(new char[]{',' });
-			Globals.opponentAttackFactor = Convert.ToSingle(user_ad_factor[0]);
-			Globals.opponentDefendFactor = Convert.ToSingle(user_ad_factor[1]);
+			Globals.opponentAttackFactor = Convert.ToSingle(user_ad_factor[0], CultureInfo.InvariantCulture);
+			Globals.opponentDefendFactor = Convert.ToSingle(user_ad_factor[1], CultureInfo.InvariantCulture);
 		}
 		AsyncGlobals.fightStatus = FIGHT_STATUS.INVALID;
 		AsyncGlobals.challengeScore = 0;

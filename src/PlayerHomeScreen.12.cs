@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public partial class PlayerHomeScreen : BaseScreen,IScreen
 {
@@ -103,7 +104,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		}
 		
 		//this will send the attack and user robot score.
-		PlayblazerManager.GetInstance().SendChallenge(AsyncGlobals.challengeScore.ToString("F2"), iChallengeIndex, AsyncGlobals.challengeArena, AsyncGlobals.buffs_used_during_challenge, -1);
+		PlayblazerManager.GetInstance().SendChallenge(AsyncGlobals.challengeScore.ToString("F2", CultureInfo.InvariantCulture), iChallengeIndex, AsyncGlobals.challengeArena, AsyncGlobals.buffs_used_during_challenge, -1);
 		bSendingChallengePending = false;
 		AsyncGlobals.buffs_used_during_challenge = null;
 	}

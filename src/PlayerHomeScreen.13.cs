@@ -256,7 +256,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_trophy_value")).GetComponent<SpriteText>().Text = user_result;
 				((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_trophy_value")).GetComponent<SpriteText>().Text = opp_result;
 		
-				if(AsyncGlobals.bResultSendPending == true || bRemoveResultFromChallenge)
+				bool bNewResult = AsyncGlobals.bResultSendPending == true || bRemoveResultFromChallenge;
+				if(bNewResult)
 				{					
 					PlayblazerManager.GetInstance().SetUserRespectPoints(user_rp_change);
 					PlayblazerManager.GetInstance().SetOpponentRespectPoints(opp_rp_change);
@@ -281,8 +282,11 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				}
 		
 			
-				PlayblazerManager.GetInstance().CreditWalletCurrency(userWinBonusCoins);
-				MissionsController.SetMissionProgress(MISSION.SHOWBOAT,userWinBonusCoins);
+				if(bNewResult)
+				{
+					PlayblazerManager.GetInstance().CreditWalletCurrency(userWinBonusCoins);
+					MissionsController.SetMissionProgress(MISSION.SHOWBOAT,userWinBonusCoins);
+				}
 				
 				int oppWinBonusCoins = userWinBonusCoins;
 				

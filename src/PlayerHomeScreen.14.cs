@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public partial class PlayerHomeScreen : BaseScreen, IScreen
@@ -473,8 +474,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			if(ADFactor != null)
 			{
 				string[] data = ADFactor.Split(new char[]{','});
-				Globals.userAttackFactor = Convert.ToSingle(data[0]);
-				Globals.userDefendFactor = Convert.ToSingle(data[1]);
+				Globals.userAttackFactor = Convert.ToSingle(data[0], CultureInfo.InvariantCulture);
+				Globals.userDefendFactor = Convert.ToSingle(data[1], CultureInfo.InvariantCulture);
 			}
 			
 			string Temp_oppnRobot = Globals.opponentRobot;
@@ -486,8 +487,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			if(ADFactor != null)
 			{
 				string[] data = ADFactor.Split(new char[]{','});
-				Globals.opponentAttackFactor = Convert.ToSingle(data[0]);
-				Globals.opponentDefendFactor = Convert.ToSingle(data[1]);
+				Globals.opponentAttackFactor = Convert.ToSingle(data[0], CultureInfo.InvariantCulture);
+				Globals.opponentDefendFactor = Convert.ToSingle(data[1], CultureInfo.InvariantCulture);
 			}
 			
 			if(Debug.isDebugBuild)

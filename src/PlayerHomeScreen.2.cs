@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using P31RestKit;
 
@@ -152,7 +153,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					}
 				}
 				
-				objItem.GetComponent<SpriteText>().SetCharacterSize(Convert.ToSingle(sItems[1]));
+				objItem.GetComponent<SpriteText>().SetCharacterSize(Convert.ToSingle(sItems[1], CultureInfo.InvariantCulture));
 				
 				m_obj_scroll_Info.AddItem(objContainer);
 			}

@@ -572,7 +572,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
                 }
                 else
                 {
-                    break;
+                    continue;
                 }
              
             }

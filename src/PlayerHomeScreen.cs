@@ -297,7 +297,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
             regenTimer = -1;
             if (PlayblazerManager.userProfile.hp < AsyncGlobals.max_Powercores) {
                 Common_Loading.GetInstance().ShowLoadingScreen(true, "Refreshing...", 0f);                
-                obj.controlIsEnabled = false;
+                if (obj != null) {
+                    obj.controlIsEnabled = false;
+                }
                 Invoke("EnablePowerCoresButton", 60f);
                 Common_Loading.GetInstance().ShowLoadingScreen(false, null, 0f);
                 PlayblazerManager.GetInstance().GetEnergyRegenTime();
@@ -305,7 +307,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
         }
         else {
             if (PlayblazerManager.userProfile.hp < AsyncGlobals.max_Powercores) {
-                obj.controlIsEnabled = false;
+                if (obj != null) {
+                    obj.controlIsEnabled = false;
+                }
                 Invoke("EnablePowerCoresButton", 60f);
                 PlayblazerManager.GetInstance().GetUserProfileScore();
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -50,6 +51,24 @@ public class ChallengeJobsTests
 		PB_Challenge challenge = PlayblazerManager.GetChallengeList().Single();
 		Assert.Equal(40f, challenge.oppnScore);
 		Assert.Equal("play", challenge.yourState);
+	}
+
+	[Fact]
+	public void InACommaDecimalLocaleTheFightTimeIsSentAsTheTimeFought()
+	{
+		TestGame.Start(bob);
+		TestGame.Start(alice);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			TestGame.Tap("quick_match_button");
+			TestGame.Tap("fightBtn");
+			Fight(40.5f);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+		TestGame.Start(bob);
+		Assert.Equal(40.5f, PlayblazerManager.GetChallengeList().Single().oppnScore);
 	}
 
 	[Fact]

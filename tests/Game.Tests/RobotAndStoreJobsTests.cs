@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -185,6 +186,9 @@ public class RobotAndStoreJobsTests
 		Assert.Equal(4f, PlayblazerManager.userProfile.hp);
 		TestGame.Tap("refresh_powercores");
 		Assert.Matches(@"home_panel/power_cores_regen_timer: \d\d:\d\d", TestGame.Shown());
+		UnityEngine.Object.FindObjectOfType<PlayerHomeScreen>().GetRegenTimer(null);	// a refresh that no button asked for
+		Program.Settle(1);
+		Assert.Equal(4f, PlayblazerManager.userProfile.hp);
 	}
 
 	[Fact]
@@ -271,5 +275,23 @@ public class RobotAndStoreJobsTests
 		Assert.Equal("hard", Globals.difficultyLevel);
 		Assert.False(string.IsNullOrEmpty(Globals.opponentRobot));
 		Assert.Equal(5f, PlayblazerManager.userProfile.hp);
+	}
+
+	[Fact]
+	public void J21_InACommaDecimalLocaleSparringReadsTheRobotsDecimalFactors()
+	{
+		NewPlayer("sparring");
+		AsyncGlobals.robotAPSData["ambush"] = "Ambush,8,8,8,30,1.5,0.75";
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			TestGame.Tap("practice_button");
+			TestGame.Tap("hard_btn");
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal("Loading", LastScene());
+		Assert.Equal(1.5f, Globals.userAttackFactor);
+		Assert.Equal(0.75f, Globals.userDefendFactor);
 	}
 }
