@@ -78,6 +78,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			
 			player_image_transform.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 			player_image_transform.renderer.material.SetTexture("_MainTex",tex);
+			if(resultUserRobotImage != null) UnityEngine.Object.Destroy(resultUserRobotImage);
+			resultUserRobotImage = tex;
 	
 			Transform profile_image_transform = AsyncUtility.FindTransform(player_transform,"icon");
 			if(PlayblazerManager.userProfile.picture != null)
@@ -150,6 +152,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			
 			player_image_transform.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 			player_image_transform.renderer.material.SetTexture("_MainTex",tex);
+			if(resultOppnRobotImage != null) UnityEngine.Object.Destroy(resultOppnRobotImage);
+			resultOppnRobotImage = tex;
 			profile_image_transform = AsyncUtility.FindTransform(opponent_transform,"icon");
 			if(PlayblazerManager.oppnProfile.picture != null)
 			{
@@ -578,16 +582,19 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		{
 			foreach(DictionaryEntry kvp in ProfileUserIdHash)
 			{
-				if(AsyncGlobals.ProfileImagesHash.ContainsKey(kvp.Key))
+				string userId = ((ProfileImageRequestData)kvp.Value).UserId;
+				if(AsyncGlobals.ProfileImagesHash.ContainsKey(userId))
 				{
-					Texture2D tex = (Texture2D)AsyncGlobals.ProfileImagesHash[kvp.Key];
+					Texture2D tex = (Texture2D)AsyncGlobals.ProfileImagesHash[userId];
 					if(tex != null)
 					{
 						ProfileUserIdHash.Remove(kvp.Key);
+						Invoke("RequestProfileImage", 0.0f);
 						return;
 					}
 				}
 				ProfileImageRequestData data = (ProfileImageRequestData)ProfileUserIdHash[kvp.Key];
+				bProfileImageRequestPending = true;
 				pic_request = new PB_PicRequest((int)kvp.Key, data.PicPath, ProfileImageRequestSuccess, ProfileImageRequestFail);
 				break;
 			}

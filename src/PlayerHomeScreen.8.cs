@@ -661,6 +661,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
                 if (a_Gift.picture != null)
                 {
                     AsyncGlobals.ProfileImagesHash[a_Gift.userId] = (Texture2D)a_Gift.picture;
+                    AsyncUtility.FindTransform(trans, "profile_icon").renderer.material.mainTextureScale = new Vector2(1.7f, 1.7f);
+                    AsyncUtility.FindTransform(trans, "profile_icon").renderer.material.SetTexture("_MainTex", (Texture2D)a_Gift.picture);
                 }
 
             }

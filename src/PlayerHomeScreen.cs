@@ -16,6 +16,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
     public static string m_strCurrentPanel = "player_character_panel,home_panel,current_status_right_panel";
     public static string m_curr_loading_type = "NONE";
     private Texture2D defaultProfileIcon;
+    // the copies of the robot images last shown; each is destroyed when a new copy replaces it
+    private Texture2D homeRobotImage, vsUserRobotImage, vsOppnRobotImage, resultUserRobotImage, resultOppnRobotImage, weeklyRobotImage;
     EChar_scection_screen_type char_Selection_Type;
     EPlayerFilter playerFilter;
 
