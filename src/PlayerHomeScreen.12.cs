@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public partial class PlayerHomeScreen : BaseScreen,IScreen
 {
@@ -103,7 +104,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		}
 		
 		//this will send the attack and user robot score.
-		PlayblazerManager.GetInstance().SendChallenge(AsyncGlobals.challengeScore.ToString("F2"), iChallengeIndex, AsyncGlobals.challengeArena, AsyncGlobals.buffs_used_during_challenge, -1);
+		PlayblazerManager.GetInstance().SendChallenge(AsyncGlobals.challengeScore.ToString("F2", CultureInfo.InvariantCulture), iChallengeIndex, AsyncGlobals.challengeArena, AsyncGlobals.buffs_used_during_challenge, -1);
 		bSendingChallengePending = false;
 		AsyncGlobals.buffs_used_during_challenge = null;
 	}
@@ -207,6 +208,8 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		
 		robot_used.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 		robot_used.renderer.material.SetTexture("_MainTex",user_robot_image);
+		if(vsUserRobotImage != null) Destroy(vsUserRobotImage);
+		vsUserRobotImage = user_robot_image;
 		Transform profileIcon = AsyncUtility.FindTransform(playerObj, "icon");
 		if(PlayblazerManager.userProfile.picture != null)
 		{
@@ -273,6 +276,8 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		
 		opprobotObj.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 		opprobotObj.renderer.material.SetTexture("_MainTex",oppn_robot_image);
+		if(vsOppnRobotImage != null) Destroy(vsOppnRobotImage);
+		vsOppnRobotImage = oppn_robot_image;
 		Transform osppnobj = AsyncUtility.FindTransform(oppnselObj, "icon");
 		if(PlayblazerManager.oppnProfile.picture != null)
 		{

@@ -78,6 +78,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			
 			player_image_transform.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 			player_image_transform.renderer.material.SetTexture("_MainTex",tex);
+			if(resultUserRobotImage != null) UnityEngine.Object.Destroy(resultUserRobotImage);
+			resultUserRobotImage = tex;
 	
 			Transform profile_image_transform = AsyncUtility.FindTransform(player_transform,"icon");
 			if(PlayblazerManager.userProfile.picture != null)
@@ -150,6 +152,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			
 			player_image_transform.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 			player_image_transform.renderer.material.SetTexture("_MainTex",tex);
+			if(resultOppnRobotImage != null) UnityEngine.Object.Destroy(resultOppnRobotImage);
+			resultOppnRobotImage = tex;
 			profile_image_transform = AsyncUtility.FindTransform(opponent_transform,"icon");
 			if(PlayblazerManager.oppnProfile.picture != null)
 			{
@@ -256,7 +260,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_trophy_value")).GetComponent<SpriteText>().Text = user_result;
 				((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_trophy_value")).GetComponent<SpriteText>().Text = opp_result;
 		
-				if(AsyncGlobals.bResultSendPending == true || bRemoveResultFromChallenge)
+				bool bNewResult = AsyncGlobals.bResultSendPending == true || bRemoveResultFromChallenge;
+				if(bNewResult)
 				{					
 					PlayblazerManager.GetInstance().SetUserRespectPoints(user_rp_change);
 					PlayblazerManager.GetInstance().SetOpponentRespectPoints(opp_rp_change);
@@ -281,8 +286,11 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				}
 		
 			
-				PlayblazerManager.GetInstance().CreditWalletCurrency(userWinBonusCoins);
-				MissionsController.SetMissionProgress(MISSION.SHOWBOAT,userWinBonusCoins);
+				if(bNewResult)
+				{
+					PlayblazerManager.GetInstance().CreditWalletCurrency(userWinBonusCoins);
+					MissionsController.SetMissionProgress(MISSION.SHOWBOAT,userWinBonusCoins);
+				}
 				
 				int oppWinBonusCoins = userWinBonusCoins;
 				
@@ -574,16 +582,19 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		{
 			foreach(DictionaryEntry kvp in ProfileUserIdHash)
 			{
-				if(AsyncGlobals.ProfileImagesHash.ContainsKey(kvp.Key))
+				string userId = ((ProfileImageRequestData)kvp.Value).UserId;
+				if(AsyncGlobals.ProfileImagesHash.ContainsKey(userId))
 				{
-					Texture2D tex = (Texture2D)AsyncGlobals.ProfileImagesHash[kvp.Key];
+					Texture2D tex = (Texture2D)AsyncGlobals.ProfileImagesHash[userId];
 					if(tex != null)
 					{
 						ProfileUserIdHash.Remove(kvp.Key);
+						Invoke("RequestProfileImage", 0.0f);
 						return;
 					}
 				}
 				ProfileImageRequestData data = (ProfileImageRequestData)ProfileUserIdHash[kvp.Key];
+				bProfileImageRequestPending = true;
 				pic_request = new PB_PicRequest((int)kvp.Key, data.PicPath, ProfileImageRequestSuccess, ProfileImageRequestFail);
 				break;
 			}
