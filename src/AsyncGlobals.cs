@@ -263,7 +263,7 @@ public class AsyncGlobals {
 				if (attr.Length >= 4) {
 					string robotName = attr[0].ToLower();
 										
-					string robotAttr = robotAPSData[robotName].ToString();
+					string robotAttr = robotAPSData.ContainsKey(robotName) ? robotAPSData[robotName].ToString() : line.Trim();
 					string[] arr = robotAttr.Split(',');
 					
 					int a = 0;
@@ -515,6 +515,8 @@ public class AsyncGlobals {
 			 string robotAPSValue = robotAPSData[robotName].ToString();
 			
 			string[] arr = robotAPSValue.Split(',');
+			if (arr.Length == 4)
+				Array.Resize(ref arr, 5);
 			
 			if (arr.Length >= 4) {
 				arr[1] = "" + aps.armor;

@@ -38,6 +38,19 @@ public class GameStateTests
 	}
 
 	[Fact]
+	public void AnOlderSaveIsUpdatedAndResetRobotByRobot()
+	{
+		// saved before potential was kept and before the other robots were in the data
+		PlayerPrefs.SetString("ASYNC_ROBOT_APS_DATA", "{\"zeus\":\"Zeus,17,17,15\"}");
+		AsyncGlobals.UpdateAPS("zeus", new APS(18, 17, 15, 29));
+		Assert.Equal("Zeus,18,17,15,29", AsyncGlobals.GetRobotAPS("zeus"));
+
+		AsyncGlobals.ResetAPSToDefault();
+		Assert.Equal("Zeus,17,17,15,30,1,1", AsyncGlobals.GetRobotAPS("zeus"));
+		Assert.Equal("Ambush,8,8,8,30,1,1", AsyncGlobals.GetRobotAPS("ambush"));
+	}
+
+	[Fact]
 	public void ABoostKeepsItsStateAndAUsedBoostIsToBeBoughtAgain()
 	{
 		new Buff(Buff.BuffType.SHIELD).SetState(Buff.BuffState.EQUIPPED);
