@@ -210,7 +210,7 @@ public class DailyRewards {
 			
 			DailyRewards last_reward = dailyRewards[(int)Days.DAY_MAX-1];
 			if (last_reward != null) {
-				if (last_reward.bIsClaimed || last_reward.bIsUserLoggedIn) {
+				if (last_reward.bIsClaimed || last_reward.bIsUserLoggedIn || (System.DateTime.TryParse(last_reward.reward_date, out System.DateTime last_date) && last_date < current_date.Date)) {
 					if (last_reward.reward_date == currentDateStr) {
 						// it's been a full set of days and all are claimed.
 						// so move onto the next day.

@@ -90,6 +90,15 @@ public class GameStateTests
 	}
 
 	[Fact]
+	public void TheDailyRewardsStartAgainWhenThePlayerReturnsAfterTheirLastDay()
+	{
+		DateTime today = DateTime.Now;
+		DailyRewards.ResetRewards(today.AddDays(-10));
+		Assert.Equal(DailyRewards.Days.DAY_1, DailyRewards.CheckRewardAvailable(today));
+		Assert.Equal(today.ToShortDateString(), DailyRewards.GetReward(DailyRewards.Days.DAY_1).reward_date);
+	}
+
+	[Fact]
 	public void TheSelectedRowTakesTheUserOfAFriendAChallengeAndARandomPlayer()
 	{
 		PB_Friend friend = new PB_Friend();
