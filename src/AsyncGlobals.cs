@@ -1034,7 +1034,7 @@ public class AsyncGlobals {
 		if(max_robotCount > arrayOfRobots.Length)
 			max_robotCount = arrayOfRobots.Length;
 				
-		int index = UnityEngine.Random.Range(1, 786) % (max_robotCount -1);
+		int index = UnityEngine.Random.Range(1, 786) % max_robotCount;
 		
 		robotName = arrayOfRobots[index];
 		
@@ -1069,7 +1069,7 @@ public class AsyncGlobals {
 		if(maxCount > arrayOfRobots.Length)
 			maxCount = arrayOfRobots.Length;
 		
-		int index = UnityEngine.Random.Range(1, 786) % (maxCount -1);
+		int index = UnityEngine.Random.Range(1, 786) % maxCount;
 		
 		robotName = arrayOfRobots[index];
 		
