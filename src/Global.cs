@@ -119,7 +119,7 @@ public class APS {
 					break;
 			}
 			int usable = Math.Min (potential, remain);
-			return (usable > 0);
+			return (usable > 0 && amount <= usable);
 		}
 		return false;
 	}
@@ -195,7 +195,7 @@ public class AsyncLvelData {
 	
 	//	Gets the level for the given XP
 	public int GetLevel(int _xp) {
-		int level = 1;
+		for (int level = 1; level <= LEVEL_MAX; level++)
 			if (LevelData != null && LevelData.ContainsKey(level)) {				
 				if (_xp <= (int)LevelData[level]) {
 					return level;
