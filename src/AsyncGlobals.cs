@@ -263,7 +263,7 @@ public class AsyncGlobals {
 				if (attr.Length >= 4) {
 					string robotName = attr[0].ToLower();
 										
-					string robotAttr = robotAPSData[robotName].ToString();
+					string robotAttr = robotAPSData.ContainsKey(robotName) ? robotAPSData[robotName].ToString() : line.Trim();
 					string[] arr = robotAttr.Split(',');
 					
 					int a = 0;
@@ -515,6 +515,8 @@ public class AsyncGlobals {
 			 string robotAPSValue = robotAPSData[robotName].ToString();
 			
 			string[] arr = robotAPSValue.Split(',');
+			if (arr.Length == 4)
+				Array.Resize(ref arr, 5);
 			
 			if (arr.Length >= 4) {
 				arr[1] = "" + aps.armor;
@@ -1032,7 +1034,7 @@ public class AsyncGlobals {
 		if(max_robotCount > arrayOfRobots.Length)
 			max_robotCount = arrayOfRobots.Length;
 				
-		int index = UnityEngine.Random.Range(1, 786) % (max_robotCount -1);
+		int index = UnityEngine.Random.Range(1, 786) % max_robotCount;
 		
 		robotName = arrayOfRobots[index];
 		
@@ -1067,7 +1069,7 @@ public class AsyncGlobals {
 		if(maxCount > arrayOfRobots.Length)
 			maxCount = arrayOfRobots.Length;
 		
-		int index = UnityEngine.Random.Range(1, 786) % (maxCount -1);
+		int index = UnityEngine.Random.Range(1, 786) % maxCount;
 		
 		robotName = arrayOfRobots[index];
 		
