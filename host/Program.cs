@@ -30,11 +30,11 @@ public static class Program
 				case "": continue;
 				case "show": Console.WriteLine(string.Join("\n", before)); continue;
 				case "tap": Console.WriteLine(Tap(words.Length > 1 ? words[1] : "")); break;
-				case "wait": EngineLoop.Run(Seconds(words)); break;
+				case "wait": if (!Seconds(words, out float wait)) goto default; EngineLoop.Run(wait); break;
 				case "back": EngineLoop.PressKey(KeyCode.Escape); break;
 				case "pause": EngineLoop.SetApplicationPause(true); break;
 				case "resume": EngineLoop.SetApplicationPause(false); break;
-				case "fight": Fight(Seconds(words)); break;
+				case "fight": if (!Seconds(words, out float score)) goto default; Fight(score); break;
 				case "quit": Application.Quit(); continue;
 				default: Console.WriteLine("commands: tap NAME|PATH, show, wait SECONDS, back, pause, resume, fight SECONDS, quit"); continue;
 			}
@@ -46,7 +46,7 @@ public static class Program
 	}
 
 	static string Setting(string name, string fallback) { return Environment.GetEnvironmentVariable(name) ?? fallback; }
-	static float Seconds(string[] words) { return words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f; }
+	static bool Seconds(string[] words, out float seconds) { seconds = 1f; return words.Length < 2 || float.TryParse(words[1], CultureInfo.InvariantCulture, out seconds); }
 
 	/// <summary>Runs the loop for at least that much game time, then until no reply has been awaited for half a second.</summary>
 	public static void Settle(float seconds)

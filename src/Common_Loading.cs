@@ -40,6 +40,7 @@ public class Common_Loading : MonoBehaviour {
 				Debug.Log("Common_Loading No singleton exists! Creating new one.");
 	        instance = this;
 	        DontDestroyOnLoad(gameObject);
+	        Start();	// set up now, so that the screen can be shown before the first frame
 	    }
 	    else if (instance != this)
 		{
@@ -50,6 +51,8 @@ public class Common_Loading : MonoBehaviour {
 	}
 	
 	void Start () {
+		if (transLoadingScreen == transform)
+			return;	// already set up in Awake
 		Transform temp = AsyncUtility.FindTransform(transform, "loading_text");
 		loading_text = temp.GetComponent<SpriteText> ();
 		loading_text.Text = "" + defaultText;

@@ -94,6 +94,7 @@ public class PopupMessageScreen : BaseScreen
 			float fDelay=0.0f, 
 			bool iSNotificationOkEnabled = false)
 	{
+		CancelInvoke();
 		m_mytrans.gameObject.SetActiveRecursively(true);
 		SpriteText[] labels = m_transpopup_bg.gameObject.GetComponentsInChildren<SpriteText>();
 		for(int i=0; i < labels.Length; i++)
@@ -129,6 +130,8 @@ public class PopupMessageScreen : BaseScreen
 				m_transYesBtn.gameObject.SetActiveRecursively(false);
 				m_transNoBtn.gameObject.SetActiveRecursively(false);
 				m_transCheckbox.gameObject.SetActiveRecursively(false);
+				m_transOKBtn.GetComponent<UIButton>().SetValueChangedDelegate(CallBackMethodName);
+				CurrentDelegate = CallBackMethodName;
 				if(fDelay!=0){
 				
 					if(iSNotificationOkEnabled){
@@ -188,7 +191,7 @@ public class PopupMessageScreen : BaseScreen
 				(GameObject)null, 
 				CallBackMethodName,
 				5.0f, 
-				true);
+				iSNotificationOkEnabled);
 		}
 		else
 		{

@@ -31,6 +31,16 @@ public class UiFoundationTests
 		Assert.False(loading.isLoadingScreenVisible());
 	}
 
+	[Fact]
+	public void LoadingOverlayCanBeShownInTheFrameItIsMade()
+	{
+		Common_Loading loading = Common_Loading.GetInstance();
+		loading.ShowLoadingScreen(true, "Fetching Data...", 0);
+		EngineLoop.Step();
+		Assert.True(loading.isLoadingScreenVisible());
+		Assert.Equal("Fetching Data...", loading.GetLoadingText());
+	}
+
 	[Theory]
 	[InlineData(NotifyPopUp.NOTIFY_OK, "ok_button")]
 	[InlineData(NotifyPopUp.NOTIFY_YES_NO, "no_button")]
@@ -55,5 +65,48 @@ public class UiFoundationTests
 		Assert.False(screen.active);
 		button.Tap();
 		Assert.Equal(1, calls);
+	}
+
+	[Fact]
+	public void ProgressPopupClosesItselfOrOffersAnOkThatCallsBackAndANewPopupIsNotClosedByAnOldDelay()
+	{
+		GameObject screen = GameObject.Find("popup_message_screen");
+		PopupMessageScreen popup = screen.GetComponent<PopupMessageScreen>();
+		GameObject ok = screen.transform.Find("CM/ok_button").gameObject;
+		EngineLoop.Step();
+		int calls = 0;
+
+		popup.ShowPopUpMessage(NotifyPopUp.NOTIFY_INPROGRESS, "SAVING", "Please wait", false);
+		EngineLoop.Run(5.5f);
+		Assert.False(screen.active);
+
+		popup.ShowPopUpMessage(NotifyPopUp.NOTIFY_INPROGRESS, "SAVING", "Please wait", true, obj => { calls++; popup.ClosePopUpMessage(); });
+		Assert.False(ok.active);
+		EngineLoop.Run(5.5f);
+		ok.GetComponent<UIButton>().Tap();
+		Assert.Equal(1, calls);
+		Assert.False(screen.active);
+
+		popup.ShowPopUpMessage(NotifyPopUp.NOTIFY_INPROGRESS, "SAVING", "Please wait", 2f);
+		popup.ShowPopUpMessage(NotifyPopUp.NOTIFY_OK, "SAVED", "Done", obj => calls++);
+		EngineLoop.Run(3f);
+		Assert.True(screen.active);
+	}
+
+	[Fact]
+	public void HostTellsTheCommandsOnAWaitOrFightWithoutANumberAndGoesOn()
+	{
+		TestGame.NewServer();
+		SystemInfo.deviceUniqueIdentifier = "host-" + Guid.NewGuid();
+		Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", Path.Combine(Path.GetTempPath(), "ui-tests-" + Guid.NewGuid()));
+		TextReader input = Console.In;
+		TextWriter output = Console.Out;
+		StringWriter shown = new StringWriter();
+		Console.SetIn(new StringReader("wait soon\nfight long\nwait 1\nquit\n"));
+		Console.SetOut(shown);
+		try { Program.Main(); }
+		finally { Console.SetIn(input); Console.SetOut(output); }
+		Assert.Equal(2, shown.ToString().Split("commands: tap NAME|PATH").Length - 1);
+		Assert.True(EngineLoop.QuitRequested);
 	}
 }
