@@ -103,8 +103,8 @@ public class SocialJobsTests
 		Assert.Contains("leaderboard_you_item/value_text: 1", shown);
 
 		server.Stop();
-		TestGame.Tap("trophy_button");
-		Assert.Contains("popup_header_text: LEADERBOARD FETCHING ERROR", TestGame.Shown());
+		Assert.StartsWith("tapped", Program.Tap("trophy_button"));	// looked for as it comes: a failed notification poll may replace it later
+		Assert.True(EngineLoop.RunUntil(() => TestGame.Shown().Contains("popup_header_text: LEADERBOARD FETCHING ERROR")));
 	}
 
 	[Fact]
