@@ -83,8 +83,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		
 		l_trans_L_robot_player.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 		l_trans_L_robot_player.renderer.material.SetTexture("_MainTex",tempbmp);	
-		if(homeRobotImage != null) UnityEngine.Object.Destroy(homeRobotImage);
-		homeRobotImage = tempbmp;
+		KeepRobotImage(ref homeRobotImage, tempbmp);
 	
 			//GET NAME name
 		string name = (""+userRobotname);

@@ -208,8 +208,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		
 		robot_used.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 		robot_used.renderer.material.SetTexture("_MainTex",user_robot_image);
-		if(vsUserRobotImage != null) Destroy(vsUserRobotImage);
-		vsUserRobotImage = user_robot_image;
+		KeepRobotImage(ref vsUserRobotImage, user_robot_image);
 		Transform profileIcon = AsyncUtility.FindTransform(playerObj, "icon");
 		if(PlayblazerManager.userProfile.picture != null)
 		{
@@ -276,8 +275,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		
 		opprobotObj.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 		opprobotObj.renderer.material.SetTexture("_MainTex",oppn_robot_image);
-		if(vsOppnRobotImage != null) Destroy(vsOppnRobotImage);
-		vsOppnRobotImage = oppn_robot_image;
+		KeepRobotImage(ref vsOppnRobotImage, oppn_robot_image);
 		Transform osppnobj = AsyncUtility.FindTransform(oppnselObj, "icon");
 		if(PlayblazerManager.oppnProfile.picture != null)
 		{

@@ -78,8 +78,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			
 			player_image_transform.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 			player_image_transform.renderer.material.SetTexture("_MainTex",tex);
-			if(resultUserRobotImage != null) UnityEngine.Object.Destroy(resultUserRobotImage);
-			resultUserRobotImage = tex;
+			KeepRobotImage(ref resultUserRobotImage, tex);
 	
 			Transform profile_image_transform = AsyncUtility.FindTransform(player_transform,"icon");
 			if(PlayblazerManager.userProfile.picture != null)
@@ -152,8 +151,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			
 			player_image_transform.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 			player_image_transform.renderer.material.SetTexture("_MainTex",tex);
-			if(resultOppnRobotImage != null) UnityEngine.Object.Destroy(resultOppnRobotImage);
-			resultOppnRobotImage = tex;
+			KeepRobotImage(ref resultOppnRobotImage, tex);
 			profile_image_transform = AsyncUtility.FindTransform(opponent_transform,"icon");
 			if(PlayblazerManager.oppnProfile.picture != null)
 			{

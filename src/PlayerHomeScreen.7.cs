@@ -403,11 +403,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		}
 		transform.renderer.material.mainTextureScale = new Vector2(2.44f, 1.729f);
 		transform.renderer.material.SetTexture("_MainTex", texture2D);
-		if (this.weeklyRobotImage != null)
-		{
-			UnityEngine.Object.Destroy(this.weeklyRobotImage);
-		}
-		this.weeklyRobotImage = texture2D;
+		this.KeepRobotImage(ref this.weeklyRobotImage, texture2D);
 	}
 	private void InitWeeklyResultScrollList()
 	{

@@ -16,7 +16,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
     public static string m_strCurrentPanel = "player_character_panel,home_panel,current_status_right_panel";
     public static string m_curr_loading_type = "NONE";
     private Texture2D defaultProfileIcon;
-    // the copies of the robot images last shown; each is destroyed when a new copy replaces it
+    // the copies of the robot images last shown; each is destroyed when a new copy replaces it (KeepRobotImage)
     private Texture2D homeRobotImage, vsUserRobotImage, vsOppnRobotImage, resultUserRobotImage, resultOppnRobotImage, weeklyRobotImage;
     EChar_scection_screen_type char_Selection_Type;
     EPlayerFilter playerFilter;
@@ -506,5 +506,12 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
             AdColony.OnVideoStarted += OnAdColonyVideoStarted;
             AdColony.OnVideoFinished += OnAdColonyVideoFinished;
         }
+    }
+
+    // keeps the copy of a robot image now shown in one place, destroying the copy it replaces
+    void KeepRobotImage(ref Texture2D shown, Texture2D copy) {
+        if (shown != null)
+            UnityEngine.Object.Destroy(shown);
+        shown = copy;
     }
 }
