@@ -1,5 +1,5 @@
 // Stands in for the game's Playblazer web server: a plain console program on 127.0.0.1 (HttpListener) that keeps its
-// state in memory and answers each route PB_Request.2.cs builds with the JSON shape PB_Request.3.cs parses.
+// state in memory and answers each route PB_Request.UrlAndForm.cs builds with the JSON shape PB_Request.Parsing.cs parses.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
