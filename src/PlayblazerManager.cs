@@ -968,7 +968,7 @@ public class PlayblazerManager : MonoBehaviour
 	public static event Action<PB_Stats> userStatsLoadedSuccessfully;
 	public static event Action oppnProfileLoadedSuccessfully, randomUsersLoadedSuccessfully, usersLeaderboardLoadedSuccessfully, inviteSentSuccessfully,
 		userRobotUpdatedSuccessfully, userScoreUpdatedSuccessfully, oppnScoreUpdatedSuccessfully, userProfileScoreUpdatedSuccessfully,
-		opponentProfileScoreUpdatedSuccessfully, giftedSuccessfully, weelkyResultsLoadedSuccessfully, challengesReLoaded, facebookUserLogout,
+		opponentProfileScoreUpdatedSuccessfully, giftedSuccessfully, weeklyResultsLoadedSuccessfully, challengesReLoaded, facebookUserLogout,
 		deviceTokenRegisteredSuccessfully, deviceTokenUnRegisteredSuccessfully, shareSentSuccessfully;
 
 	static PlayblazerManager instance = null;
@@ -1294,7 +1294,7 @@ public class PlayblazerManager : MonoBehaviour
 				Send(PlayblazerRequest.PB_GET_WEEKLY_RESULTS, new Hashtable(), delegate(object r)
 				{
 					weeklyResults = (PB_WeeklyResults)r;
-					if (weelkyResultsLoadedSuccessfully != null) weelkyResultsLoadedSuccessfully();
+					if (weeklyResultsLoadedSuccessfully != null) weeklyResultsLoadedSuccessfully();
 				}, r => Failed(r, false));
 			}
 			if (notifications.getCount() > 0) Notified(notifications);
@@ -1389,7 +1389,7 @@ public class PlayblazerManager : MonoBehaviour
 		if (oppnScoreUpdatedSuccessfully != null) oppnScoreUpdatedSuccessfully();
 	}
 
-	public void SelectOppnentProfile(string userId, string mode)
+	public void SelectOpponentProfile(string userId, string mode)
 	{
 		LoadOpponent(userId, mode, () => { if (oppnProfileLoadedSuccessfully != null) oppnProfileLoadedSuccessfully(); },
 			res => { if (oppnProfileLoadingFailed != null) oppnProfileLoadingFailed(res); });
@@ -1525,7 +1525,7 @@ public class PlayblazerManager : MonoBehaviour
 	#endregion
 
 	#region CHALLENGES
-	public void CheckChallengePossiblity(string userId, string mode, string sessId)
+	public void CheckChallengePossibility(string userId, string mode, string sessId)
 	{
 		Send(PlayblazerRequest.PB_CHECK_CHALLENGE_POSSIBLITY, Data("oppn_userId", userId, "oppn_mode", mode, "sessId", sessId), delegate(object res)
 		{

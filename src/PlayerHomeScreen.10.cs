@@ -345,7 +345,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 				sessionId = PlayblazerManager.GetChallenge(cIndex).sessId;
 			}
 
-			PlayblazerManager.GetInstance().CheckChallengePossiblity(userID, userMode, sessionId);
+			PlayblazerManager.GetInstance().CheckChallengePossibility(userID, userMode, sessionId);
 		}
 		else
 		{
@@ -379,7 +379,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 				sessionId = PlayblazerManager.GetChallenge(cIndex).sessId;
 			}
 
-			PlayblazerManager.GetInstance().CheckChallengePossiblity(userID, userMode, sessionId);
+			PlayblazerManager.GetInstance().CheckChallengePossibility(userID, userMode, sessionId);
 		}
 		else
 		{
@@ -486,7 +486,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 					AsyncGlobals.currentItemData.ChallengeIndex = chalengeObj.index;
 				}
 			}
-			PlayblazerManager.GetInstance().SelectOppnentProfile(AsyncGlobals.currentItemData.userID, AsyncGlobals.currentItemData.userMode);
+			PlayblazerManager.GetInstance().SelectOpponentProfile(AsyncGlobals.currentItemData.userID, AsyncGlobals.currentItemData.userMode);
 		}
 	}
 	

@@ -44,7 +44,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
                 PlayblazerManager.sessionDeleted                   		-= SessionDeleteSuccess;
                 PlayblazerManager.giftedSuccessfully              		-= GiftSendingSuccess;
                 PlayblazerManager.giftSendingFailed                		-= GiftSendingFailed;
-                PlayblazerManager.weelkyResultsLoadedSuccessfully  		-= WeeklyResultLoadSuccess;
+                PlayblazerManager.weeklyResultsLoadedSuccessfully  		-= WeeklyResultLoadSuccess;
                 PlayblazerManager.challengesReLoaded               		-= challengesReLoadedSuccess;
                 PlayblazerManager.facebookUserLogout               		-= FBLoggedOut;
                 PlayblazerManager.deviceTokenRegisteredSuccessfully    	-= OnDeviceTokenRegistationSuccess;

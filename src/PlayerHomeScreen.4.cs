@@ -707,6 +707,6 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         AsyncGlobals.currentItemData.userID = aProfile.userId;
         AsyncGlobals.currentItemData.userMode = aProfile.mode;
         AsyncGlobals.currentItemData.index = -1;
-        PlayblazerManager.GetInstance().CheckChallengePossiblity(AsyncGlobals.currentItemData.userID, AsyncGlobals.currentItemData.userMode, null);
+        PlayblazerManager.GetInstance().CheckChallengePossibility(AsyncGlobals.currentItemData.userID, AsyncGlobals.currentItemData.userMode, null);
     }
 }

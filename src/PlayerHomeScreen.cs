@@ -458,7 +458,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
 
             PlayblazerManager.giftedSuccessfully += GiftSendingSuccess;
             PlayblazerManager.giftSendingFailed += GiftSendingFailed;
-            PlayblazerManager.weelkyResultsLoadedSuccessfully += WeeklyResultLoadSuccess;
+            PlayblazerManager.weeklyResultsLoadedSuccessfully += WeeklyResultLoadSuccess;
 
             PlayblazerManager.challengesReLoaded += challengesReLoadedSuccess;
             PlayblazerManager.facebookUserLogout += FBLoggedOut;

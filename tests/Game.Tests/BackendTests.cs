@@ -59,7 +59,7 @@ public class BackendTests : IDisposable
 		Action<object> onSent = r => sent = (PB_Notifications)r;
 		PlayblazerManager.oppnProfileLoadedSuccessfully += onSelected;
 		PlayblazerManager.notificationUpdate += onSent;
-		Manager.SelectOppnentProfile(oppnId, "guest");
+		Manager.SelectOpponentProfile(oppnId, "guest");
 		Wait(() => selected);
 		Manager.SendChallenge(score, index, "panaromic_center", null, -1);
 		Wait(() => sent != null);
@@ -151,7 +151,7 @@ public class BackendTests : IDisposable
 			PlayblazerManager.USER_LOGIN_MODE = "guest";
 			PlayblazerManager.weeklyResults = null;
 			bool loaded = false;
-			PlayblazerManager.weelkyResultsLoadedSuccessfully += () => loaded = true;
+			PlayblazerManager.weeklyResultsLoadedSuccessfully += () => loaded = true;
 			PlayblazerManager.setNotificationRequest(true);
 			Wait(() => loaded);
 			Assert.Equal(new[] { 7, 3, 2 }, new[] { PlayblazerManager.weeklyResults.league_id, PlayblazerManager.weeklyResults.total_played, PlayblazerManager.weeklyResults.total_wins });
@@ -230,7 +230,7 @@ public class BackendTests : IDisposable
 		Assert.Equal(new object[] { sent.sessId, 20.5f, "play" }, new object[] { received.sessId, received.oppnScore, received.yourState });
 		string canSessId = null;
 		PlayblazerManager.canChallenge += s => canSessId = s;
-		Manager.CheckChallengePossiblity("dev-a", "guest", received.sessId);
+		Manager.CheckChallengePossibility("dev-a", "guest", received.sessId);
 		Wait(() => canSessId != null);
 		Assert.Equal(received.sessId, canSessId);
 		Hashtable check = (Hashtable)TestGame.Request(PlayblazerRequest.PB_CHECK_CHALLENGE_POSSIBLITY,
