@@ -46,7 +46,7 @@ public class PB_Challenge
 	public ChallengeState playState = ChallengeState.SEND_CHALLENGE;
 	public PB_ChallengeResult challenge_result;
 
-	public void copyChalenge(PB_Challenge c)
+	public void copyChallenge(PB_Challenge c)
 	{
 		if (c == null)
 			return;
@@ -80,7 +80,7 @@ public class PB_Challenge
 		if (c.oppnSessScore >= 0) oppnSessScore = c.oppnSessScore;
 	}
 
-	public void copyChalenge(PB_RoundScore roundScore)
+	public void copyChallenge(PB_RoundScore roundScore)
 	{
 		if (roundScore == null)
 			return;

@@ -3,7 +3,7 @@
 /// </summary>
 public class PB_LevelChanged
 {
-	public PB_ProfileScore profileScroe;
+	public PB_ProfileScore profileScore;
 	public long timestamp = -1;
 	public float new_hp = -1.0f;
 	public float prev_hp = -1.0f;
@@ -21,9 +21,9 @@ public class PB_LevelChanged
 		PlayblazerManager.PB_IMP_DebugLog("timestamp        := " + timestamp);
 		PlayblazerManager.PB_IMP_DebugLog("hp               := " + prev_hp + " -> " + new_hp + " (" + hp_difference + ")");
 		PlayblazerManager.PB_IMP_DebugLog("level            := " + prev_level + " -> " + new_level + " (" + level_difference + ")");
-		if (profileScroe != null)
+		if (profileScore != null)
 		{
-			profileScroe.console();
+			profileScore.console();
 		}
 	}
 }

@@ -1492,7 +1492,7 @@ public partial class PB_Request
 																						challengeIndex = PlayblazerManager.AddChallenge (newChallenge);
 																						challenge = newChallenge;
 																					} else {
-																						challenge.copyChalenge (newChallenge);
+																						challenge.copyChallenge (newChallenge);
 																						challengeIndex = challenge.index;
 																						newChallenge = null;
 																					}
@@ -2048,8 +2048,8 @@ public partial class PB_Request
                                                                                                         reader.Read();
                                                                                                         if (reader.Token.ToString() == "ObjectStart")
                                                                                                         {
-																											if (newLevelChanged.profileScroe == null) {
-																												newLevelChanged.profileScroe = new PB_ProfileScore ();
+																											if (newLevelChanged.profileScore == null) {
+																												newLevelChanged.profileScore = new PB_ProfileScore ();
 																											}
 
                                                                                                             while (reader.Read())
@@ -2062,56 +2062,56 @@ public partial class PB_Request
                                                                                                                     {
                                                                                                                         reader.Read();
 																														if (reader.Value != null) {
-																															newLevelChanged.profileScroe.rp = System.Convert.ToSingle (reader.Value.ToString ());
+																															newLevelChanged.profileScore.rp = System.Convert.ToSingle (reader.Value.ToString ());
 																														}
                                                                                                                     }
                                                                                                                     else if (reader.Value.ToString() == "xp")
                                                                                                                     {
                                                                                                                         reader.Read();
                                                                                                                         if (reader.Value != null) {
-																															newLevelChanged.profileScroe.xp = System.Convert.ToSingle (reader.Value.ToString ());
+																															newLevelChanged.profileScore.xp = System.Convert.ToSingle (reader.Value.ToString ());
 																														}
                                                                                                                     }
                                                                                                                     else if (reader.Value.ToString() == "hp")
                                                                                                                     {
                                                                                                                         reader.Read();
                                                                                                                         if (reader.Value != null) {
-																															newLevelChanged.profileScroe.hp = System.Convert.ToSingle (reader.Value.ToString ());
+																															newLevelChanged.profileScore.hp = System.Convert.ToSingle (reader.Value.ToString ());
 																														}
                                                                                                                     }
                                                                                                                     else if (reader.Value.ToString() == "level")
                                                                                                                     {
                                                                                                                         reader.Read();
                                                                                                                         if (reader.Value != null) {
-																															newLevelChanged.profileScroe.level = System.Convert.ToInt32 (reader.Value.ToString ());
+																															newLevelChanged.profileScore.level = System.Convert.ToInt32 (reader.Value.ToString ());
 																														}
                                                                                                                     }
                                                                                                                     else if (reader.Value.ToString() == "wins")
                                                                                                                     {
                                                                                                                         reader.Read();
                                                                                                                         if (reader.Value != null) {
-																															newLevelChanged.profileScroe.wins = System.Convert.ToInt32 (reader.Value.ToString ());
+																															newLevelChanged.profileScore.wins = System.Convert.ToInt32 (reader.Value.ToString ());
 																														}
                                                                                                                     }
                                                                                                                     else if (reader.Value.ToString() == "losses")
                                                                                                                     {
                                                                                                                         reader.Read();
                                                                                                                         if (reader.Value != null) {
-																															newLevelChanged.profileScroe.losses = System.Convert.ToInt32 (reader.Value.ToString ());
+																															newLevelChanged.profileScore.losses = System.Convert.ToInt32 (reader.Value.ToString ());
 																														}
                                                                                                                     }
                                                                                                                     else if (reader.Value.ToString() == "played")
                                                                                                                     {
                                                                                                                         reader.Read();
                                                                                                                         if (reader.Value != null) {
-																															newLevelChanged.profileScroe.played = System.Convert.ToInt32 (reader.Value.ToString ());
+																															newLevelChanged.profileScore.played = System.Convert.ToInt32 (reader.Value.ToString ());
 																														}
                                                                                                                     }
                                                                                                                     else if (reader.Value.ToString() == "level_completion")
                                                                                                                     {
                                                                                                                         reader.Read();
                                                                                                                         if (reader.Value != null) {
-																															newLevelChanged.profileScroe.level_completion = System.Convert.ToSingle (reader.Value.ToString ());
+																															newLevelChanged.profileScore.level_completion = System.Convert.ToSingle (reader.Value.ToString ());
 																														}
                                                                                                                     }
                                                                                                                 }
@@ -2180,7 +2180,7 @@ public partial class PB_Request
 																						}
 																					}
 
-                                                                                    if (bLevelChanged && newLevelChanged != null && newLevelChanged.profileScroe != null) {
+                                                                                    if (bLevelChanged && newLevelChanged != null && newLevelChanged.profileScore != null) {
                                                                                         newNotification.addLevelChanged(newLevelChanged);
 																						bLevelChanged = false;
                                                                                     }
@@ -2914,7 +2914,7 @@ public partial class PB_Request
 					int	nChallengeIndex = -1;
 					PB_Challenge	dupChallenge = PlayblazerManager.FindChallenge (parsedChallenge.sessId);
 					if (dupChallenge != null) {
-						dupChallenge.copyChalenge (parsedChallenge);
+						dupChallenge.copyChallenge (parsedChallenge);
 						nChallengeIndex = dupChallenge.index;
 						parsedChallenge = null;
 						PlayblazerManager.AssignSeqCode(dupChallenge);
@@ -3537,7 +3537,7 @@ public partial class PB_Request
 					float	oppnScore = -1.0f;
 					if (dupChallenge != null) {
 						if (user_1_roundScore != null && user_1_roundScore.userId != null) {
-							dupChallenge.copyChalenge (user_1_roundScore);							
+							dupChallenge.copyChallenge (user_1_roundScore);							
 							if ((user_1_roundScore.userId != null && user_1_roundScore.userId == PlayblazerManager.USER_LOGIN_ID) 
 							    || (user_1_roundScore.fbId != null && user_1_roundScore.fbId == PlayblazerManager.USER_LOGIN_ID)
 							    || (user_1_roundScore.deviceId != null && user_1_roundScore.deviceId == PlayblazerManager.USER_LOGIN_ID)) {
@@ -3552,7 +3552,7 @@ public partial class PB_Request
 						}
 						
 						if (user_2_roundScore != null && user_2_roundScore.userId != null) {
-							dupChallenge.copyChalenge (user_2_roundScore);							
+							dupChallenge.copyChallenge (user_2_roundScore);							
 							if ((user_2_roundScore.userId != null && user_2_roundScore.userId == PlayblazerManager.USER_LOGIN_ID) 
 							    || (user_2_roundScore.fbId != null && user_2_roundScore.fbId == PlayblazerManager.USER_LOGIN_ID)
 							    || (user_2_roundScore.deviceId != null && user_2_roundScore.deviceId == PlayblazerManager.USER_LOGIN_ID)) {

@@ -1208,7 +1208,7 @@ public class PlayblazerManager : MonoBehaviour
 			c.buff_used = oppn.buff_used;
 
 			PB_Challenge known = FindChallenge(c.sessId);
-			if (known == null) AddChallenge(c); else known.copyChalenge(c);
+			if (known == null) AddChallenge(c); else known.copyChallenge(c);
 			AssignSeqCode(known ?? c);
 		}
 	}
@@ -1287,7 +1287,7 @@ public class PlayblazerManager : MonoBehaviour
 			PB_Notifications notifications = (PB_Notifications)res;
 			if (notifications.isDataPresent(PB_Notifications.PB_NotificationsType.LEVEL_CHANGED))
 			{
-				foreach (PB_LevelChanged levelChanged in notifications.getLevelChangedData()) CopyScores(userProfile, levelChanged.profileScroe);
+				foreach (PB_LevelChanged levelChanged in notifications.getLevelChangedData()) CopyScores(userProfile, levelChanged.profileScore);
 			}
 			if (notifications.isDataPresent(PB_Notifications.PB_NotificationsType.WEEKLY_RESULTS))
 			{

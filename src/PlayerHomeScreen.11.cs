@@ -110,7 +110,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					{
 						hp_difference += (int)lvl_data.hp_difference;
 						level_difference += lvl_data.level_difference;
-						RalletecMobileAnalyticsManager.getInstance().SendEvent("MP_Level_Up",  "Level_Up_"+lvl_data.profileScroe.level);
+						RalletecMobileAnalyticsManager.getInstance().SendEvent("MP_Level_Up",  "Level_Up_"+lvl_data.profileScore.level);
 
 					}
 
