@@ -200,7 +200,7 @@ public partial class PB_Request
 		hash.Add("status","error");
 		
 		string msg = "connection error";
-		int code = (int)0;
+		int code = 0;
 		
 		hash.Add("msg",msg);
 		hash.Add("code",code);
@@ -230,13 +230,13 @@ public partial class PB_Request
 				
 				if (status.CompareTo("ok") == 0) 
 				{
-					response.Add("status",(string)"ok");
+					response.Add("status","ok");
 					response.Add("type", PlayblazerRequestError.PB_NO_ERROR);
 
 				}
 				else if (status.CompareTo("error") == 0) 
 				{
-					response.Add("status",(string)"error");
+					response.Add("status","error");
 					
 					reader.Read();
 					if (reader.Token.ToString() == "PropertyName" && reader.Value.ToString() == "error" )
@@ -253,7 +253,7 @@ public partial class PB_Request
 										reader.Read();					
 										if (reader.Token.ToString() == "String")
 										{
-											response.Add("msg",(string)reader.Value.ToString());
+											response.Add("msg",reader.Value.ToString());
 										}
 									}
 									else if (reader.Value.ToString() == "code")
@@ -261,7 +261,7 @@ public partial class PB_Request
 										reader.Read();
 										if (reader.Token.ToString() == "Int" && reader.Value != null)
 										{
-											response.Add("code",(int)System.Convert.ToInt32( reader.Value.ToString() ));
+											response.Add("code",System.Convert.ToInt32( reader.Value.ToString() ));
 										}
 									}
 								}
@@ -328,14 +328,14 @@ public partial class PB_Request
 					
 					if (status.CompareTo("ok") == 0) 
 					{
-						response.Add("status",(string)"ok");
+						response.Add("status","ok");
 						response.Add("type", PlayblazerRequestError.PB_NO_ERROR);
 						bExitLoop = true;
 						hash = response;
 					}
 					else if (status.CompareTo("error") == 0) 
 					{
-						response.Add("status",(string)"error");
+						response.Add("status","error");
 
 						reader.Read();
 						if (reader.Token.ToString() == "PropertyName" && reader.Value.ToString() == "error" )
@@ -352,7 +352,7 @@ public partial class PB_Request
 											reader.Read();					
 											if (reader.Token.ToString() == "String")
 											{
-												response.Add("msg",(string)reader.Value.ToString());
+												response.Add("msg",reader.Value.ToString());
 											}
 										}
 										else if (reader.Value.ToString() == "code")
@@ -360,7 +360,7 @@ public partial class PB_Request
 											reader.Read();
 											if (reader.Token.ToString() == "Int" && reader.Value != null)
 											{
-												response.Add("code",(int)System.Convert.ToInt32( reader.Value.ToString() ));
+												response.Add("code",System.Convert.ToInt32( reader.Value.ToString() ));
 											}
 										}
 										// custom error code = code_str
@@ -369,7 +369,7 @@ public partial class PB_Request
 											reader.Read();
 											if (reader.Token.ToString() == "String" && reader.Value != null)
 											{
-												response.Add("code_str",(string)reader.Value.ToString());
+												response.Add("code_str",reader.Value.ToString());
 											}
 										}
 									}
@@ -417,7 +417,7 @@ public partial class PB_Request
 		hash.Add("status","error");
 		
 		string msg = "no data available";
-		int code = (int)0;
+		int code = 0;
 		
 		hash.Add("msg",msg);
 		hash.Add("code",code);
@@ -435,7 +435,7 @@ public partial class PB_Request
 		hash.Add("status","error");
 		
 		string msg = "data parsing error";
-		int code = (int)0;
+		int code = 0;
 		
 		hash.Add("msg",msg);
 		hash.Add("code",code);
@@ -487,7 +487,7 @@ public partial class PB_Request
 		hash.Add("status","error");
 		
 		string msg = "User login details not present";
-		int code = (int)0;
+		int code = 0;
 		
 		hash.Add("msg",msg);
 		hash.Add("code",code);
