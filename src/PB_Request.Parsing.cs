@@ -1927,8 +1927,8 @@ public partial class PB_Request
 																									if (reader.Value.ToString () == "league_id") {
 																										reader.Read();
 																										if (reader.Value != null) {
-																											int nWeekleyResultId = System.Convert.ToInt32(reader.Value.ToString());
-																											newNotification.addIndex (PB_Notifications.PB_NotificationsType.WEEKLY_RESULTS, nWeekleyResultId);
+																											int nWeeklyResultId = System.Convert.ToInt32(reader.Value.ToString());
+																											newNotification.addIndex (PB_Notifications.PB_NotificationsType.WEEKLY_RESULTS, nWeeklyResultId);
 																										}
 																									}
 																									else if (reader.Value.ToString () == "start_time") {
@@ -4582,7 +4582,7 @@ public partial class PB_Request
 				JsonReader reader = new JsonReader (jsonString);
 				bool	bErrorRes = false;
 				
-				PB_WeeklyResults weekleyResults = null;
+				PB_WeeklyResults weeklyResults = null;
 				while (!bErrorRes && reader.Read ()) {
 					if (reader.Token.ToString () == "PropertyName") {
 						if (reader.Value.ToString () == "status") {
@@ -4591,25 +4591,25 @@ public partial class PB_Request
 								bErrorRes = true;
 								responseObject	= hashResErr;
 							}
-							else if (weekleyResults == null) {
-								weekleyResults = new PB_WeeklyResults();
+							else if (weeklyResults == null) {
+								weeklyResults = new PB_WeeklyResults();
 							}
 						}
 						
 						else if (reader.Value.ToString () == "league_id") {
-							if (weekleyResults == null) {
-								weekleyResults = new PB_WeeklyResults();
+							if (weeklyResults == null) {
+								weeklyResults = new PB_WeeklyResults();
 							}
 							reader.Read ();
 							if (reader.Value != null) {
-								weekleyResults.league_id = System.Convert.ToInt32(reader.Value.ToString ());
+								weeklyResults.league_id = System.Convert.ToInt32(reader.Value.ToString ());
 							}
 						}
 						else if (reader.Value.ToString () == "results") {
 							reader.Read ();
 							if (reader.Token.ToString () == "ObjectStart") {
-								if (weekleyResults == null) {
-									weekleyResults = new PB_WeeklyResults();
+								if (weeklyResults == null) {
+									weeklyResults = new PB_WeeklyResults();
 								}
 								while (reader.Read ()) {
 									if (reader.Token.ToString () == "ObjectEnd")
@@ -4618,31 +4618,31 @@ public partial class PB_Request
 										if (reader.Value.ToString () == "total_played") {
 											reader.Read ();
 											if (reader.Value != null) {
-												weekleyResults.total_played = System.Convert.ToInt32 (reader.Value.ToString ());
+												weeklyResults.total_played = System.Convert.ToInt32 (reader.Value.ToString ());
 											}
 										} 
 										else if (reader.Value.ToString () == "total_losses") {
 											reader.Read ();
 											if (reader.Value != null) {
-												weekleyResults.total_losses = System.Convert.ToInt32 (reader.Value.ToString ());
+												weeklyResults.total_losses = System.Convert.ToInt32 (reader.Value.ToString ());
 											}
 										}
 										else if (reader.Value.ToString () == "total_wins") {
 											reader.Read ();
 											if (reader.Value != null) {
-												weekleyResults.total_wins = System.Convert.ToInt32 (reader.Value.ToString ());
+												weeklyResults.total_wins = System.Convert.ToInt32 (reader.Value.ToString ());
 											}
 										}
 										else if (reader.Value.ToString () == "total_oppn") {
 											reader.Read ();
 											if (reader.Value != null) {
-												weekleyResults.total_oppn = System.Convert.ToInt32 (reader.Value.ToString ());
+												weeklyResults.total_oppn = System.Convert.ToInt32 (reader.Value.ToString ());
 											}
 										}
 										else if (reader.Value.ToString () == "win_percentage") {
 											reader.Read ();
 											if (reader.Value != null) {
-												weekleyResults.win_percentage = System.Convert.ToSingle (reader.Value.ToString ());
+												weeklyResults.win_percentage = System.Convert.ToSingle (reader.Value.ToString ());
 											}
 										}
 										else if (reader.Value.ToString () == "bets") {
@@ -4655,25 +4655,25 @@ public partial class PB_Request
 														if (reader.Value.ToString () == "wins") {
 															reader.Read ();
 															if (reader.Value != null) {
-																weekleyResults.bets_wins = System.Convert.ToInt32 (reader.Value.ToString ());
+																weeklyResults.bets_wins = System.Convert.ToInt32 (reader.Value.ToString ());
 															}
 														}
 														else if (reader.Value.ToString () == "losses") {
 															reader.Read ();
 															if (reader.Value != null) {
-																weekleyResults.bets_losses = System.Convert.ToInt32 (reader.Value.ToString ());
+																weeklyResults.bets_losses = System.Convert.ToInt32 (reader.Value.ToString ());
 															}
 														}
 														else if (reader.Value.ToString () == "played") {
 															reader.Read ();
 															if (reader.Value != null) {
-																weekleyResults.bets_played = System.Convert.ToInt32 (reader.Value.ToString ());
+																weeklyResults.bets_played = System.Convert.ToInt32 (reader.Value.ToString ());
 															}
 														}
 														else if (reader.Value.ToString () == "earnings") {
 															reader.Read ();
 															if (reader.Value != null) {
-																weekleyResults.bets_earnings = System.Convert.ToSingle (reader.Value.ToString ());
+																weeklyResults.bets_earnings = System.Convert.ToSingle (reader.Value.ToString ());
 															}
 														}
 													}
@@ -4814,11 +4814,11 @@ public partial class PB_Request
 														}
 
 														if (user != null) {
-															if (weekleyResults.win_list == null) {
-																weekleyResults.win_list = new List<PB_User>();
+															if (weeklyResults.win_list == null) {
+																weeklyResults.win_list = new List<PB_User>();
 															}
 
-															weekleyResults.win_list.Add(user);
+															weeklyResults.win_list.Add(user);
 														}
 													}
 												}
@@ -4958,11 +4958,11 @@ public partial class PB_Request
 														}
 
 														if (user != null) {
-															if (weekleyResults.loss_list == null) {
-																weekleyResults.loss_list = new List<PB_User>();
+															if (weeklyResults.loss_list == null) {
+																weeklyResults.loss_list = new List<PB_User>();
 															}
 															
-															weekleyResults.loss_list.Add(user);
+															weeklyResults.loss_list.Add(user);
 														}
 													}
 												}
@@ -4977,7 +4977,7 @@ public partial class PB_Request
 				}
 
 				if (responseObject == null) {
-					responseObject = weekleyResults;
+					responseObject = weeklyResults;
 				}
 			}
 			break;
