@@ -6,7 +6,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Challenges between two players (J5-J9): quick fight, create, accept and reply, the VS screen, the fight and its result.
+// Challenges between two players: quick fight, create, accept and reply, the VS screen, the fight and its result.
 [Collection("Game")]
 public class ChallengeJobsTests
 {

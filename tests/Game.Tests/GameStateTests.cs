@@ -5,7 +5,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on: robot stats, boosts, daily rewards and the selected list row.
+// The rules the screens rest on: robot stats, boosts, daily rewards and the selected list row.
 [Collection("Game")]
 public class GameStateTests
 {

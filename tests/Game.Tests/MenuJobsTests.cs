@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The menu's jobs on the home screen: settings and its panels, sign-out, quit, missions, free Noisy Boy Gold, and the
+// The home screen's menu: settings and its panels, sign-out, quit, missions, free Noisy Boy Gold, and the
 // daily login and level-up rewards.
 [Collection("Game")]
 public class MenuJobsTests

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J2 robots, J3 starter robot, J4 upgrades, J14 power cores, J15 store, J16 BYOR, J17 gallery, J21 practice.
+// Robots, the starter robot, upgrades, power cores, the store, BYOR, the gallery, practice.
 [Collection("Game")]
 public class RobotAndStoreJobsTests
 {
@@ -35,7 +35,7 @@ public class RobotAndStoreJobsTests
 	static string LastScene() { return EngineLoop.ScenesAsked.Last(); }
 
 	[Fact]
-	public void J3_J2_AStarterRobotIsClaimedOnceThenSelectedAndKeptOnTheServer()
+	public void AStarterRobotIsClaimedOnceThenSelectedAndKeptOnTheServer()
 	{
 		string device = NewPlayer("robots");
 		TestGame.Tap("select_pc_button");
@@ -63,7 +63,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J2_ARobotIsBoughtWithSteelCoinsAndSelected()
+	public void ARobotIsBoughtWithSteelCoinsAndSelected()
 	{
 		string device = NewPlayer("buy");
 		GiveCoins(device, 1000);
@@ -84,7 +84,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J2_ARobotDearerThanTheWalletOffersTheBankTabOfTheStore()
+	public void ARobotDearerThanTheWalletOffersTheBankTabOfTheStore()
 	{
 		string device = NewPlayer("dear");
 		TestGame.Tap("select_pc_button");
@@ -102,7 +102,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J2_UnlockOnNewNoisyBoyOpensTheAchievements()
+	public void UnlockOnNewNoisyBoyOpensTheAchievements()
 	{
 		NewPlayer("unlock");
 		TestGame.Tap("select_pc_button");
@@ -114,7 +114,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J4_AnUpgradeFromARobotRowBuysAPackWhenOutAndRaisesTheStat()
+	public void AnUpgradeFromARobotRowBuysAPackWhenOutAndRaisesTheStat()
 	{
 		string device = NewPlayer("upgrade");
 		TestGame.Tap("select_pc_button");
@@ -140,7 +140,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J4_AnUpgradeFromTheVsScreenRefreshesThePlayersBars()
+	public void AnUpgradeFromTheVsScreenRefreshesThePlayersBars()
 	{
 		NewPlayer("opponent");
 		TestGame.Start("vs-" + Guid.NewGuid());
@@ -156,7 +156,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J14_ThePowerCorePanelRefusedRefillLoginAndVideoPromptsAndTheRegenTimer()
+	public void ThePowerCorePanelRefusedRefillLoginAndVideoPromptsAndTheRegenTimer()
 	{
 		string device = NewPlayer("cores");
 		string failed = null;
@@ -192,7 +192,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J15_TheStoreIsAskedForWithTheRobotTabFromTheMenuAndTheBankTabFromTheCoins()
+	public void TheStoreIsAskedForWithTheRobotTabFromTheMenuAndTheBankTabFromTheCoins()
 	{
 		string device = NewPlayer("store");
 		TestGame.Tap("store");
@@ -210,7 +210,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J16_BYORTooDearOffersTheStoreThenBoughtWithCoinsItOpens()
+	public void BYORTooDearOffersTheStoreThenBoughtWithCoinsItOpens()
 	{
 		string device = NewPlayer("byor");
 		TestGame.Tap("byor_button");
@@ -235,7 +235,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J17_TheGalleryUnlockIsBoughtWithCoinsThenTheGalleryOpens()
+	public void TheGalleryUnlockIsBoughtWithCoinsThenTheGalleryOpens()
 	{
 		string device = NewPlayer("gallery");
 		TestGame.Request(PlayblazerRequest.PB_DEBIT_WALLET_CURRENCY, new System.Collections.Hashtable { { "amount", 600 } });
@@ -262,7 +262,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J21_SparringLoadsTheArenaWithAnAIOpponentAndSpendsNoPowerCore()
+	public void SparringLoadsTheArenaWithAnAIOpponentAndSpendsNoPowerCore()
 	{
 		NewPlayer("sparring");
 		TestGame.Tap("practice_button");
@@ -278,7 +278,7 @@ public class RobotAndStoreJobsTests
 	}
 
 	[Fact]
-	public void J21_InACommaDecimalLocaleSparringReadsTheRobotsDecimalFactors()
+	public void InACommaDecimalLocaleSparringReadsTheRobotsDecimalFactors()
 	{
 		NewPlayer("sparring");
 		AsyncGlobals.robotAPSData["ambush"] = "Ambush,8,8,8,30,1.5,0.75";

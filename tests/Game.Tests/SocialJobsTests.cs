@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// J10 delete challenges, J11 refresh, J12 leaderboard, J13 gifts, J18 profile statistics, J24 weekly league results.
+// Deleting challenges, refresh, leaderboard, gifts, profile statistics, weekly league results.
 // The other players are made with raw requests to the server stand-in.
 [Collection("Game")]
 public class SocialJobsTests
