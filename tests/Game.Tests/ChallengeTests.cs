@@ -8,11 +8,11 @@ using Xunit;
 
 // Challenges between two players: quick fight, create, accept and reply, the VS screen, the fight and its result.
 [Collection("Game")]
-public class ChallengeJobsTests
+public class ChallengeTests
 {
 	readonly string alice = "alice-" + Guid.NewGuid(), bob = "bob-" + Guid.NewGuid();
 
-	public ChallengeJobsTests() { TestGame.NewServer(); }
+	public ChallengeTests() { TestGame.NewServer(); }
 
 	// the arena hands the fight time back; the score goes out 3 s later
 	static void Fight(float seconds)

@@ -9,7 +9,7 @@ using Xunit;
 // Deleting challenges, refresh, leaderboard, gifts, profile statistics, weekly league results.
 // The other players are made with raw requests to the server stand-in.
 [Collection("Game")]
-public class SocialJobsTests
+public class SocialTests
 {
 	static readonly HttpClient http = new HttpClient();
 

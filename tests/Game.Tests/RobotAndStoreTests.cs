@@ -6,7 +6,7 @@ using Xunit;
 
 // Robots, the starter robot, upgrades, power cores, the store, BYOR, the gallery, practice.
 [Collection("Game")]
-public class RobotAndStoreJobsTests
+public class RobotAndStoreTests
 {
 	const string Home = "AsyncMultiplayer/PlayerHomeScreen/";
 

@@ -5,9 +5,9 @@ using Xunit;
 
 // Sign in with Facebook: a guest's Sign In signs in through the Facebook stand-in with the account the settings name.
 [Collection("Game")]
-public class FacebookJobsTests : IDisposable
+public class FacebookTests : IDisposable
 {
-	public FacebookJobsTests() { TestGame.NewServer(); }
+	public FacebookTests() { TestGame.NewServer(); }
 
 	public void Dispose() { FB.AccountId = FB.AccountName = null; }
 

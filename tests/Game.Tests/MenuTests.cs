@@ -7,9 +7,9 @@ using Xunit;
 // The home screen's menu: settings and its panels, sign-out, quit, missions, free Noisy Boy Gold, and the
 // daily login and level-up rewards.
 [Collection("Game")]
-public class MenuJobsTests
+public class MenuTests
 {
-	public MenuJobsTests() { TestGame.NewServer(); }
+	public MenuTests() { TestGame.NewServer(); }
 
 	static string Device() { return "menu-" + Guid.NewGuid(); }
 
