@@ -50,13 +50,11 @@ public class APS {
     }
 
 	public override string ToString() {
-		string result = string.Format("armor {0} power {1} speed {2} potential {3}", armor, power, speed, potential);
-		return result;
+		return string.Format("armor {0} power {1} speed {2} potential {3}", armor, power, speed, potential);
 	}
 	
 	public string GetEncodeAPS() {
-		string result = string.Format("{0},{1},{2},{3}", armor, power, speed, potential);
-		return result;
+		return string.Format("{0},{1},{2},{3}", armor, power, speed, potential);
 	}
 	
 	public void DecodeAPS(string encodedData) {
@@ -130,24 +128,21 @@ public class APS {
 		if (potential > 0 && amount <= potential && !(range > MAX_APS))  {
 			switch(param) {
 				case PARAMS.ARMOR:
-					int temp1 = armor + amount;
-					if (!(temp1 > MAX_APS_INDIVISUAL)) {
+					if (!(armor + amount > MAX_APS_INDIVISUAL)) {
 						armor += amount;
 						potential -= amount;
 						AsyncGlobals.AddBuff(param, -1*amount);
 					}					
 					break;
 				case PARAMS.POWER:
-					int temp2 = power + amount;
-					if (!(temp2 > MAX_APS_INDIVISUAL)) {
+					if (!(power + amount > MAX_APS_INDIVISUAL)) {
 						power += amount;
 						potential -= amount;
 						AsyncGlobals.AddBuff(param, -1*amount);
 					}
 					break;
 				case PARAMS.SPEED:
-					int temp3 = speed + amount;
-					if (!(temp3 > MAX_APS_INDIVISUAL)) {
+					if (!(speed + amount > MAX_APS_INDIVISUAL)) {
 						speed += amount;
 						potential -= amount;
 						AsyncGlobals.AddBuff(param, -1*amount);
