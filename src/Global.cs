@@ -358,20 +358,20 @@ public class AsyncRobotInfo {
 	{
 		if (isCusomizedRobot)
 		{
-			string[] p=customizeUtility.GetStringDecodedRobotCustomization(robotEncodedData);
+			string[] fields=customizeUtility.GetStringDecodedRobotCustomization(robotEncodedData);
 			
-			if (p != null && p.Length >= 4)
+			if (fields != null && fields.Length >= 4)
 			{
 				int robotNumber = CusomizedRobotIndex;
 				
 				
-				string tempCarNum=p[0];
-				string tempFlag=p[1];
-				string tempSkin=p[2];
-				string tempCarRing=p[3];
+				string parts=fields[0];
+				string robotIndex=fields[1];
+				string apsData=fields[2];
+				string name=fields[3];
 				string color=PlayerPrefs.GetString("robotColor"+robotNumber,OpponentAvtarController.DefaultColorData);
 				
-				RobotData=OpponentAvtarController.GetStringEncodedRobotCustomization(tempCarNum,tempFlag,tempSkin,tempCarRing,color);
+				RobotData=OpponentAvtarController.GetStringEncodedRobotCustomization(parts,robotIndex,apsData,name,color);
 				
 			}
 		}
