@@ -323,11 +323,11 @@ public class AsyncGlobals {
 			
 			if (robotEnabled)
 			{
-				string achievedPlayerData =  "BYORrobot"+i;
+				string robotDataKey =  "BYORrobot"+i;
 				
-				if (PlayerPrefs.HasKey(achievedPlayerData))
+				if (PlayerPrefs.HasKey(robotDataKey))
 				{
-					string storedData = PlayerPrefs.GetString(achievedPlayerData);
+					string storedData = PlayerPrefs.GetString(robotDataKey);
 				
 					string[] rdField = customizeUtility.GetStringDecodedRobotCustomization(storedData);
 				
@@ -343,7 +343,7 @@ public class AsyncGlobals {
 					
 						rdField = customizeUtility.GetStringDecodedRobotCustomization(storedData);
 					
-						PlayerPrefs.SetString(achievedPlayerData, storedData);					
+						PlayerPrefs.SetString(robotDataKey, storedData);					
 					}
 					
 					if (rdField != null && rdField.Length >= 4)
@@ -436,11 +436,11 @@ public class AsyncGlobals {
 			
 				if (robotEnabled)
 				{
-					string achievedPlayerData =  "BYORrobot"+i;
+					string robotDataKey =  "BYORrobot"+i;
 				
-					if (PlayerPrefs.HasKey(achievedPlayerData))
+					if (PlayerPrefs.HasKey(robotDataKey))
 					{
-						string storedData = PlayerPrefs.GetString(achievedPlayerData);
+						string storedData = PlayerPrefs.GetString(robotDataKey);
 					
 						string[] rdField = customizeUtility.GetStringDecodedRobotCustomization(storedData);
 					
@@ -456,7 +456,7 @@ public class AsyncGlobals {
 						
 							rdField = customizeUtility.GetStringDecodedRobotCustomization(storedData);
 						
-							PlayerPrefs.SetString(achievedPlayerData, storedData);					
+							PlayerPrefs.SetString(robotDataKey, storedData);					
 						}
 						
 						
@@ -960,10 +960,10 @@ public class AsyncGlobals {
 			bool robotEnabled = Convert.ToBoolean(PlayerPrefs.GetInt(robot_key));
 		
 			if (robotEnabled) {
-				string robotdatastring =  "BYORrobot"+i;
+				string robotDataKey =  "BYORrobot"+i;
 			
-				if (PlayerPrefs.HasKey(robotdatastring)) {
-					string robotData = PlayerPrefs.GetString(robotdatastring);
+				if (PlayerPrefs.HasKey(robotDataKey)) {
+					string robotData = PlayerPrefs.GetString(robotDataKey);
 					string[] strArr = OpponentAvtarController.GetStringDecodedRobotCustomization(robotData);
 					
 					string[] byorRobotChosenParts = strArr[0].Split('_');
@@ -998,7 +998,7 @@ public class AsyncGlobals {
 					
 					string robotDataString = OpponentAvtarController.UpdateAPSInRobotData(robotData, value[0] + "," + value[1] + "," + value[2]);
 				
-					PlayerPrefs.SetString(robotdatastring, robotDataString);
+					PlayerPrefs.SetString(robotDataKey, robotDataString);
 				
 					if (robotAPSData != null && robotAPSData.ContainsKey(robot_key)) {
 					
