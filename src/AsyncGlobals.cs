@@ -945,8 +945,7 @@ public class AsyncGlobals {
 			string str = robotPartsAPSData[robotName].ToString();
 			
 			string[] onePart = str.Split('_');
-			string[] arr = onePart[(int)part].Split(',');
-			return arr;
+			return onePart[(int)part].Split(',');
 		}
 		return null;
 	}
