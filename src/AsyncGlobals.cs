@@ -68,7 +68,7 @@ public class AsyncGlobals {
 	public static float MAX_DAILY_REWARD_TIME_DIFF = 3600.0f;
 	
 	public static float userPowercoresLeft = 0.0f;
-	public static bool  bIsChristmusModeActive = true;
+	public static bool  bIsChristmasModeActive = true;
 	
 	public static int Count_To_Instantiate = 20;
 	

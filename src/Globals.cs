@@ -56,7 +56,7 @@ public class Globals
 	}
 
 	// puts the localised text into each SpriteText under obj whose text is a key of the texts
-	public static void ChangSpriteTextObject(GameObject obj)
+	public static void ChangeSpriteTextObject(GameObject obj)
 	{
 		foreach (SpriteText spriteText in obj.GetComponentsInChildren<SpriteText>(true))
 		{

@@ -158,7 +158,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
 
     bool bFightPressed = false;
     void Start() {
-        Globals.ChangSpriteTextObject(this.transform.parent.gameObject);
+        Globals.ChangeSpriteTextObject(this.transform.parent.gameObject);
         
         if (Debug.isDebugBuild) {
             Debug.Log("MYLOG PB ---- SetUserEnergy Availe on entering scene : " + PlayblazerManager.userProfile.hp);
