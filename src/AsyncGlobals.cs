@@ -944,8 +944,8 @@ public class AsyncGlobals {
 		if (robotPartsAPSData != null && robotPartsAPSData.ContainsKey(robotName)) {
 			string str = robotPartsAPSData[robotName].ToString();
 			
-			string[] onePart = str.Split('_');
-			return onePart[(int)part].Split(',');
+			string[] parts = str.Split('_');
+			return parts[(int)part].Split(',');
 		}
 		return null;
 	}

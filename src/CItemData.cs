@@ -12,10 +12,10 @@ public class CItemData {
 	public CItemData() {	
 	}
 	
-	public void copyFrom(ItemData _id) {
-		type = _id.type;
-		index = _id.index;
-		ChallengeIndex = _id.ChallengeIndex;
+	public void copyFrom(ItemData itemData) {
+		type = itemData.type;
+		index = itemData.index;
+		ChallengeIndex = itemData.ChallengeIndex;
         switch(type) {
             case EScrollItemDataType.FRIEND:
               {
