@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static class Scenes
 {
-	/// <summary>The panels that PlayerHomeScreen finds by enumerating its children (JOBS.md §3).</summary>
+	/// <summary>The panels that PlayerHomeScreen finds by enumerating its children.</summary>
 	static readonly string[] homePanels = {
 		"current_status_right_panel", "character_selection_right_panel", "create_challenge_right_panel",
 		"send_gifts_right_panel", "leaderboard_right_panel", "weekly_result_right_panel", "profile_stats_right_panel",
