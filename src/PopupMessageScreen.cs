@@ -40,12 +40,12 @@ public class PopupMessageScreen : BaseScreen
 		m_mytrans.gameObject.SetActiveRecursively(false);
 	}
 
-	void RePostionButtons(bool isSmallPoup){
+	void RePositionButtons(bool isSmallPopup){
 
-		Transform text;
-		Transform text2;
+		Transform headerText;
+		Transform msgText;
 		
-		if(isSmallPoup){
+		if(isSmallPopup){
 			
 			m_transNoBtn.position = new Vector3(-4f, m_transNoBtn.position.y, m_transNoBtn.position.z);
 			m_transNoBtn.localScale = new Vector3(0.8f, 0.8f, m_transNoBtn.localScale.z);
@@ -72,11 +72,11 @@ public class PopupMessageScreen : BaseScreen
 			
 			m_transpopup_bg.localScale = m_transOKBtn.localScale;
 			
-			text = AsyncUtility.FindTransform(m_transpopup_bg, "popup_header_text");
-			text.position = new Vector3(3.6f, 35f, text.position.z);
+			headerText = AsyncUtility.FindTransform(m_transpopup_bg, "popup_header_text");
+			headerText.position = new Vector3(3.6f, 35f, headerText.position.z);
 			
-			text2 = AsyncUtility.FindTransform(m_transpopup_bg, "popup_msg_text");
-			text2.position = new Vector3(3.6f, text2.position.y, text2.position.z);
+			msgText = AsyncUtility.FindTransform(m_transpopup_bg, "popup_msg_text");
+			msgText.position = new Vector3(3.6f, msgText.position.y, msgText.position.z);
 
 		}
 
@@ -92,7 +92,7 @@ public class PopupMessageScreen : BaseScreen
 			GameObject goImgobj = null, 
 			EZValueChangedDelegate CallBackMethodName = null, 
 			float fDelay=0.0f, 
-			bool iSNotificationOkEnabled = false)
+			bool isNotificationOkEnabled = false)
 	{
 		CancelInvoke();
 		m_mytrans.gameObject.SetActiveRecursively(true);
@@ -134,7 +134,7 @@ public class PopupMessageScreen : BaseScreen
 				CurrentDelegate = CallBackMethodName;
 				if(fDelay!=0){
 				
-					if(iSNotificationOkEnabled){
+					if(isNotificationOkEnabled){
 						Invoke("EnablePopUpMessageOk", fDelay);
 					}
 					else{
@@ -181,7 +181,7 @@ public class PopupMessageScreen : BaseScreen
 			NotifyPopUp objNotifyPopUp = NotifyPopUp.NOTIFY_INPROGRESS, 
 			string strTitleName = null, 
 			string aDisplayMsg = null, 
-			bool iSNotificationOkEnabled = true, 
+			bool isNotificationOkEnabled = true, 
 			EZValueChangedDelegate CallBackMethodName = null)
 	{
 		if(NotifyPopUp.NOTIFY_INPROGRESS == objNotifyPopUp){
@@ -191,7 +191,7 @@ public class PopupMessageScreen : BaseScreen
 				(GameObject)null, 
 				CallBackMethodName,
 				5.0f, 
-				iSNotificationOkEnabled);
+				isNotificationOkEnabled);
 		}
 		else
 		{
@@ -208,7 +208,7 @@ public class PopupMessageScreen : BaseScreen
 			NotifyPopUp objNotifyPopUp = NotifyPopUp.NOTIFY_INPROGRESS, 
 			string strTitleName = null, 
 			string aDisplayMsg = null, 
-			float iDelay = 0.0f)	
+			float fDelay = 0.0f)	
 	{
 		if(NotifyPopUp.NOTIFY_INPROGRESS == objNotifyPopUp){
 			ShowPopUpMessage(objNotifyPopUp, 
@@ -216,7 +216,7 @@ public class PopupMessageScreen : BaseScreen
 				aDisplayMsg, 
 				(GameObject)null, 
 				(EZValueChangedDelegate)null,
-				iDelay, 
+				fDelay, 
 				false);
 		}
 		else
