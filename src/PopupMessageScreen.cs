@@ -188,7 +188,7 @@ public class PopupMessageScreen : BaseScreen
 			ShowPopUpMessage(objNotifyPopUp, 
 				strTitleName, 
 				aDisplayMsg, 
-				(GameObject)null, 
+				null, 
 				CallBackMethodName,
 				5.0f, 
 				isNotificationOkEnabled);
@@ -214,8 +214,8 @@ public class PopupMessageScreen : BaseScreen
 			ShowPopUpMessage(objNotifyPopUp, 
 				strTitleName, 
 				aDisplayMsg, 
-				(GameObject)null, 
-				(EZValueChangedDelegate)null,
+				null, 
+				null,
 				fDelay, 
 				false);
 		}
@@ -267,7 +267,7 @@ public class PopupMessageScreen : BaseScreen
 			ShowPopUpMessage(objNotifyPopUp, 
 				strTitleName, 
 				aDisplayMsg, 
-				(GameObject)null, 
+				null, 
 				CallBackMethodName, 
 				0, 
 				false);
