@@ -19,7 +19,7 @@ public class Common_Loading : MonoBehaviour {
 	private static bool bChangeLoadingStatus = false;
 	
 	private float prevTime = 0f;
-	private Color trasBgColor;
+	private Color transBgColor;
 	
 	public Common_Loading () {
 		if(Debug.isDebugBuild)
@@ -66,7 +66,7 @@ public class Common_Loading : MonoBehaviour {
 		
 		Transform transTranspBg = AsyncUtility.FindTransform(transform, "trans_bg");
 		m_TranspBg = transTranspBg.GetComponent<UIButton>();
-		trasBgColor = m_TranspBg.color;
+		transBgColor = m_TranspBg.color;
 		
 		bShowLoading = false;
 		bChangeLoadingStatus = false;
@@ -135,14 +135,14 @@ public class Common_Loading : MonoBehaviour {
 	}
 	public void ShowLoadingScreen(bool show, string displayText, float alpha = 0f) {
 		if (show) {
-			Color trasBgColor1 = new Color(trasBgColor.r, trasBgColor.g, trasBgColor.b, trasBgColor.a);
+			Color bgColor = new Color(transBgColor.r, transBgColor.g, transBgColor.b, transBgColor.a);
 			
 			if(alpha != 0) {
-				trasBgColor1.a = alpha;	
+				bgColor.a = alpha;	
 			} 
 			
 			if(m_TranspBg != null) {
-				m_TranspBg.SetColor(trasBgColor1);	
+				m_TranspBg.SetColor(bgColor);	
 			}
 			
 			if (loading_text != null) {
