@@ -376,8 +376,8 @@ public class UpgradeRobotController : MonoBehaviour
 
         if (UIManager.Exists() && UIManager.instance.uiCameras[0].camera != null)
         {
-            Component[] popups = (Component[])popup_bg.GetComponentsInChildren<UIButton>();
-            Component[] texts = (Component[])popup_bg.GetComponentsInChildren<SpriteText>();
+            Component[] popups = popup_bg.GetComponentsInChildren<UIButton>();
+            Component[] texts = popup_bg.GetComponentsInChildren<SpriteText>();
 			foreach (UIButton popup in popups)
             {
 				if( popup.renderCamera == null )
@@ -414,7 +414,7 @@ public class UpgradeRobotController : MonoBehaviour
 		RefreshTabSelection();
 
 		armor_button.Value = true;
-        (armor_button as AutoSpriteControlBase).spriteText.SetColor(new Color(2.0f/255.0f, 254.0f/255.0f, 6.0f/255.0f, 1.0f));
+        armor_button.spriteText.SetColor(new Color(2.0f/255.0f, 254.0f/255.0f, 6.0f/255.0f, 1.0f));
 		SetSelected(APS.PARAMS.ARMOR);
 
 		if(popup_bg != null)
@@ -455,9 +455,9 @@ public class UpgradeRobotController : MonoBehaviour
 			power_incr.Value = power.Value + 1.0f/(float)APS.MAX_APS_INDIVISUAL;
 			speed_incr.Value = speed.Value + 1.0f/(float)APS.MAX_APS_INDIVISUAL;
 			
-			((AutoSpriteControlBase)armor).Text = string.Empty + target_aps.armor;
-			((AutoSpriteControlBase)power).Text = string.Empty + target_aps.power;
-			((AutoSpriteControlBase)speed).Text = string.Empty + target_aps.speed;
+			armor.Text = string.Empty + target_aps.armor;
+			power.Text = string.Empty + target_aps.power;
+			speed.Text = string.Empty + target_aps.speed;
 			
 			capacity_left.Text = target_aps.potential > 0 ? "CAPACITY LEFT " + target_aps.potential : "NO CAPACITY LEFT";
 		}
