@@ -376,12 +376,12 @@ public class UpgradeRobotController : MonoBehaviour
 
         if (UIManager.Exists() && UIManager.instance.uiCameras[0].camera != null)
         {
-            Component[] popups = popup_bg.GetComponentsInChildren<UIButton>();
+            Component[] buttons = popup_bg.GetComponentsInChildren<UIButton>();
             Component[] texts = popup_bg.GetComponentsInChildren<SpriteText>();
-			foreach (UIButton popup in popups)
+			foreach (UIButton button in buttons)
             {
-				if( popup.renderCamera == null )
-                	popup.renderCamera = UIManager.instance.uiCameras[0].camera;
+				if( button.renderCamera == null )
+                	button.renderCamera = UIManager.instance.uiCameras[0].camera;
             }
             foreach (SpriteText text in texts)
             {
