@@ -833,8 +833,7 @@ public class EquipBuffController : MonoBehaviour
             Globals.gStoreTabSelected = eStoreTab.BANK;
             Globals.nextLevelToLoad = "store";
             ForceClose(); // to unset the dialog active status
-            string levelToLoad = "Loading";
-            Application.LoadLevel(levelToLoad);
+            Application.LoadLevel("Loading");
         }
     }
 
@@ -971,7 +970,7 @@ public class EquipBuffController : MonoBehaviour
 
     public static int[] GetEquippedBuffs()
     {
-        int equipped_count = GetValidEquippedBuffCount();
+        GetValidEquippedBuffCount();
         return equipped_buffs;
     }
 

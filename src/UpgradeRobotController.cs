@@ -761,8 +761,7 @@ public class UpgradeRobotController : MonoBehaviour
 			Globals.gStoreTabSelected = eStoreTab.BANK;
 			Globals.nextLevelToLoad = "store";
 			ForceClose();
-			string strStoreLevel = "Loading";
-			Application.LoadLevel(strStoreLevel);
+			Application.LoadLevel("Loading");
 		}
 	}
 
