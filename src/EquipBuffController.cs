@@ -55,7 +55,7 @@ public class EquipBuffController : MonoBehaviour
                 last_equipped_buff_index = 0;
                 int numEquippedBuffs = 0;
 
-                for (int i=0; i<5; i++)
+                for (int i=0; i<(int)Buff.BuffType.MAX; i++)
                 {
                     Buff buff = new Buff((Buff.BuffType)i);
                     buffs.Add(buff);
