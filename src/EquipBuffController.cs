@@ -390,9 +390,9 @@ public class EquipBuffController : MonoBehaviour
         {
             message = string.Format("Pay {0} coins to unlock this boost slot.", costProduct);
             tag = productId;
-            string[] btns1 = { "No", "Yes" };
-            string[] txt1 = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
-            PurchasePopUpController.ShowCustom(message, btns1, txt1, UnlockSlotPopUp, tag);
+            string[] buttonTexts = { "No", "Yes" };
+            string[] texts = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
+            PurchasePopUpController.ShowCustom(message, buttonTexts, texts, UnlockSlotPopUp, tag);
         }
     }
 
@@ -444,9 +444,9 @@ public class EquipBuffController : MonoBehaviour
                 message = "You do not have enough coins to equip this boost.";
             }
             tag = "store";
-            string[] btns0 = { "Back", "Store" };
-            string[] txt0 = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
-            PurchasePopUpController.ShowCustom(message, btns0, txt0, LowCurrencyPopup, tag);
+            string[] buttonTexts = { "Back", "Store" };
+            string[] texts = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
+            PurchasePopUpController.ShowCustom(message, buttonTexts, texts, LowCurrencyPopup, tag);
         }
         else
         {
@@ -462,9 +462,9 @@ public class EquipBuffController : MonoBehaviour
                 message = string.Format("Pay {0} coins to equip this boost.", costProduct);
             }
             tag = buff.purchaseId;
-            string[] btns1 = { "No", "Yes" };
-            string[] txt1 = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
-            PurchasePopUpController.ShowCustom(message, btns1, txt1, BuyBuffPopup, tag);
+            string[] buttonTexts = { "No", "Yes" };
+            string[] texts = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
+            PurchasePopUpController.ShowCustom(message, buttonTexts, texts, BuyBuffPopup, tag);
         }
     }
 
@@ -508,9 +508,9 @@ public class EquipBuffController : MonoBehaviour
                     string costProduct = InAppEventListener.GetCostOfProduct(productId);
                     string message = string.Format("To get this boost equipped you have to unlock a boost slot for {0} coins or remove an equipped boost.", costProduct);
                     string tag = "slot";
-                    string[] btns1 = { "Back", "Unlock" };
-                    string[] txt1 = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
-                    PurchasePopUpController.ShowCustom(message, btns1, txt1, SlotConditionPopup, tag);
+                    string[] buttonTexts = { "Back", "Unlock" };
+                    string[] texts = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
+                    PurchasePopUpController.ShowCustom(message, buttonTexts, texts, SlotConditionPopup, tag);
                 }
             }
             else if (slots_unlocked == 2)
@@ -544,9 +544,9 @@ public class EquipBuffController : MonoBehaviour
                     string costProduct = InAppEventListener.GetCostOfProduct(productId);
                     string message = string.Format("To get this boost equipped you have to unlock a boost slot for {0} coins or remove an equipped boost.", costProduct);
                     string tag = "slot";
-                    string[] btns1 = { "Back", "Unlock" };
-                    string[] txt1 = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
-                    PurchasePopUpController.ShowCustom(message, btns1, txt1, SlotConditionPopup, tag);
+                    string[] buttonTexts = { "Back", "Unlock" };
+                    string[] texts = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
+                    PurchasePopUpController.ShowCustom(message, buttonTexts, texts, SlotConditionPopup, tag);
                 }
             }
             else if (slots_unlocked == 3)
@@ -577,9 +577,9 @@ public class EquipBuffController : MonoBehaviour
                     buff_to_equip = (int)buff.type;
                     string message = "To get this boost equipped you have to remove an equipped boost.";
                     string tag = null;
-                    string[] btns1 = { "Back" };
-                    string[] txt1 = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
-                    PurchasePopUpController.ShowCustom(message, btns1, txt1, SlotConditionPopup, tag);
+                    string[] buttonTexts = { "Back" };
+                    string[] texts = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
+                    PurchasePopUpController.ShowCustom(message, buttonTexts, texts, SlotConditionPopup, tag);
                 }
             }
         }
@@ -721,9 +721,9 @@ public class EquipBuffController : MonoBehaviour
             {
                 string message = "You do not have enough coins to unlock this boost slot.";
                 string tag = "store";
-                string[] btns0 = { "Back", "Store" };
-                string[] txt0 = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
-                PurchasePopUpController.ShowCustom(message, btns0, txt0, LowCurrencyPopup, tag);
+                string[] buttonTexts = { "Back", "Store" };
+                string[] texts = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
+                PurchasePopUpController.ShowCustom(message, buttonTexts, texts, LowCurrencyPopup, tag);
             }
             else
             {
@@ -747,9 +747,9 @@ public class EquipBuffController : MonoBehaviour
             {
                 string message = "You do not have enough coins to unlock this boost slot.";
                 string tag = "store";
-                string[] btns0 = { "Back", "Store" };
-                string[] txt0 = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
-                PurchasePopUpController.ShowCustom(message, btns0, txt0, LowCurrencyPopup, tag);
+                string[] buttonTexts = { "Back", "Store" };
+                string[] texts = { string.Empty, "Coins " + PlayblazerManager.GetWalletSteelCoins() };
+                PurchasePopUpController.ShowCustom(message, buttonTexts, texts, LowCurrencyPopup, tag);
             }
             else
             {
