@@ -16,7 +16,7 @@ public class WeeklyResultScreen : BaseScreen, IScreen
 	}
     #endregion
 
-    #region IIScreen_METHODS
+    #region IScreen_METHODS
     public void GetAllHandler()
     {
     }
