@@ -7,8 +7,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 {
 	private void InitMissionsScrollList()
 	{
-		bool flag = !this.m_trans_R_missions_panel.active;
-		if (flag)
+		bool createItems = !this.m_trans_R_missions_panel.active;
+		if (createItems)
 		{
 			this.m_obj_scroll_missions.ClearList(true);
 		}
@@ -16,7 +16,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		{
 			Mission missionInfo = MissionsController.GetMissionInfo((MISSION)i);
 			GameObject gameObject = null;
-			if (flag)
+			if (createItems)
 			{
 				gameObject = (UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/prefabs/mission_scroll_item.prefab", AssetBundles.abMenuPrefabs)) as GameObject);
 			}
@@ -27,25 +27,25 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			if (gameObject != null)
 			{
 				Utility.FindTransform(gameObject.transform, "mission_name").GetComponent<SpriteText>().Text = missionInfo.name.Replace('_', ' ');
-				int num = 0;
+				int shownLevel = 0;
 				if (missionInfo.pendingReward == -1)
 				{
 					if (missionInfo.curlevel != LEVEL.NONE)
 					{
-						num = (int)(missionInfo.curlevel + 1);
-						if (num > 2)
+						shownLevel = (int)(missionInfo.curlevel + 1);
+						if (shownLevel > 2)
 						{
-							num = 2;
+							shownLevel = 2;
 						}
 					}
 					else
 					{
-						num = 0;
+						shownLevel = 0;
 					}
 				}
 				else
 				{
-					num = missionInfo.pendingReward;
+					shownLevel = missionInfo.pendingReward;
 				}
 				Debug.Log(string.Concat(new object[]
 				{
@@ -56,59 +56,59 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					" Pending Reward : ",
 					missionInfo.pendingReward
 				}));
-				bool flag2 = MissionsController.IsMissionCompleted(missionInfo.missionId);
-				string key = missionInfo.name.ToLower() + "_text_" + num;
+				bool completed = MissionsController.IsMissionCompleted(missionInfo.missionId);
+				string key = missionInfo.name.ToLower() + "_text_" + shownLevel;
 				Utility.FindTransform(gameObject.transform, "mission_info").GetComponent<SpriteText>().Text = Globals.GetLocalizedText(key);
-				UIButton component = Utility.FindTransform(gameObject.transform, "reward_claim").GetComponent<UIButton>();
-				UIButton component2 = Utility.FindTransform(gameObject.transform, "mission_completed").GetComponent<UIButton>();
-				UIButton component3 = Utility.FindTransform(gameObject.transform, "reward_coin").GetComponent<UIButton>();
-				if (!flag2)
+				UIButton claimButton = Utility.FindTransform(gameObject.transform, "reward_claim").GetComponent<UIButton>();
+				UIButton completedButton = Utility.FindTransform(gameObject.transform, "mission_completed").GetComponent<UIButton>();
+				UIButton coinButton = Utility.FindTransform(gameObject.transform, "reward_coin").GetComponent<UIButton>();
+				if (!completed)
 				{
 					Utility.FindTransform(gameObject.transform, "reward_text").GetComponent<SpriteText>().Text = string.Empty;
-					Utility.FindTransform(gameObject.transform, "reward_amount").GetComponent<SpriteText>().Text = "+" + missionInfo.levelRewards[num];
-					int num2 = 0;
+					Utility.FindTransform(gameObject.transform, "reward_amount").GetComponent<SpriteText>().Text = "+" + missionInfo.levelRewards[shownLevel];
+					int targetLevel = 0;
 					if (missionInfo.curlevel != LEVEL.NONE)
 					{
-						num2 = (int)(missionInfo.curlevel + 1);
+						targetLevel = (int)(missionInfo.curlevel + 1);
 					}
-					if (num2 > 2)
+					if (targetLevel > 2)
 					{
-						num2 = 2;
+						targetLevel = 2;
 					}
-					Utility.FindTransform(gameObject.transform, "level_completion").GetComponent<SpriteText>().Text = string.Format("{0}/{1}", missionInfo.curPrgress, missionInfo.levelTargets[num2]);
-					component3.controlIsEnabled = true;
-					component.methodIndex = (int)missionInfo.missionId;
-					component.SetValueChangedDelegate(new EZValueChangedDelegate(this.ClaimReward));
+					Utility.FindTransform(gameObject.transform, "level_completion").GetComponent<SpriteText>().Text = string.Format("{0}/{1}", missionInfo.curPrgress, missionInfo.levelTargets[targetLevel]);
+					coinButton.controlIsEnabled = true;
+					claimButton.methodIndex = (int)missionInfo.missionId;
+					claimButton.SetValueChangedDelegate(new EZValueChangedDelegate(this.ClaimReward));
 					if (missionInfo.pendingReward != -1)
 					{
-						component.controlIsEnabled = true;
-						component.Text = "Claim Reward";
+						claimButton.controlIsEnabled = true;
+						claimButton.Text = "Claim Reward";
 					}
 					else
 					{
-						component.controlIsEnabled = false;
-						component.Text = string.Empty;
+						claimButton.controlIsEnabled = false;
+						claimButton.Text = string.Empty;
 					}
-					component2.controlIsEnabled = false;
+					completedButton.controlIsEnabled = false;
 				}
 				else
 				{
 					Utility.FindTransform(gameObject.transform, "reward_text").GetComponent<SpriteText>().Text = string.Empty;
 					Utility.FindTransform(gameObject.transform, "reward_amount").GetComponent<SpriteText>().Text = string.Empty;
 					Utility.FindTransform(gameObject.transform, "level_completion").GetComponent<SpriteText>().Text = string.Empty;
-					component3.controlIsEnabled = false;
-					component.controlIsEnabled = false;
-					component.Text = string.Empty;
-					component2.controlIsEnabled = true;
+					coinButton.controlIsEnabled = false;
+					claimButton.controlIsEnabled = false;
+					claimButton.Text = string.Empty;
+					completedButton.controlIsEnabled = true;
 				}
-				int num3 = missionInfo.pendingReward;
-				if (num3 == -1)
+				int lastLevel = missionInfo.pendingReward;
+				if (lastLevel == -1)
 				{
-					num3 = (int)missionInfo.curlevel;
+					lastLevel = (int)missionInfo.curlevel;
 				}
 				for (int j = 0; j <= 2; j++)
 				{
-					if (j <= num3)
+					if (j <= lastLevel)
 					{
 						Utility.FindTransform(gameObject.transform, "level_" + j).GetComponent<UIButton>().controlIsEnabled = true;
 					}
@@ -117,7 +117,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 						Utility.FindTransform(gameObject.transform, "level_" + j).GetComponent<UIButton>().controlIsEnabled = false;
 					}
 				}
-				if (flag)
+				if (createItems)
 				{
 					this.m_obj_scroll_missions.AddItem(gameObject);
 				}
@@ -127,8 +127,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	}
 	public void ClaimReward(IUIObject obj)
 	{
-		UIButton uIButton = (UIButton)obj;
-		MissionsController.ClaimReward((MISSION)uIButton.methodIndex);
+		UIButton button = (UIButton)obj;
+		MissionsController.ClaimReward((MISSION)button.methodIndex);
 		this.InitMissionsScrollList();
 	}
 	private void InitLeaderboardScrollList()
@@ -175,7 +175,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		{
 			return;
 		}
-		Transform transform2 = null;
+		Transform iconButton = null;
 		for (int i = 0; i < list.Count; i++)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/prefabs/leaderboard_scroll_item.prefab", AssetBundles.abMenuPrefabs)) as GameObject;
@@ -184,12 +184,12 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			if (this.sLeaderboard_val == "level")
 			{
 				AsyncUtility.FindTransform(transform, "value_text").GetComponent<SpriteText>().Text = list[i].level.ToString();
-				transform2 = AsyncUtility.FindTransform(transform, "trophy_button");
+				iconButton = AsyncUtility.FindTransform(transform, "trophy_button");
 			}
 			else
 			{
 				AsyncUtility.FindTransform(transform, "value_text").GetComponent<SpriteText>().Text = list[i].rp.ToString();
-				transform2 = AsyncUtility.FindTransform(transform, "level_button");
+				iconButton = AsyncUtility.FindTransform(transform, "level_button");
 			}
 			if (AsyncGlobals.ProfileImagesHash.ContainsKey(list[i].userId))
 			{
@@ -200,7 +200,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			{
 				this.AddProfileImageRequest(list[i].userId, list[i].icon_url);
 			}
-			AsyncUtility.SetTransformZ(ref transform2, -50f);
+			AsyncUtility.SetTransformZ(ref iconButton, -50f);
 			if (this.m_obj_Leaderboard_global_button.Value)
 			{
 				AsyncUtility.FindTransform(transform, "rank_text").GetComponent<SpriteText>().Text = list[i].rank.ToString();
@@ -228,18 +228,18 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		if (this.sLeaderboard_val == "level")
 		{
 			AsyncUtility.FindTransform(transform, "value_text").GetComponent<SpriteText>().Text = PlayblazerManager.userLeaderboard.you.level.ToString();
-			transform2 = AsyncUtility.FindTransform(transform, "level_button");
-			AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 0.5f);
-			transform2 = AsyncUtility.FindTransform(transform, "trophy_button");
-			AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 50f);
+			iconButton = AsyncUtility.FindTransform(transform, "level_button");
+			AsyncUtility.SetTransformZ(ref iconButton, transform.position.z - 0.5f);
+			iconButton = AsyncUtility.FindTransform(transform, "trophy_button");
+			AsyncUtility.SetTransformZ(ref iconButton, transform.position.z - 50f);
 		}
 		else
 		{
 			AsyncUtility.FindTransform(transform, "value_text").GetComponent<SpriteText>().Text = PlayblazerManager.userLeaderboard.you.rp.ToString();
-			transform2 = AsyncUtility.FindTransform(transform, "level_button");
-			AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 50f);
-			transform2 = AsyncUtility.FindTransform(transform, "trophy_button");
-			AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 0.5f);
+			iconButton = AsyncUtility.FindTransform(transform, "level_button");
+			AsyncUtility.SetTransformZ(ref iconButton, transform.position.z - 50f);
+			iconButton = AsyncUtility.FindTransform(transform, "trophy_button");
+			AsyncUtility.SetTransformZ(ref iconButton, transform.position.z - 0.5f);
 		}
 		if (this.m_obj_Leaderboard_global_button.Value)
 		{
@@ -257,36 +257,36 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	private void UpdateContainerForWeeklyResult(ref GameObject a_container, PB_User a_user, int a_index, bool a_bIsWinList)
 	{
 		Transform transform;
-		ItemData component;
+		ItemData itemData;
 		if (this.WeeklyResultContainerHash.ContainsKey(a_user.userId))
 		{
-			UIListItemContainer uIListItemContainer = (UIListItemContainer)this.WeeklyResultContainerHash[a_user.userId];
-			a_container = uIListItemContainer.gameObject;
+			UIListItemContainer listContainer = (UIListItemContainer)this.WeeklyResultContainerHash[a_user.userId];
+			a_container = listContainer.gameObject;
 			transform = a_container.transform;
-			component = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
+			itemData = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
 		}
 		else
 		{
 			a_container = UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs)) as GameObject;
 			transform = a_container.transform;
-			UIListItemContainer component2 = transform.GetComponent<UIListItemContainer>();
-			this.WeeklyResultContainerHash[a_user.userId] = component2;
+			UIListItemContainer listContainer = transform.GetComponent<UIListItemContainer>();
+			this.WeeklyResultContainerHash[a_user.userId] = listContainer;
 			AsyncUtility.FindTransform(transform, "profile_name").GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_user.first_name + " " + a_user.last_name);
-			component = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
+			itemData = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
 		}
-		if (component != null)
+		if (itemData != null)
 		{
 			if (a_bIsWinList)
 			{
-				component.type = EScrollItemDataType.WEEKLY_RESULT_WIN;
+				itemData.type = EScrollItemDataType.WEEKLY_RESULT_WIN;
 			}
 			else
 			{
-				component.type = EScrollItemDataType.WEEKLY_RESULT_LOSS;
+				itemData.type = EScrollItemDataType.WEEKLY_RESULT_LOSS;
 			}
-			component.index = a_index;
+			itemData.index = a_index;
 		}
-		string userID = component.GetUserID();
+		string userID = itemData.GetUserID();
 		if (this.ProfileUserIdHash == null)
 		{
 			this.ProfileUserIdHash = new Hashtable();
@@ -295,14 +295,14 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		{
 			AsyncUtility.FindTransform(transform, "profile_icon").renderer.material.mainTextureScale = new Vector2(1.7f, 1.7f);
 			AsyncUtility.FindTransform(transform, "profile_icon").renderer.material.SetTexture("_MainTex", (Texture2D)AsyncGlobals.ProfileImagesHash[userID]);
-			component.IsImageUpdated = true;
+			itemData.IsImageUpdated = true;
 		}
 		else
 		{
 			this.AddProfileImageRequest(userID, a_user.icon_url);
 		}
 		transform.position = new Vector3(0f, 0f, 0f);
-		UIButton component3 = AsyncUtility.FindTransform(transform, "action_button").GetComponent<UIButton>();
+		UIButton actionButton = AsyncUtility.FindTransform(transform, "action_button").GetComponent<UIButton>();
 		Transform transform2 = AsyncUtility.FindTransform(transform, "score_text");
 		AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 0.5f);
 		transform2 = AsyncUtility.FindTransform(transform, "me");
@@ -321,30 +321,30 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		transform2 = AsyncUtility.FindTransform(transform, "new_image");
 		AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 50f);
 		AsyncUtility.FindTransform(transform, "action_button_text").GetComponent<SpriteText>().Text = "PLAY GAME";
-		Transform transform3 = AsyncUtility.FindTransform(transform, "action_button");
-		Transform transform4 = AsyncUtility.FindTransform(transform, "accept_button");
-		Transform transform5 = AsyncUtility.FindTransform(transform, "waiting_button");
-		Transform transform6 = AsyncUtility.FindTransform(transform, "gameover_button");
-		AsyncUtility.SetTransformZ(ref transform3, transform.position.z - 0.5f);
-		AsyncUtility.SetTransformZ(ref transform4, transform.position.z - 50f);
-		AsyncUtility.SetTransformZ(ref transform5, transform.position.z - 50f);
-		AsyncUtility.SetTransformZ(ref transform6, transform.position.z - 50f);
-		int nonDeletedChallengeIndexForUser = this.GetNonDeletedChallengeIndexForUser(userID, a_user.mode);
-		if (nonDeletedChallengeIndexForUser != -1)
+		Transform action_button = AsyncUtility.FindTransform(transform, "action_button");
+		Transform accept_button = AsyncUtility.FindTransform(transform, "accept_button");
+		Transform waiting_button = AsyncUtility.FindTransform(transform, "waiting_button");
+		Transform gameover_button = AsyncUtility.FindTransform(transform, "gameover_button");
+		AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 0.5f);
+		AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 50f);
+		AsyncUtility.SetTransformZ(ref waiting_button, transform.position.z - 50f);
+		AsyncUtility.SetTransformZ(ref gameover_button, transform.position.z - 50f);
+		int challengeIndex = this.GetNonDeletedChallengeIndexForUser(userID, a_user.mode);
+		if (challengeIndex != -1)
 		{
-			PB_Challenge challenge = PlayblazerManager.GetChallenge(nonDeletedChallengeIndexForUser);
+			PB_Challenge challenge = PlayblazerManager.GetChallenge(challengeIndex);
 			if (challenge != null)
 			{
 				if (challenge.yourState == "waiting")
 				{
-					AsyncUtility.SetTransformZ(ref transform3, transform.position.z - 50f);
-					AsyncUtility.SetTransformZ(ref transform5, transform.position.z - 0.5f);
+					AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 50f);
+					AsyncUtility.SetTransformZ(ref waiting_button, transform.position.z - 0.5f);
 					AsyncUtility.FindTransform(transform, "waiting_button_text").GetComponent<SpriteText>().Text = "WAITING";
 				}
 				else if (challenge.oppnScore != -1f)
 				{
-					AsyncUtility.SetTransformZ(ref transform4, transform.position.z - 0.5f);
-					AsyncUtility.SetTransformZ(ref transform3, transform.position.z - 50f);
+					AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 0.5f);
+					AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 50f);
 					transform2 = AsyncUtility.FindTransform(transform, "new_image");
 					AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 1f);
 					transform2 = AsyncUtility.FindTransform(transform, "new_bg");
@@ -356,19 +356,19 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		}
 		AsyncUtility.FindTransform(transform, "level_button_text").GetComponent<SpriteText>().Text = a_user.level.ToString();
 		AsyncUtility.FindTransform(transform, "trophy_button_text").GetComponent<SpriteText>().Text = a_user.rp.ToString();
-		string text = "0";
-		string text2 = "0";
+		string oppnScore = "0";
+		string yourScore = "0";
 		if (a_user.session_score != -1)
 		{
-			text = a_user.session_score.ToString();
+			oppnScore = a_user.session_score.ToString();
 		}
 		if (a_user.yourSessScore != -1)
 		{
-			text2 = a_user.yourSessScore.ToString();
+			yourScore = a_user.yourSessScore.ToString();
 		}
-		AsyncUtility.FindTransform(transform, "score_text").GetComponent<SpriteText>().Text = text + " : " + text2;
-		component3.SetValueChangedDelegate(new EZValueChangedDelegate(this.CreateAndSendChallenge));
-		transform4.GetComponent<UIButton>().SetValueChangedDelegate(new EZValueChangedDelegate(this.CreateAndSendChallenge));
+		AsyncUtility.FindTransform(transform, "score_text").GetComponent<SpriteText>().Text = oppnScore + " : " + yourScore;
+		actionButton.SetValueChangedDelegate(new EZValueChangedDelegate(this.CreateAndSendChallenge));
+		accept_button.GetComponent<UIButton>().SetValueChangedDelegate(new EZValueChangedDelegate(this.CreateAndSendChallenge));
 	}
 	private void UpdateWeeklyResultScreen()
 	{
@@ -376,34 +376,34 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		AsyncUtility.FindTransform(this.m_trans_L_weekly_result_panel, "total_fight_val_text").GetComponent<SpriteText>().Text = PlayblazerManager.weeklyResults.total_played.ToString();
 		AsyncUtility.FindTransform(this.m_trans_L_weekly_result_panel, "total_fight_win_val_text").GetComponent<SpriteText>().Text = PlayblazerManager.weeklyResults.total_wins.ToString();
 		AsyncUtility.FindTransform(this.m_trans_L_weekly_result_panel, "total_fight_lost_val_text").GetComponent<SpriteText>().Text = PlayblazerManager.weeklyResults.total_losses.ToString();
-		Transform transform = AsyncUtility.FindTransform(this.m_trans_L_weekly_result_panel, "player_image");
-		Texture2D texture2D = null;
+		Transform playerImage = AsyncUtility.FindTransform(this.m_trans_L_weekly_result_panel, "player_image");
+		Texture2D robotImage = null;
 		if (this.userRobotData == null)
 		{
 			this.userRobotData = OpponentAvtarController.GetStringDecodedRobotCustomization(PlayblazerManager.userProfile.robot);
 		}
-		string text = this.userRobotData[3].ToUpper();
-		AsyncUtility.FindTransform(this.m_trans_L_weekly_result_panel, "pc_name_text").GetComponent<SpriteText>().Text = text;
-		bool flag = this.userRobotData[4] == "1";
-		if (!flag)
+		string robotName = this.userRobotData[3].ToUpper();
+		AsyncUtility.FindTransform(this.m_trans_L_weekly_result_panel, "pc_name_text").GetComponent<SpriteText>().Text = robotName;
+		bool isCustom = this.userRobotData[4] == "1";
+		if (!isCustom)
 		{
-			Texture2D texture2D2 = AssetBundles.LoadResource("AsyncMultiplayer/robot_images/" + text + "_image.png", AssetBundles.abMenuPrefabs) as Texture2D;
-			if (texture2D2 != null)
+			Texture2D robotTexture = AssetBundles.LoadResource("AsyncMultiplayer/robot_images/" + robotName + "_image.png", AssetBundles.abMenuPrefabs) as Texture2D;
+			if (robotTexture != null)
 			{
-				texture2D = (UnityEngine.Object.Instantiate(texture2D2) as Texture2D);
+				robotImage = (UnityEngine.Object.Instantiate(robotTexture) as Texture2D);
 			}
 			else
 			{
-				texture2D = (UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/robot_images/robot_image.png", AssetBundles.abMenuPrefabs)) as Texture2D);
+				robotImage = (UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/robot_images/robot_image.png", AssetBundles.abMenuPrefabs)) as Texture2D);
 			}
 		}
 		else
 		{
-			texture2D = (UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/robot_images/robot_image.png", AssetBundles.abMenuPrefabs)) as Texture2D);
+			robotImage = (UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/robot_images/robot_image.png", AssetBundles.abMenuPrefabs)) as Texture2D);
 		}
-		transform.renderer.material.mainTextureScale = new Vector2(2.44f, 1.729f);
-		transform.renderer.material.SetTexture("_MainTex", texture2D);
-		this.KeepRobotImage(ref this.weeklyRobotImage, texture2D);
+		playerImage.renderer.material.mainTextureScale = new Vector2(2.44f, 1.729f);
+		playerImage.renderer.material.SetTexture("_MainTex", robotImage);
+		this.KeepRobotImage(ref this.weeklyRobotImage, robotImage);
 	}
 	private void InitWeeklyResultScrollList()
 	{
@@ -417,14 +417,14 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		}
 		this.m_obj_scroll_WeeklyResult.ClearList(false);
 		GameObject a_container = null;
-		SpriteText component = AsyncUtility.FindTransform(this.m_trans_R_weekly_result_panel, "weekly_result_header").GetComponent<SpriteText>();
-		SpriteText component2 = AsyncUtility.FindTransform(this.m_trans_R_weekly_result_panel, "no_challenges_played").GetComponent<SpriteText>();
+		SpriteText header = AsyncUtility.FindTransform(this.m_trans_R_weekly_result_panel, "weekly_result_header").GetComponent<SpriteText>();
+		SpriteText noChallengesText = AsyncUtility.FindTransform(this.m_trans_R_weekly_result_panel, "no_challenges_played").GetComponent<SpriteText>();
 		if (this.m_obj_wr_win_button.Value)
 		{
-			component.Text = "Won Against:";
+			header.Text = "Won Against:";
 			if (PlayblazerManager.weeklyResults.win_list != null)
 			{
-				component2.Text = string.Empty;
+				noChallengesText.Text = string.Empty;
 				if (Debug.isDebugBuild)
 				{
 					Debug.Log("PlayblazerManager.weeklyResults.win_list.Count " + PlayblazerManager.weeklyResults.win_list.Count);
@@ -437,15 +437,15 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			}
 			else
 			{
-				component2.Text = "NO CHALLENGES WON";
+				noChallengesText.Text = "NO CHALLENGES WON";
 			}
 		}
 		else if (this.m_obj_wr_lost_button.Value)
 		{
-			component.Text = "Lost Against:";
+			header.Text = "Lost Against:";
 			if (PlayblazerManager.weeklyResults.loss_list != null)
 			{
-				component2.Text = string.Empty;
+				noChallengesText.Text = string.Empty;
 				if (Debug.isDebugBuild)
 				{
 					Debug.Log("PlayblazerManager.weeklyResults.loss_list.Count " + PlayblazerManager.weeklyResults.loss_list.Count);
@@ -458,7 +458,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			}
 			else
 			{
-				component2.Text = "NO CHALLENGES LOST";
+				noChallengesText.Text = "NO CHALLENGES LOST";
 			}
 		}
 	}
@@ -481,19 +481,19 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			this.FriendUserIDList = new List<string>();
 		}
 		List<PB_Friend> friendList = PlayblazerManager.GetFriendList();
-		SpriteText component = AsyncUtility.FindTransform(this.m_trans_R_create_challenge_panel, "no_users_found").GetComponent<SpriteText>();
-		component.Text = "NO PLAYERS FOUND";
+		SpriteText noUsersFound = AsyncUtility.FindTransform(this.m_trans_R_create_challenge_panel, "no_users_found").GetComponent<SpriteText>();
+		noUsersFound.Text = "NO PLAYERS FOUND";
 		if (friendList == null)
 		{
 			return;
 		}
 		if (friendList.Count > 0)
 		{
-			component.Text = string.Empty;
+			noUsersFound.Text = string.Empty;
 		}
 		else
 		{
-			component.Text = "NO PLAYERS FOUND";
+			noUsersFound.Text = "NO PLAYERS FOUND";
 		}
 		if (friendList != null)
 		{
@@ -533,12 +533,12 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			if (!this.ProfileContainerHash.ContainsKey(a_friend.userId))
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs)) as GameObject;
-				UIListItemContainer component = gameObject.GetComponent<UIListItemContainer>();
-				this.ProfileContainerHash[a_friend.userId] = component;
+				UIListItemContainer listContainer = gameObject.GetComponent<UIListItemContainer>();
+				this.ProfileContainerHash[a_friend.userId] = listContainer;
 				AsyncUtility.FindTransform(gameObject.transform, "profile_name").GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_friend.first_name + " " + a_friend.last_name);
-				ItemData component2 = AsyncUtility.FindTransform(gameObject.transform, "data").GetComponent<ItemData>();
-				component2.type = EScrollItemDataType.FRIEND;
-				component2.index = a_friend.index;
+				ItemData itemData = AsyncUtility.FindTransform(gameObject.transform, "data").GetComponent<ItemData>();
+				itemData.type = EScrollItemDataType.FRIEND;
+				itemData.index = a_friend.index;
 				gameObject.SetActiveRecursively(false);
 			}
 		}
