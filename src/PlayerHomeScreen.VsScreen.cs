@@ -140,9 +140,9 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		
 		if(m_curr_loading_type != "SendChallenge")
 		{
-			Transform back_button = AsyncUtility.FindTransform(m_trans_vsloading_panel,"loading");
-			back_button.GetComponent<SpriteText>().color = Color.white;
-			back_button.GetComponent<GlowingButton>().enable = false;
+			Transform loadingText = AsyncUtility.FindTransform(m_trans_vsloading_panel,"loading");
+			loadingText.GetComponent<SpriteText>().color = Color.white;
+			loadingText.GetComponent<GlowingButton>().enable = false;
 		}
 		
 		if(userRobotData == null)
@@ -183,15 +183,15 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		AsyncUtility.FindTransform(playerObj, "name").GetComponent<SpriteText>().Text = AsyncUtility.FormatName(
 			PlayblazerManager.userProfile.first_name + " " + PlayblazerManager.userProfile.last_name);
 		AsyncUtility.FindTransform(playerObj, "level_text").GetComponent<SpriteText>().Text = PlayblazerManager.userProfile.level.ToString();
-		UIProgressBar obj = AsyncUtility.FindTransform(playerObj, "armor").GetComponent<UIProgressBar>();
-		obj.Value = (float)user_aps.armor/(float)APS.MAX_APS_INDIVISUAL;
-		obj.Text = user_aps.armor.ToString();
-		UIProgressBar obj1 = AsyncUtility.FindTransform(playerObj, "power").GetComponent<UIProgressBar>();
-		obj1.Value = (float)user_aps.power/(float)APS.MAX_APS_INDIVISUAL;
-		obj1.Text = user_aps.power.ToString();
-		UIProgressBar obj2 = AsyncUtility.FindTransform(playerObj, "speed").GetComponent<UIProgressBar>();
-		obj2.Value = (float)user_aps.speed/(float)APS.MAX_APS_INDIVISUAL;
-		obj2.Text = user_aps.speed.ToString();
+		UIProgressBar armorBar = AsyncUtility.FindTransform(playerObj, "armor").GetComponent<UIProgressBar>();
+		armorBar.Value = (float)user_aps.armor/(float)APS.MAX_APS_INDIVISUAL;
+		armorBar.Text = user_aps.armor.ToString();
+		UIProgressBar powerBar = AsyncUtility.FindTransform(playerObj, "power").GetComponent<UIProgressBar>();
+		powerBar.Value = (float)user_aps.power/(float)APS.MAX_APS_INDIVISUAL;
+		powerBar.Text = user_aps.power.ToString();
+		UIProgressBar speedBar = AsyncUtility.FindTransform(playerObj, "speed").GetComponent<UIProgressBar>();
+		speedBar.Value = (float)user_aps.speed/(float)APS.MAX_APS_INDIVISUAL;
+		speedBar.Text = user_aps.speed.ToString();
 		Transform robot_used = AsyncUtility.FindTransform(playerObj, "player_image");		
 		Texture2D user_robot_image = null;
 		string robot_Name = userRobotData[3].ToUpper();
@@ -249,15 +249,15 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		AsyncUtility.FindTransform(oppnselObj, "name").GetComponent<SpriteText>().Text = AsyncUtility.FormatName(
 			PlayblazerManager.oppnProfile.first_name + " " + PlayblazerManager.oppnProfile.last_name);
 		AsyncUtility.FindTransform(oppnselObj, "level_text").GetComponent<SpriteText>().Text = PlayblazerManager.oppnProfile.level.ToString();
-		UIProgressBar obj3 = AsyncUtility.FindTransform(oppnselObj, "armor").GetComponent<UIProgressBar>();
-		obj3.Value = (float)oppn_aps.armor/(float)APS.MAX_APS_INDIVISUAL;
-		obj3.Text = oppn_aps.armor.ToString();
-		UIProgressBar obj4 = AsyncUtility.FindTransform(oppnselObj, "power").GetComponent<UIProgressBar>();
-		obj4.Value = (float)oppn_aps.power/(float)APS.MAX_APS_INDIVISUAL;
-		obj4.Text = oppn_aps.power.ToString();
-		UIProgressBar obj5 = AsyncUtility.FindTransform(oppnselObj, "speed").GetComponent<UIProgressBar>();
-		obj5.Value = (float)oppn_aps.speed/(float)APS.MAX_APS_INDIVISUAL;
-		obj5.Text = oppn_aps.speed.ToString();
+		UIProgressBar oppnArmorBar = AsyncUtility.FindTransform(oppnselObj, "armor").GetComponent<UIProgressBar>();
+		oppnArmorBar.Value = (float)oppn_aps.armor/(float)APS.MAX_APS_INDIVISUAL;
+		oppnArmorBar.Text = oppn_aps.armor.ToString();
+		UIProgressBar oppnPowerBar = AsyncUtility.FindTransform(oppnselObj, "power").GetComponent<UIProgressBar>();
+		oppnPowerBar.Value = (float)oppn_aps.power/(float)APS.MAX_APS_INDIVISUAL;
+		oppnPowerBar.Text = oppn_aps.power.ToString();
+		UIProgressBar oppnSpeedBar = AsyncUtility.FindTransform(oppnselObj, "speed").GetComponent<UIProgressBar>();
+		oppnSpeedBar.Value = (float)oppn_aps.speed/(float)APS.MAX_APS_INDIVISUAL;
+		oppnSpeedBar.Text = oppn_aps.speed.ToString();
 		
 		Transform opprobotObj = AsyncUtility.FindTransform(oppnselObj, "player_image");
 		Texture2D oppn_robot_image = null;
@@ -276,16 +276,16 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		opprobotObj.renderer.material.mainTextureScale = new Vector2(2.44f,1.729f);
 		opprobotObj.renderer.material.SetTexture("_MainTex",oppn_robot_image);
 		KeepRobotImage(ref vsOppnRobotImage, oppn_robot_image);
-		Transform osppnobj = AsyncUtility.FindTransform(oppnselObj, "icon");
+		Transform oppnProfileIcon = AsyncUtility.FindTransform(oppnselObj, "icon");
 		if(PlayblazerManager.oppnProfile.picture != null)
 		{
-			osppnobj.renderer.material.mainTextureScale = new Vector2(1.7f,1.7f);
-			osppnobj.renderer.material.SetTexture("_MainTex",PlayblazerManager.oppnProfile.picture);
+			oppnProfileIcon.renderer.material.mainTextureScale = new Vector2(1.7f,1.7f);
+			oppnProfileIcon.renderer.material.SetTexture("_MainTex",PlayblazerManager.oppnProfile.picture);
 		}
 		else if(AsyncGlobals.ProfileImagesHash.ContainsKey(PlayblazerManager.oppnProfile.userId))
 		{
-			osppnobj.renderer.material.mainTextureScale = new Vector2(1.7f,1.7f);
-			osppnobj.renderer.material.SetTexture("_MainTex",(Texture2D)AsyncGlobals.ProfileImagesHash[PlayblazerManager.oppnProfile.userId]);
+			oppnProfileIcon.renderer.material.mainTextureScale = new Vector2(1.7f,1.7f);
+			oppnProfileIcon.renderer.material.SetTexture("_MainTex",(Texture2D)AsyncGlobals.ProfileImagesHash[PlayblazerManager.oppnProfile.userId]);
 		}
 		else
 		{
@@ -295,8 +295,8 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 			}
 			if(defaultProfileIcon!=null)
 			{
-				osppnobj.renderer.material.mainTextureScale = new Vector2(1.7f,1.7f);
-				osppnobj.renderer.material.SetTexture("_MainTex",defaultProfileIcon);
+				oppnProfileIcon.renderer.material.mainTextureScale = new Vector2(1.7f,1.7f);
+				oppnProfileIcon.renderer.material.SetTexture("_MainTex",defaultProfileIcon);
 			}
 		}
 		
@@ -324,15 +324,15 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		Transform fight_button = m_obj_fight_button.transform;
 		Transform equip_buff = m_obj_equip_buff_button.transform;
 		Transform upgrade_robot = m_obj_upgrade_robot_button.transform;
-		Transform oppnbuffs = Utility.FindTransform(playerObj,"buffs");
-		AsyncGlobals.DisplayBuffsSelected(oppnbuffs);
+		Transform userBuffs = Utility.FindTransform(playerObj,"buffs");
+		AsyncGlobals.DisplayBuffsSelected(userBuffs);
 		if(m_curr_loading_type == "Loading")
 		{
 			AsyncUtility.SetTransformZ(ref transGetReadyToFight, CMTransform.position.z - 1);
 			AsyncUtility.SetTransformZ(ref fight_button, CMTransform.position.z - 2);
 			AsyncUtility.SetTransformZ(ref upgrade_robot, CMTransform.position.z - 2);
 			AsyncUtility.SetTransformZ(ref equip_buff, CMTransform.position.z - 2);
-			AsyncUtility.SetTransformZ(ref oppnbuffs, CMTransform.position.z - 2);
+			AsyncUtility.SetTransformZ(ref userBuffs, CMTransform.position.z - 2);
 			loading.gameObject.SetActiveRecursively(false); //disable loading text when not showing your challenge
 			
 			// Show and Hide Capacity Left in case of Loading Screen
@@ -404,7 +404,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 			AsyncUtility.SetTransformZ(ref fight_button, CMTransform.position.z - 50);
 			AsyncUtility.SetTransformZ(ref upgrade_robot, CMTransform.position.z - 50);
 			AsyncUtility.SetTransformZ(ref equip_buff, CMTransform.position.z - 50);
-			AsyncUtility.SetTransformZ(ref oppnbuffs, CMTransform.position.z - 50);
+			AsyncUtility.SetTransformZ(ref userBuffs, CMTransform.position.z - 50);
 			
 			loading.gameObject.SetActiveRecursively(true); //show loading
 			
