@@ -17,11 +17,11 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		GameObject a_container = null;
 		m_currentScrollList = m_obj_scroll_SendGifts;
 		List<PB_EnergyGift> energyGiftList = PlayblazerManager.GetEnergyGiftList();
-		int num = 0;
+		int giftCount = 0;
 		if (energyGiftList == null)
 		{
-			Transform transform = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty");
-			transform.GetComponent<SpriteText>().Text = "NO GIFTS TO REDEEM";
+			Transform listIsEmpty = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty");
+			listIsEmpty.GetComponent<SpriteText>().Text = "NO GIFTS TO REDEEM";
 			if (Debug.isDebugBuild)
 			{
 				Debug.Log("PHS : Empty Received Gift List");
@@ -29,38 +29,38 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		}
 		else
 		{
-			Transform transform2 = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "gift_powercores_header");
-			transform2.GetComponent<SpriteText>().Text = "Redeem Power Cores:";
+			Transform header = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "gift_powercores_header");
+			header.GetComponent<SpriteText>().Text = "Redeem Power Cores:";
 			for (int i = 0; i < energyGiftList.Count; i++)
 			{
 				if (energyGiftList[i].IsRedeemed() || energyGiftList[i].IsExpired())
 				{
 					continue;
 				}
-				num++;
+				giftCount++;
 				UpdateContainerForReceivedGiftList(ref a_container, energyGiftList[i], true);
 				m_obj_scroll_SendGifts.AddItem(a_container);
 			}
-			if (num == 0)
+			if (giftCount == 0)
 			{
-				Transform transform3 = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty");
-				transform3.GetComponent<SpriteText>().Text = "NO GIFTS TO REDEEM";
+				Transform listIsEmpty = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty");
+				listIsEmpty.GetComponent<SpriteText>().Text = "NO GIFTS TO REDEEM";
 			}
 			else
 			{
-				Transform transform4 = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty");
-				transform4.GetComponent<SpriteText>().Text = string.Empty;
+				Transform listIsEmpty = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty");
+				listIsEmpty.GetComponent<SpriteText>().Text = string.Empty;
 			}
 		}
 	}
 
 	private void DeleteEnergyGiftList(IUIObject obj)
 	{
-		Transform transform = AsyncUtility.FindTransform(obj.transform.parent, "data");
-		ItemData component = transform.GetComponent<ItemData>();
-		if (component != null && component.type == EScrollItemDataType.ENERGY_GIFT)
+		Transform data = AsyncUtility.FindTransform(obj.transform.parent, "data");
+		ItemData itemData = data.GetComponent<ItemData>();
+		if (itemData != null && itemData.type == EScrollItemDataType.ENERGY_GIFT)
 		{
-			AsyncGlobals.DeletedGiftIndexList.Add(component.index);
+			AsyncGlobals.DeletedGiftIndexList.Add(itemData.index);
 		}
 		InitReceivedGiftScrollList(m_obj_reveive_gifts_button);
 	}
@@ -72,26 +72,26 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		ItemData itemData;
 		if (ProfileContainerHash.ContainsKey(a_friend.userId))
 		{
-			UIListItemContainer uIListItemContainer = (UIListItemContainer)ProfileContainerHash[a_friend.userId];
-			a_container = uIListItemContainer.gameObject;
+			UIListItemContainer listContainer = (UIListItemContainer)ProfileContainerHash[a_friend.userId];
+			a_container = listContainer.gameObject;
 			transform = a_container.transform;
 			itemData = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
 		}
 		else
 		{
-			UnityEngine.Object original = AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs);
-			a_container = (UnityEngine.Object.Instantiate(original) as GameObject);
-			UIListItemContainer uIListItemContainer = a_container.GetComponent<UIListItemContainer>();
-			ProfileContainerHash[a_friend.userId] = uIListItemContainer;
-			Transform transform2 = AsyncUtility.FindTransform(a_container.transform, "profile_name");
-			transform2.GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_friend.first_name + " " + a_friend.last_name);
+			UnityEngine.Object prefab = AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs);
+			a_container = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+			UIListItemContainer listContainer = a_container.GetComponent<UIListItemContainer>();
+			ProfileContainerHash[a_friend.userId] = listContainer;
+			Transform profileName = AsyncUtility.FindTransform(a_container.transform, "profile_name");
+			profileName.GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_friend.first_name + " " + a_friend.last_name);
 			transform = a_container.transform;
 			itemData = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
 		}
-		Transform transform3 = AsyncUtility.FindTransform(transform, "action_button");
-		Transform transform4 = AsyncUtility.FindTransform(transform, "accept_button");
-		Transform pos_trans2 = AsyncUtility.FindTransform(transform, "waiting_button");
-		Transform pos_trans3 = AsyncUtility.FindTransform(transform, "gameover_button");
+		Transform action_button = AsyncUtility.FindTransform(transform, "action_button");
+		Transform accept_button = AsyncUtility.FindTransform(transform, "accept_button");
+		Transform waiting_button = AsyncUtility.FindTransform(transform, "waiting_button");
+		Transform gameover_button = AsyncUtility.FindTransform(transform, "gameover_button");
 		if (a_bInit)
 		{
 			transform.position = new Vector3(0f, 0f, 0f);
@@ -111,10 +111,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 50f);
 			pos_trans = AsyncUtility.FindTransform(transform, "new_image");
 			AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 50f);
-			AsyncUtility.SetTransformZ(ref transform3, transform.position.z - 0.5f);
-			AsyncUtility.SetTransformZ(ref transform4, transform.position.z - 50f);
-			AsyncUtility.SetTransformZ(ref pos_trans2, transform.position.z - 50f);
-			AsyncUtility.SetTransformZ(ref pos_trans3, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 0.5f);
+			AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref waiting_button, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref gameover_button, transform.position.z - 50f);
 		}
 		if (a_friend.picture != null)
 		{
@@ -128,23 +128,23 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		}
 		itemData.type = EScrollItemDataType.FRIEND;
 		itemData.index = a_friend.index;
-		UIButton component = AsyncUtility.FindTransform(transform, "action_button").GetComponent<UIButton>();
+		UIButton button = AsyncUtility.FindTransform(transform, "action_button").GetComponent<UIButton>();
 		float z = transform.position.z;
 		if (AsyncGlobals.GiftedFriendIndexList.Contains(a_friend.index))
 		{
 			pos_trans = AsyncUtility.FindTransform(transform, "tick_button");
 			AsyncUtility.SetTransformZ(ref pos_trans, z - 0.5f);
-			AsyncUtility.SetTransformZ(ref transform3, z - 50f);
+			AsyncUtility.SetTransformZ(ref action_button, z - 50f);
 		}
 		else
 		{
 			pos_trans = AsyncUtility.FindTransform(transform, "tick_button");
 			AsyncUtility.SetTransformZ(ref pos_trans, z - 50f);
-			AsyncUtility.SetTransformZ(ref transform3, z - 0.5f);
-			component.controlIsEnabled = true;
+			AsyncUtility.SetTransformZ(ref action_button, z - 0.5f);
+			button.controlIsEnabled = true;
 			AsyncUtility.FindTransform(transform, "action_button_text").GetComponent<SpriteText>().Text = "SEND";
 		}
-		component.SetValueChangedDelegate(SelectGiftButtonClicked);
+		button.SetValueChangedDelegate(SelectGiftButtonClicked);
 	}
 
 	private void UpdateContainerForCurrentStatus(ref GameObject a_container, PB_Challenge a_challenge)
@@ -153,27 +153,27 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		Transform transform8;
 		if (ChallengeContainerHash.ContainsKey(a_challenge.index))
 		{
-			UIListItemContainer uIListItemContainer = (UIListItemContainer)ChallengeContainerHash[a_challenge.index];
-			a_container = uIListItemContainer.gameObject;
+			UIListItemContainer listContainer = (UIListItemContainer)ChallengeContainerHash[a_challenge.index];
+			a_container = listContainer.gameObject;
 			transform = a_container.transform;
 		}
 		else
 		{
-			UnityEngine.Object original = AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs);
-			a_container = (UnityEngine.Object.Instantiate(original) as GameObject);
+			UnityEngine.Object prefab = AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs);
+			a_container = (UnityEngine.Object.Instantiate(prefab) as GameObject);
 			transform = a_container.transform;
-			UIListItemContainer uIListItemContainer = transform.GetComponent<UIListItemContainer>();
-			ChallengeContainerHash[a_challenge.index] = uIListItemContainer;
-			Transform transform2 = AsyncUtility.FindTransform(transform, "profile_name");
-			transform2.GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_challenge.first_name + " " + a_challenge.last_name);
+			UIListItemContainer listContainer = transform.GetComponent<UIListItemContainer>();
+			ChallengeContainerHash[a_challenge.index] = listContainer;
+			Transform profileName = AsyncUtility.FindTransform(transform, "profile_name");
+			profileName.GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_challenge.first_name + " " + a_challenge.last_name);
 		}
-		ItemData component = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
-		if (component != null)
+		ItemData itemData = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
+		if (itemData != null)
 		{
-			component.ChallengeIndex = a_challenge.index;
-			component.type = EScrollItemDataType.CHALLENGE;
+			itemData.ChallengeIndex = a_challenge.index;
+			itemData.type = EScrollItemDataType.CHALLENGE;
 		}
-		string userID = component.GetUserID();
+		string userID = itemData.GetUserID();
 		if (ProfileUserIdHash == null)
 		{
 			ProfileUserIdHash = new Hashtable();
@@ -186,7 +186,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		{
 			AsyncUtility.FindTransform(transform, "profile_icon").renderer.material.mainTextureScale = new Vector2(1.7f, 1.7f);
 			AsyncUtility.FindTransform(transform, "profile_icon").renderer.material.SetTexture("_MainTex", (Texture2D)AsyncGlobals.ProfileImagesHash[userID]);
-			component.IsImageUpdated = true;
+			itemData.IsImageUpdated = true;
 		}
 		else
 		{
@@ -221,53 +221,53 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		AsyncUtility.FindTransform(transform, "action_button_text").GetComponent<SpriteText>().Text = a_challenge.yourState;
 		AsyncUtility.FindTransform(transform, "level_button_text").GetComponent<SpriteText>().Text = a_challenge.oppn_level.ToString();
 		AsyncUtility.FindTransform(transform, "trophy_button_text").GetComponent<SpriteText>().Text = a_challenge.oppn_rp.ToString();
-		string text = "0";
-		string text2 = "0";
+		string oppnScore = "0";
+		string yourScore = "0";
 		if (a_challenge.oppnSessScore != -1)
 		{
-			text = a_challenge.oppnSessScore.ToString();
+			oppnScore = a_challenge.oppnSessScore.ToString();
 		}
 		if (a_challenge.yourSessScore != -1)
 		{
-			text2 = a_challenge.yourSessScore.ToString();
+			yourScore = a_challenge.yourSessScore.ToString();
 		}
-		AsyncUtility.FindTransform(transform, "score_text").GetComponent<SpriteText>().Text = text + " : " + text2;
-		Transform pos_trans3 = AsyncUtility.FindTransform(transform, "action_button");
-		Transform pos_trans4 = AsyncUtility.FindTransform(transform, "accept_button");
-		Transform pos_trans5 = AsyncUtility.FindTransform(transform, "waiting_button");
-		Transform pos_trans6 = AsyncUtility.FindTransform(transform, "gameover_button");
+		AsyncUtility.FindTransform(transform, "score_text").GetComponent<SpriteText>().Text = oppnScore + " : " + yourScore;
+		Transform action_button = AsyncUtility.FindTransform(transform, "action_button");
+		Transform accept_button = AsyncUtility.FindTransform(transform, "accept_button");
+		Transform waiting_button = AsyncUtility.FindTransform(transform, "waiting_button");
+		Transform gameover_button = AsyncUtility.FindTransform(transform, "gameover_button");
 		transform8 = AsyncUtility.FindTransform(transform, "new_bg");
 		AsyncUtility.SetTransformZ(ref transform8, transform.position.z - 50f);
 		transform8 = AsyncUtility.FindTransform(transform, "bg");
 		AsyncUtility.SetTransformZ(ref transform8, transform.position.z);
 		if (a_challenge.yourState == "game over")
 		{
-			AsyncUtility.SetTransformZ(ref pos_trans3, transform.position.z - 50f);
-			AsyncUtility.SetTransformZ(ref pos_trans4, transform.position.z - 50f);
-			AsyncUtility.SetTransformZ(ref pos_trans5, transform.position.z - 50f);
-			AsyncUtility.SetTransformZ(ref pos_trans6, transform.position.z - 0.5f);
+			AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref waiting_button, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref gameover_button, transform.position.z - 0.5f);
 			AsyncUtility.FindTransform(transform, "gameover_button_text").GetComponent<SpriteText>().Text = "GAME OVER";
 		}
 		else if (a_challenge.yourState == "waiting")
 		{
-			AsyncUtility.SetTransformZ(ref pos_trans3, transform.position.z - 50f);
-			AsyncUtility.SetTransformZ(ref pos_trans4, transform.position.z - 50f);
-			AsyncUtility.SetTransformZ(ref pos_trans5, transform.position.z - 0.5f);
-			AsyncUtility.SetTransformZ(ref pos_trans6, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref waiting_button, transform.position.z - 0.5f);
+			AsyncUtility.SetTransformZ(ref gameover_button, transform.position.z - 50f);
 			AsyncUtility.FindTransform(transform, "waiting_button_text").GetComponent<SpriteText>().Text = "WAITING";
 		}
 		else
 		{
-			AsyncUtility.SetTransformZ(ref pos_trans5, transform.position.z - 50f);
-			AsyncUtility.SetTransformZ(ref pos_trans6, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref waiting_button, transform.position.z - 50f);
+			AsyncUtility.SetTransformZ(ref gameover_button, transform.position.z - 50f);
 			if (a_challenge.yourSessScore == 0 && a_challenge.oppnSessScore == 0 && a_challenge.oppnScore != -1f)
 			{
-				AsyncUtility.SetTransformZ(ref pos_trans3, transform.position.z - 50f);
-				AsyncUtility.SetTransformZ(ref pos_trans4, transform.position.z - 0.5f);
+				AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 50f);
+				AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 0.5f);
 				transform8 = AsyncUtility.FindTransform(transform, "score_text");
 				AsyncUtility.SetTransformZ(ref transform8, transform.position.z - 50f);
-				AsyncUtility.SetTransformZ(ref pos_trans4, transform.position.z - 0.5f);
-				AsyncUtility.SetTransformZ(ref pos_trans3, transform.position.z - 50f);
+				AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 0.5f);
+				AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 50f);
 				transform8 = AsyncUtility.FindTransform(transform, "me");
 				transform8.GetComponent<SpriteText>().Text = "Me";
 				AsyncUtility.SetTransformZ(ref transform8, transform.position.z - 50f);
@@ -283,8 +283,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			else
 			{
 				AsyncUtility.FindTransform(transform, "action_button_text").GetComponent<SpriteText>().Text = "PLAY";
-				AsyncUtility.SetTransformZ(ref pos_trans3, transform.position.z - 0.5f);
-				AsyncUtility.SetTransformZ(ref pos_trans4, transform.position.z - 50f);
+				AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 0.5f);
+				AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 50f);
 			}
 		}
 		if (!a_challenge.bDeleted && !bSendingChallengePending && AsyncGlobals.currentItemData != null && AsyncGlobals.currentItemData.type != EScrollItemDataType.NONE && AsyncGlobals.currentItemData.GetUserID() == a_challenge.userId)
@@ -306,7 +306,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					}
 				}
 			}
-			else if (AsyncGlobals.currentItemData.ChallengeIndex == component.ChallengeIndex)
+			else if (AsyncGlobals.currentItemData.ChallengeIndex == itemData.ChallengeIndex)
 			{
 				if (a_challenge.bIsResultPresent)
 				{
@@ -339,7 +339,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					AsyncGlobals.bBackFromFight = false;
 				}
 			}
-			else if (AsyncGlobals.currentItemData != null && component != null && AsyncGlobals.currentItemData.ChallengeIndex != -1 && component.ChallengeIndex != -1 && AsyncGlobals.currentItemData.ChallengeIndex != component.ChallengeIndex)
+			else if (AsyncGlobals.currentItemData != null && itemData != null && AsyncGlobals.currentItemData.ChallengeIndex != -1 && itemData.ChallengeIndex != -1 && AsyncGlobals.currentItemData.ChallengeIndex != itemData.ChallengeIndex)
 			{
 				if (Debug.isDebugBuild)
 				{
@@ -351,37 +351,37 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			}
 		}
 		transform3 = AsyncUtility.FindTransform(transform, "delete_button");
-		UIButton component2 = transform3.GetComponent<UIButton>();
-		component2.SetValueChangedDelegate(DeleteChallenge);
-		UIButton component3 = pos_trans3.GetComponent<UIButton>();
-		component3.SetValueChangedDelegate(CreateAndSendChallenge);
-		UIButton component4 = pos_trans4.GetComponent<UIButton>();
-		component4.SetValueChangedDelegate(CreateAndSendChallenge);
+		UIButton deleteButton = transform3.GetComponent<UIButton>();
+		deleteButton.SetValueChangedDelegate(DeleteChallenge);
+		UIButton actionButton = action_button.GetComponent<UIButton>();
+		actionButton.SetValueChangedDelegate(CreateAndSendChallenge);
+		UIButton acceptButton = accept_button.GetComponent<UIButton>();
+		acceptButton.SetValueChangedDelegate(CreateAndSendChallenge);
 	}
 
 	private void SetTextForNoChallenges()
 	{
-		SpriteText component = AsyncUtility.FindTransform(m_trans_R_status_panel, "no_challenges_exists").GetComponent<SpriteText>();
+		SpriteText noChallengesText = AsyncUtility.FindTransform(m_trans_R_status_panel, "no_challenges_exists").GetComponent<SpriteText>();
 		List<PB_Challenge> challengeList = PlayblazerManager.GetChallengeList();
 		if (challengeList != null)
 		{
-			int num = challengeList.Count - AsyncGlobals.DeletedChallengeIndexList.Count;
+			int activeChallenges = challengeList.Count - AsyncGlobals.DeletedChallengeIndexList.Count;
 			if (Debug.isDebugBuild)
 			{
-				Debug.Log("UpdateCurrentStatus - totalChallenges :" + num);
+				Debug.Log("UpdateCurrentStatus - totalChallenges :" + activeChallenges);
 			}
-			if (num < 1)
+			if (activeChallenges < 1)
 			{
-				component.Text = "NO ACTIVE CHALLENGES";
+				noChallengesText.Text = "NO ACTIVE CHALLENGES";
 			}
 			else
 			{
-				component.Text = string.Empty;
+				noChallengesText.Text = string.Empty;
 			}
 		}
 		else
 		{
-			component.Text = "NO ACTIVE CHALLENGES";
+			noChallengesText.Text = "NO ACTIVE CHALLENGES";
 		}
 	}
 
@@ -407,18 +407,18 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		{
 			return;
 		}
-		int num = 0;
+		int position = 0;
 		for (int i = 0; i < sortedChallenges.Count; i++)
 		{
-			PB_Challenge pB_Challenge = sortedChallenges[i];
-			if (!AsyncGlobals.DeletedChallengeIndexList.Contains(pB_Challenge.index))
+			PB_Challenge challenge = sortedChallenges[i];
+			if (!AsyncGlobals.DeletedChallengeIndexList.Contains(challenge.index))
 			{
-				UpdateContainerForCurrentStatus(ref a_container, pB_Challenge);
+				UpdateContainerForCurrentStatus(ref a_container, challenge);
 				a_container.transform.position = new Vector3(0f, 0f, 0f);
-				UIListItemContainer itemToAdd = (UIListItemContainer)ChallengeContainerHash[pB_Challenge.index];
-				m_obj_scroll_CurrentStatus.InsertItem(itemToAdd, num);
-				ChallengeScroll_CIndexList.Add(pB_Challenge.index);
-				num++;
+				UIListItemContainer itemToAdd = (UIListItemContainer)ChallengeContainerHash[challenge.index];
+				m_obj_scroll_CurrentStatus.InsertItem(itemToAdd, position);
+				ChallengeScroll_CIndexList.Add(challenge.index);
+				position++;
 			}
 		}
 		m_obj_scroll_CurrentStatus.ScrollToItem(0, 0.5f);
@@ -474,13 +474,13 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			power_cores_regen_timer.Text = string.Empty;
 			return;
 		}
-		float num = 0f;
+		float mins = 0f;
 		float secs = 0f;
 		if (regenTimer >= 0f)
 		{
-			float num2 = Time.realtimeSinceStartup - prevRegenTimeStamp;
-			regenTimer -= num2;
-			num = (float)Math.Floor((double)(regenTimer % 86400f % 3600f / 60f));
+			float elapsed = Time.realtimeSinceStartup - prevRegenTimeStamp;
+			regenTimer -= elapsed;
+			mins = (float)Math.Floor((double)(regenTimer % 86400f % 3600f / 60f));
 			secs = regenTimer % 86400f % 3600f % 60f;
 			prevRegenTimeStamp = Time.realtimeSinceStartup;
 			if (regenTimer <= 0f)
@@ -495,7 +495,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			}
 			else
 			{
-				UpdateTextForRegenTimer(num, secs);
+				UpdateTextForRegenTimer(mins, secs);
 			}
 		}
 	}
@@ -578,11 +578,11 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			int index = 0;
 			if (AsyncGlobals.currentItemData != null)
 			{
-				PB_Challenge nonDeletedChallenge = PlayblazerManager.GetNonDeletedChallenge(AsyncGlobals.currentItemData.GetUserID(), AsyncGlobals.currentItemData.GetUserMode());
-				if (nonDeletedChallenge != null)
+				PB_Challenge challenge = PlayblazerManager.GetNonDeletedChallenge(AsyncGlobals.currentItemData.GetUserID(), AsyncGlobals.currentItemData.GetUserMode());
+				if (challenge != null)
 				{
-					index = nonDeletedChallenge.index;
-					if (nonDeletedChallenge.bIsResultPresent)
+					index = challenge.index;
+					if (challenge.bIsResultPresent)
 					{
 						return;
 					}
