@@ -727,7 +727,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         bSendGift = true;
         m_obj_scroll_SendGifts.ClearList(false);
         List<PB_Friend> friend_list = PlayblazerManager.GetFriendList();
-        GameObject profile_conatiner = null;
+        GameObject profile_container = null;
        
         m_currentScrollList = m_obj_scroll_SendGifts;
 
@@ -748,8 +748,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         for (int i = 0; i < friend_list.Count; i++)
         {
             
-                UpdateContainerForSendGiftList(ref profile_conatiner, friend_list[i], true);
-                m_obj_scroll_SendGifts.AddItem(profile_conatiner);
+                UpdateContainerForSendGiftList(ref profile_container, friend_list[i], true);
+                m_obj_scroll_SendGifts.AddItem(profile_container);
             
 
 

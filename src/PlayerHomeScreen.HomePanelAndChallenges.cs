@@ -265,10 +265,10 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		ChangeAddMobStatus();
 	}
 		
-	void SessionDeleteSuccess(int a_ChallegeIndex)
+	void SessionDeleteSuccess(int a_ChallengeIndex)
 	{
 		SessionIdToDelete ="";
-		AsyncGlobals.DeletedChallengeIndexList.Add(a_ChallegeIndex);
+		AsyncGlobals.DeletedChallengeIndexList.Add(a_ChallengeIndex);
 		InitCurrentStatus();
 		SetTextForNoChallenges();
 		Common_Loading.GetInstance().ForceCLose();
@@ -327,8 +327,8 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		}
 		else if(selItemData.type == EScrollItemDataType.CHALLENGE)
 		{
-			int chanllengeIndex = selItemData.ChallengeIndex;
-			PB_Challenge c = PlayblazerManager.GetChallenge(chanllengeIndex);
+			int challengeIndex = selItemData.ChallengeIndex;
+			PB_Challenge c = PlayblazerManager.GetChallenge(challengeIndex);
 			userID = c.userId;
 			userMode = c.mode;
 			energy_cost = 2;
@@ -480,10 +480,10 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 			AsyncGlobals.currentItemData.ChallengeIndex = -1;
 			if(_SessionID != null && _SessionID.Length>0)
 			{
-				PB_Challenge chalengeObj = PlayblazerManager.FindChallenge(_SessionID);
-				if(chalengeObj != null)
+				PB_Challenge challenge = PlayblazerManager.FindChallenge(_SessionID);
+				if(challenge != null)
 				{
-					AsyncGlobals.currentItemData.ChallengeIndex = chalengeObj.index;
+					AsyncGlobals.currentItemData.ChallengeIndex = challenge.index;
 				}
 			}
 			PlayblazerManager.GetInstance().SelectOppnentProfile(AsyncGlobals.currentItemData.userID, AsyncGlobals.currentItemData.userMode);

@@ -32,8 +32,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         m_objMainControllerHandle.PlaySound(eSound.Button_Click);
         if (Debug.isDebugBuild) Debug.Log("HomeScreen CreateChallengeButtonPressed");
         
-        SpriteText component6 =  AsyncUtility.FindTransform(m_trans_R_create_challenge_panel, "challenge_friend_header").GetComponent<SpriteText>();
-        component6.Text = "Create Challenge:";
+        SpriteText header =  AsyncUtility.FindTransform(m_trans_R_create_challenge_panel, "challenge_friend_header").GetComponent<SpriteText>();
+        header.Text = "Create Challenge:";
 
         playerFilter = EPlayerFilter.ALL_FRIENDS;
 

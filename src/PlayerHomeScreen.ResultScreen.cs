@@ -64,10 +64,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			//picture
 			Transform player_image_transform = AsyncUtility.FindTransform(player_transform,"player_image");
 			Texture2D tex = null;
-			string strRobotYype = userRobotData[3].ToUpper();
+			string strRobotType = userRobotData[3].ToUpper();
 			if(!bIsColossusRobot)
 			{
-				var _pixtexture = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/robot_images/"+strRobotYype+"_image.png", AssetBundles.abMenuPrefabs);
+				var _pixtexture = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/robot_images/"+strRobotType+"_image.png", AssetBundles.abMenuPrefabs);
 				if(_pixtexture != null) { tex = (Texture2D)UnityEngine.Object.Instantiate(_pixtexture);}
 				else { tex = (Texture2D)UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/robot_images/robot_image.png", AssetBundles.abMenuPrefabs));}
 			}
@@ -106,10 +106,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			//opponent data
 			Transform opponent_transform = AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"player2");
 
-			bool bOppoentColossusRobot = oppnRobotData[4] == "1" ? true : false;
+			bool bOpponentColossusRobot = oppnRobotData[4] == "1" ? true : false;
 			APS opponentRobot;
 			//Robot Info - hadle colossus
-			if(!bOppoentColossusRobot)
+			if(!bOpponentColossusRobot)
 			{
 				opponentRobot = AsyncMainController.GetRobotInfo(oppnRobotData[3]).aps;
 			}
@@ -137,10 +137,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			//picture
 			player_image_transform = AsyncUtility.FindTransform(opponent_transform,"player_image");
 			tex = null;
-			 strRobotYype = oppnRobotData[3].ToUpper();
-			if(!bOppoentColossusRobot)
+			 strRobotType = oppnRobotData[3].ToUpper();
+			if(!bOpponentColossusRobot)
 			{
-				var _pixtexture = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/robot_images/"+strRobotYype+"_image.png", AssetBundles.abMenuPrefabs);
+				var _pixtexture = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/robot_images/"+strRobotType+"_image.png", AssetBundles.abMenuPrefabs);
 				if(_pixtexture != null) { tex = (Texture2D)UnityEngine.Object.Instantiate(_pixtexture);}
 				else { tex = (Texture2D)UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/robot_images/robot_image.png", AssetBundles.abMenuPrefabs));}
 			}

@@ -604,8 +604,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		AddProfileStatsToScrollList("Fights Played: ",stats.fights_played.ToString());
 		AddProfileStatsToScrollList("Challenges Won: ",stats.challenges_won.ToString());
 		AddProfileStatsToScrollList("Challenges Lost: ",stats.challenges_lost.ToString());
-		float winPrecentage = stats.win_loss_ratio*100;
-		AddProfileStatsToScrollList("Win Percentage: ",winPrecentage.ToString("F2")+"%");
+		float winPercentage = stats.win_loss_ratio*100;
+		AddProfileStatsToScrollList("Win Percentage: ",winPercentage.ToString("F2")+"%");
 		AddProfileStatsToScrollList("Robots Owned: ", InAppEventListener.GetNumberOfRobotsUnlocked(stats.robots_unlocked).ToString());
 		AddProfileStatsToScrollList("Energy Gifted: ",stats.energy_gifts_sent.ToString());
 		AddProfileStatsToScrollList("Best Challenge Time: ",(stats.best_challenge_time>0)?(stats.best_challenge_time.ToString("F2")+"s"):"-");
@@ -614,12 +614,12 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	
 	private void AddProfileStatsToScrollList(string label, string value)
 	{
-		GameObject statScrollIten = (GameObject)Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_stat_scroll_item.prefab",AssetBundles.abMenuPrefabs));
-		if(statScrollIten!=null)
+		GameObject statScrollItem = (GameObject)Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_stat_scroll_item.prefab",AssetBundles.abMenuPrefabs));
+		if(statScrollItem!=null)
 		{
-			Utility.FindTransform(statScrollIten.transform,"profile_stats_item").GetComponent<SpriteText>().Text = label;
-			Utility.FindTransform(statScrollIten.transform,"profile_stat_value").GetComponent<SpriteText>().Text = value;
-			m_obj_scroll_profileStats.AddItem(statScrollIten);
+			Utility.FindTransform(statScrollItem.transform,"profile_stats_item").GetComponent<SpriteText>().Text = label;
+			Utility.FindTransform(statScrollItem.transform,"profile_stat_value").GetComponent<SpriteText>().Text = value;
+			m_obj_scroll_profileStats.AddItem(statScrollItem);
 		}
 	}
 }

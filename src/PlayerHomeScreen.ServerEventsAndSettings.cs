@@ -197,15 +197,15 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			int code = Convert.ToInt32 (response ["code"].ToString ());
 			string msg  = response ["msg"].ToString ();
 
-			bool show_gracefull_error_msg = false;
+			bool show_graceful_error_msg = false;
 			if (request_error == PlayblazerRequestError.PB_NO_DATA_ERROR)
 			{
-				show_gracefull_error_msg = true;
+				show_graceful_error_msg = true;
 			}
 
 			if (request == PlayblazerRequest.PB_GET_LEAGUE_TIME)
 			{
-				show_gracefull_error_msg = true;
+				show_graceful_error_msg = true;
 			}
 			
 			if (request_error == PlayblazerRequestError.PB_NETWORK_ERROR) 
@@ -284,7 +284,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 						}
 					}
 					
-					show_gracefull_error_msg = true;
+					show_graceful_error_msg = true;
 					
 					if(m_trans_vsloading_panel != null && m_trans_vsloading_panel.gameObject.active == true)
 					{
@@ -356,7 +356,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 						}
 					}
 
-					show_gracefull_error_msg = true;
+					show_graceful_error_msg = true;
 
 					string gift_request_header = "Gift Redeem Failed";
 					if (request == PlayblazerRequest.PB_GIFT_ENERGY_TO_FRIEND)
@@ -373,7 +373,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 										
 					regenTimer = -1;
 					prevRegenTimeStamp = 0;
-					show_gracefull_error_msg = true;
+					show_graceful_error_msg = true;
 					break;
 				}
 				
@@ -381,7 +381,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				{
 					Common_Loading.GetInstance().ForceCLose();;
 					m_objPopupController.GetInstance().ShowPopUpMessage(NotifyPopUp.NOTIFY_OK, "FACEBOOK", "Facebook post unsuccessful.", new EZValueChangedDelegate(GoToPlayerHomeScreen));
-					show_gracefull_error_msg = true;
+					show_graceful_error_msg = true;
 					break;
 				}
 
@@ -392,7 +392,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				}
 			}
 			
-			if(!show_gracefull_error_msg)
+			if(!show_graceful_error_msg)
 			{
 				m_objPopupController.GetInstance().ShowPopUpMessage(NotifyPopUp.NOTIFY_OK, "ERROR", "Request Failed.\nPress OK to go to Home Screen.", new EZValueChangedDelegate(GoToPlayerHomeScreen));
 			}

@@ -348,14 +348,14 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 					string[] split = AsyncGlobals.buffs_used_by_opponent.Split(new char[]{','});
 					if(split != null)
 					{
-						string[] buffs_avalable = new string[3]{"buff_blank.png" ,"buff_blank.png" ,"buff_blank.png"};
+						string[] buffs_available = new string[3]{"buff_blank.png" ,"buff_blank.png" ,"buff_blank.png"};
 						for(int j = 0; j < split.Length; j++){
-							buffs_avalable[j] = string.Format("buff_{0}.png",Convert.ToInt32(split[j]));
+							buffs_available[j] = string.Format("buff_{0}.png",Convert.ToInt32(split[j]));
 						}
 						Texture2D[] textures = new Texture2D[3];
-						textures[0] = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/"+ buffs_avalable[0], AssetBundles.abMenuPrefabs, typeof(Texture2D));
-						textures[1] = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/"+ buffs_avalable[1], AssetBundles.abMenuPrefabs, typeof(Texture2D));
-						textures[2] = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/"+ buffs_avalable[2], AssetBundles.abMenuPrefabs, typeof(Texture2D));
+						textures[0] = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/"+ buffs_available[0], AssetBundles.abMenuPrefabs, typeof(Texture2D));
+						textures[1] = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/"+ buffs_available[1], AssetBundles.abMenuPrefabs, typeof(Texture2D));
+						textures[2] = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/"+ buffs_available[2], AssetBundles.abMenuPrefabs, typeof(Texture2D));
 						DropDownAnimation.ShowAnim("Boosts used by your opponent!", textures ,3.0f);
 					}
 				}
