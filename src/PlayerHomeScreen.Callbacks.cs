@@ -23,8 +23,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
                 PlayblazerManager.randomUsersRequestFailed        	 	-= OnRandomUsersLoadFail;
                 PlayblazerManager.usersLeaderboardLoadedSuccessfully    -= OnleaderBoardLoadSuccess;
                 PlayblazerManager.usersLeaderboardRequestFailed        	-= OnleaderBoardLoadFail;
-                PlayblazerManager.canChallenge                     		-= CanChallegeSuccess;
-                PlayblazerManager.cannotChallenge                  		-= CanChallegeFail;
+                PlayblazerManager.canChallenge                     		-= CanChallengeSuccess;
+                PlayblazerManager.cannotChallenge                  		-= CanChallengeFail;
                 PlayblazerManager.inviteSentSuccessfully       			-= InviteFriendSuccess;
                 PlayblazerManager.inviteRequestFailed              		-= InviteFriendFail;
                 PlayblazerManager.userRobotUpdatedSuccessfully     		-= UserRobotUpdateSuccess;
@@ -47,10 +47,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
                 PlayblazerManager.weelkyResultsLoadedSuccessfully  		-= WeeklyResultLoadSuccess;
                 PlayblazerManager.challengesReLoaded               		-= challengesReLoadedSuccess;
                 PlayblazerManager.facebookUserLogout               		-= FBLoggedOut;
-                PlayblazerManager.deviceTokenRegisteredSuccessfully    	-= OnDeviceTokenRegistationSuccess;
-                PlayblazerManager.deviceTokenRegistrationFailed    		-= OnDeviceTokenRegistationFailed;
-                PlayblazerManager.deviceTokenUnRegisteredSuccessfully    -= OnDeviceTokenUnregistationSuccess;
-                PlayblazerManager.deviceTokenUnRegistrationFailed    	-= OnDeviceTokenUnregistationFailed;
+                PlayblazerManager.deviceTokenRegisteredSuccessfully    	-= OnDeviceTokenRegistrationSuccess;
+                PlayblazerManager.deviceTokenRegistrationFailed    		-= OnDeviceTokenRegistrationFailed;
+                PlayblazerManager.deviceTokenUnRegisteredSuccessfully    -= OnDeviceTokenUnregistrationSuccess;
+                PlayblazerManager.deviceTokenUnRegistrationFailed    	-= OnDeviceTokenUnregistrationFailed;
                 PlayblazerManager.energyRegenTime                  		-= OnRegenTimerStartSuccess;
                 PlayblazerManager.randomUserLoadedSuccessfully    		-= RandomUserLoadSuccess;
                 PlayblazerManager.randomUserRequestFailed   			-= RandomUserLoadFail;
@@ -69,7 +69,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
                 Mission.missionAccomplished                     		-= MissionAccomplished;
                 
                 UpgradeRobotController.UpgradedAPS           			-= RobotAPSUpgraded;
-                UpgradeRobotController.UpgradePopUpDismiss      		-= RobotUgradeClosed;
+                UpgradeRobotController.UpgradePopUpDismiss      		-= RobotUpgradeClosed;
                 UpgradeRobotController.UpgradePopUpOnScreen     		-= RobotUpgradeOpen;
                 EquipBuffController.EquippedBuffsUpdated        		-= OnBuffEquipped;
                 EquipBuffController.EquipBuffPopUpDismiss       		-= OnEquipBuffClosed;

@@ -8,7 +8,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	private void InitReceivedGiftScrollList(IUIObject obj)
 	{
 		UpdateColorForGiftPanel(false);
-		if (!m_obj_reveive_gifts_button.Value)
+		if (!m_obj_receive_gifts_button.Value)
 		{
 			return;
 		}
@@ -62,7 +62,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		{
 			AsyncGlobals.DeletedGiftIndexList.Add(itemData.index);
 		}
-		InitReceivedGiftScrollList(m_obj_reveive_gifts_button);
+		InitReceivedGiftScrollList(m_obj_receive_gifts_button);
 	}
 
 	private void UpdateContainerForSendGiftList(ref GameObject a_container, PB_Friend a_friend, bool a_bInit)
@@ -426,9 +426,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 
 	private void TimeUpdate()
 	{
-		if (LeagueTimeStartRetrived > 0f)
+		if (LeagueTimeStartRetrieved > 0f)
 		{
-			fLeagueTime = fLeagueTimeRetived - (Time.realtimeSinceStartup - LeagueTimeStartRetrived);
+			fLeagueTime = fLeagueTimeRetrieved - (Time.realtimeSinceStartup - LeagueTimeStartRetrieved);
 		}
 		if (fLeagueTime < 0f && Time.realtimeSinceStartup - fLeagueTimeRequested > 30f)
 		{
@@ -439,7 +439,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 
 	private void RequestLeagueTime()
 	{
-		fLeagueTimeRetived = -1f;
+		fLeagueTimeRetrieved = -1f;
 		fLeagueTimeRequested = Time.realtimeSinceStartup;
 		PlayblazerManager.GetInstance().GetLeagueTime();
 	}

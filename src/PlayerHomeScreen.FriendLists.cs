@@ -5,7 +5,7 @@ using UnityEngine;
 
 public partial class PlayerHomeScreen : BaseScreen, IScreen
 {
-    private void UpdatePrifileContainerCreateGame(ref GameObject a_container, PB_Friend a_friend)
+    private void UpdateProfileContainerCreateGame(ref GameObject a_container, PB_Friend a_friend)
     {
         UIListItemContainer list_container;
 
@@ -192,7 +192,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         int count = friend_list.Count;
         for (int i = 0; i < count; i++)
         {
-            UpdatePrifileContainerCreateGame(ref profile_container, friend_list[i]);
+            UpdateProfileContainerCreateGame(ref profile_container, friend_list[i]);
             if (playerFilter == EPlayerFilter.All)
             {
                 FriendIndexList.Add(i);
@@ -258,7 +258,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         {
             for (int i = LastIndexOfCreateGameList; i < count; i++)
             {
-                UpdatePrifileContainerCreateGame(ref profile_container, friend_list[i]);
+                UpdateProfileContainerCreateGame(ref profile_container, friend_list[i]);
                 if (playerFilter == EPlayerFilter.All)
                 {
                     FriendIndexList.Add(i);

@@ -98,7 +98,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		m_obj_wr_win_button = AsyncUtility.FindTransform(this.m_trans_L_weekly_result_panel, "wr_win_button").GetComponent<UIRadioBtn>();
 
 		m_obj_send_gifts_button = AsyncUtility.FindTransform(this.m_trans_L_gifts_panel, "send_gifts_button").GetComponent<UIRadioBtn>();
-		m_obj_reveive_gifts_button = AsyncUtility.FindTransform(this.m_trans_L_gifts_panel, "receive_gifts_button").GetComponent<UIRadioBtn>();
+		m_obj_receive_gifts_button = AsyncUtility.FindTransform(this.m_trans_L_gifts_panel, "receive_gifts_button").GetComponent<UIRadioBtn>();
 
         m_obj_notifications_button = AsyncUtility.FindTransform(this.m_trans_settings_panel, "notifications_button").GetComponent<UIButton>();
         m_obj_notifications_status_button = AsyncUtility.FindTransform(this.m_trans_settings_panel, "notifications_status_btn").GetComponent<UIRadioBtn>();
@@ -242,7 +242,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         m_obj_easy_btn.SetValueChangedDelegate(HandleDifficultySelectionEvents);
         m_obj_medium_btn.SetValueChangedDelegate(HandleDifficultySelectionEvents);
         m_obj_hard_btn.SetValueChangedDelegate(HandleDifficultySelectionEvents);
-        m_obj_difficulty_selection_back_button.SetValueChangedDelegate(DiffcultySelectionBackBtnPressed);
+        m_obj_difficulty_selection_back_button.SetValueChangedDelegate(DifficultySelectionBackBtnPressed);
 
         m_obj_powercore_back_button.SetValueChangedDelegate(HidePowercorePopup);
         m_obj_fight_end_button.SetValueChangedDelegate(HideFightEndPanel);
@@ -278,7 +278,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		m_obj_wr_win_button.SetValueChangedDelegate(WR_WinLossButtonPressed);
 
         m_obj_send_gifts_button.SetValueChangedDelegate(InitSendGiftScrollList);
-        m_obj_reveive_gifts_button.SetValueChangedDelegate(InitReceivedGiftScrollList);
+        m_obj_receive_gifts_button.SetValueChangedDelegate(InitReceivedGiftScrollList);
 
         m_obj_scroll_CharacterSelection = AsyncUtility.FindTransform(this.transform, "character_selection_scroll_list").GetComponent<UIScrollList>();
         m_obj_scroll_SendGifts = AsyncUtility.FindTransform(this.transform, "send_gifts_scroll_list").GetComponent<UIScrollList>();

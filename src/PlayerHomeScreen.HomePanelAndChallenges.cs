@@ -473,7 +473,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		if(Debug.isDebugBuild)Debug.Log("Invite Friend Fail");
 	}
 	
-	void CanChallegeSuccess(string _SessionID)
+	void CanChallengeSuccess(string _SessionID)
 	{
 		if(AsyncGlobals.currentItemData != null && AsyncGlobals.currentItemData.type != EScrollItemDataType.NONE)
 		{
@@ -490,7 +490,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		}
 	}
 	
-	void CanChallegeFail(Hashtable a_data)
+	void CanChallengeFail(Hashtable a_data)
 	{
 	}
 	

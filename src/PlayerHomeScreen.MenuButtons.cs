@@ -569,8 +569,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
             ShowPanel("player_character_panel,send_gifts_left_panel,send_gifts_right_panel,fb_login_right_panel");
             if (PlayblazerManager.GetEnergyGiftsBadge() > 0)
             {
-                m_obj_reveive_gifts_button.Value = true;
-                InitReceivedGiftScrollList(m_obj_reveive_gifts_button);
+                m_obj_receive_gifts_button.Value = true;
+                InitReceivedGiftScrollList(m_obj_receive_gifts_button);
             }
             else
             {

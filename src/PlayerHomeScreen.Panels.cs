@@ -558,7 +558,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
                    break;
                case "send_gifts_left_panel":
                    m_trans_L_gifts_panel.gameObject.SetActiveRecursively(false);
-                   m_obj_reveive_gifts_button.PopAllButtonsInGroup();
+                   m_obj_receive_gifts_button.PopAllButtonsInGroup();
                    break;
                case "powercore_panel":
                    m_trans_power_core_popup_panel.gameObject.SetActiveRecursively(false);

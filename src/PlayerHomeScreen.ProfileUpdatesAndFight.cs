@@ -271,14 +271,14 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		GameObject itemData = null;			
 		if(m_trans_R_create_challenge_panel.gameObject.active  && playerFilter != EPlayerFilter.RANDOM_PLAYERS)
 		{
-			UpdatePrifileContainerCreateGame(ref itemData, PlayblazerManager.GetFriend(a_index));
+			UpdateProfileContainerCreateGame(ref itemData, PlayblazerManager.GetFriend(a_index));
 		}
 	}
 	
 	void LeagueTimerReceived(PB_LeagueTime _leagueTimer)
 	{				
-		fLeagueTimeRetived = _leagueTimer.total_seconds;
-		LeagueTimeStartRetrived = Time.realtimeSinceStartup;
+		fLeagueTimeRetrieved = _leagueTimer.total_seconds;
+		LeagueTimeStartRetrieved = Time.realtimeSinceStartup;
 		TimeUpdate();
 	}
 	
@@ -690,20 +690,20 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			Debug.LogError("PHS Empty Image path for Userid :" + a_userID);
 	}
 
-	void OnDeviceTokenRegistationFailed(Hashtable a_data)
+	void OnDeviceTokenRegistrationFailed(Hashtable a_data)
 	{
 	}
 	
-	void OnDeviceTokenUnregistationFailed(Hashtable a_data)
+	void OnDeviceTokenUnregistrationFailed(Hashtable a_data)
 	{
 	}
 	
-	void OnDeviceTokenRegistationSuccess()
+	void OnDeviceTokenRegistrationSuccess()
 	{
         PlayerPrefs.SetInt("PushNotification" , 1);
 	}
 	
-	void OnDeviceTokenUnregistationSuccess()
+	void OnDeviceTokenUnregistrationSuccess()
 	{
         PlayerPrefs.SetInt("PushNotification" , 0);
 	}

@@ -87,7 +87,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		AsyncGlobals.UpdateAPS(prefsKey, aps);
 	}
 	
-	private void RobotUgradeClosed()
+	private void RobotUpgradeClosed()
     {
 		if (m_curr_loading_type == "Loading")
         {

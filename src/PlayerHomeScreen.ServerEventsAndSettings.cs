@@ -72,9 +72,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 
 				if(m_trans_L_gifts_panel != null && m_trans_L_gifts_panel.gameObject.active == true)
 				{
-					if(m_obj_reveive_gifts_button.Value == true)
+					if(m_obj_receive_gifts_button.Value == true)
 					{
-						InitReceivedGiftScrollList(m_obj_reveive_gifts_button);
+						InitReceivedGiftScrollList(m_obj_receive_gifts_button);
 					}
 				}
 
@@ -331,8 +331,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 						case -70008:
 						{
 							err_msg = "This gift is no longer available.";
-							m_obj_reveive_gifts_button.Value = true;
-							InitReceivedGiftScrollList(m_obj_reveive_gifts_button);
+							m_obj_receive_gifts_button.Value = true;
+							InitReceivedGiftScrollList(m_obj_receive_gifts_button);
 							break;
 						}
 						case -70009:
@@ -759,7 +759,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	#endregion
 
 	#region BACK_BUTTON_PRESSED
-	public void DiffcultySelectionBackBtnPressed(IUIObject obj)
+	public void DifficultySelectionBackBtnPressed(IUIObject obj)
 	{
 		m_objMainControllerHandle.PlaySound(eSound.Button_Click);
 		HidePanel("difficulty_selection_panel");

@@ -84,13 +84,13 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 	
 
 
-	void SenOrReplyToChallenge()
+	void SendOrReplyToChallenge()
 	{//its called here because validation was sent before
 		if(Debug.isDebugBuild)
-			Debug.Log("############## SenOrReplyToChallenge "+AsyncGlobals.challengeScore.ToString("F2"));
+			Debug.Log("############## SendOrReplyToChallenge "+AsyncGlobals.challengeScore.ToString("F2"));
 		
 		if(Debug.isDebugBuild)
-			Debug.Log("Sending Challenge : SenOrReplyToChallenge start");
+			Debug.Log("Sending Challenge : SendOrReplyToChallenge start");
 		int iChallengeIndex = -1;
 		PB_Challenge objChallenge = PlayblazerManager.GetNonDeletedChallenge(AsyncGlobals.currentItemData.GetUserID(), AsyncGlobals.currentItemData.GetUserMode());
 		if(objChallenge != null)

@@ -8,8 +8,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
     }
     private static bool bIsActive = false;
     private float fLeagueTime = -1;
-    private float fLeagueTimeRetived = -1;
-    private float LeagueTimeStartRetrived = -1;
+    private float fLeagueTimeRetrieved = -1;
+    private float LeagueTimeStartRetrieved = -1;
     private float fLeagueTimeRequested = -1;
     
     protected static char[] commaDelimiter = { ',' };
@@ -121,7 +121,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
     #endregion
 
     #region CHALLENGES_RADIO_BUTTONS
-    UIRadioBtn m_obj_send_gifts_button, m_obj_reveive_gifts_button;
+    UIRadioBtn m_obj_send_gifts_button, m_obj_receive_gifts_button;
     #endregion
 
     #region BYOR_RADIO_BUTTONS
@@ -214,7 +214,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
             }
             else {
                 ShowSendingChallengeScreen();
-                Invoke("SenOrReplyToChallenge", 3f);
+                Invoke("SendOrReplyToChallenge", 3f);
             }
         }
         Invoke("InitializeAndCalculateAddMobArea", 2f);
@@ -428,9 +428,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
             PlayblazerManager.usersLeaderboardLoadedSuccessfully += OnleaderBoardLoadSuccess;
             PlayblazerManager.usersLeaderboardRequestFailed += OnleaderBoardLoadFail;
 
-            PlayblazerManager.canChallenge += CanChallegeSuccess;
+            PlayblazerManager.canChallenge += CanChallengeSuccess;
 
-            PlayblazerManager.cannotChallenge += CanChallegeFail;
+            PlayblazerManager.cannotChallenge += CanChallengeFail;
 
             PlayblazerManager.inviteSentSuccessfully += InviteFriendSuccess;
             PlayblazerManager.inviteRequestFailed += InviteFriendFail;
@@ -463,11 +463,11 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
             PlayblazerManager.challengesReLoaded += challengesReLoadedSuccess;
             PlayblazerManager.facebookUserLogout += FBLoggedOut;
 
-            PlayblazerManager.deviceTokenRegisteredSuccessfully += OnDeviceTokenRegistationSuccess;
-            PlayblazerManager.deviceTokenRegistrationFailed += OnDeviceTokenRegistationFailed;
+            PlayblazerManager.deviceTokenRegisteredSuccessfully += OnDeviceTokenRegistrationSuccess;
+            PlayblazerManager.deviceTokenRegistrationFailed += OnDeviceTokenRegistrationFailed;
 
-            PlayblazerManager.deviceTokenUnRegisteredSuccessfully += OnDeviceTokenUnregistationSuccess;
-            PlayblazerManager.deviceTokenUnRegistrationFailed += OnDeviceTokenUnregistationFailed;
+            PlayblazerManager.deviceTokenUnRegisteredSuccessfully += OnDeviceTokenUnregistrationSuccess;
+            PlayblazerManager.deviceTokenUnRegistrationFailed += OnDeviceTokenUnregistrationFailed;
 
             PlayblazerManager.energyRegenTime += OnRegenTimerStartSuccess;
 
@@ -494,7 +494,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
             Mission.missionAccomplished += MissionAccomplished;
 
             UpgradeRobotController.UpgradedAPS += RobotAPSUpgraded;
-            UpgradeRobotController.UpgradePopUpDismiss += RobotUgradeClosed;
+            UpgradeRobotController.UpgradePopUpDismiss += RobotUpgradeClosed;
             UpgradeRobotController.UpgradePopUpOnScreen += RobotUpgradeOpen;
 
             EquipBuffController.EquippedBuffsUpdated += OnBuffEquipped;
