@@ -480,14 +480,14 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		{
 			float elapsed = Time.realtimeSinceStartup - prevRegenTimeStamp;
 			regenTimer -= elapsed;
-			mins = (float)Math.Floor((double)(regenTimer % 86400f % 3600f / 60f));
+			mins = (float)Math.Floor(regenTimer % 86400f % 3600f / 60f);
 			secs = regenTimer % 86400f % 3600f % 60f;
 			prevRegenTimeStamp = Time.realtimeSinceStartup;
 			if (regenTimer <= 0f)
 			{
 				UpdateTextForRegenTimer(0f, 0f);
 				regenTimer = -1f;
-				if (PlayblazerManager.userProfile.hp < (float)AsyncGlobals.max_Powercores)
+				if (PlayblazerManager.userProfile.hp < AsyncGlobals.max_Powercores)
 				{
 					Invoke("UpdatePowercores", 5f);
 					power_cores_regen_timer.Text = string.Empty;
@@ -505,7 +505,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		regenTimeText = mins.ToString("00") + ":" + secs.ToString("00");
 		if (power_cores_regen_timer != null)
 		{
-			if (PlayblazerManager.userProfile.hp < (float)AsyncGlobals.max_Powercores)
+			if (PlayblazerManager.userProfile.hp < AsyncGlobals.max_Powercores)
 			{
 				power_cores_regen_timer.Text = regenTimeText;
 			}
@@ -521,7 +521,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			current_coins_cnt.Text = walletSteelCoins.ToString();
 			if (regenTimer >= 0f)
 			{
-				if (PlayblazerManager.userProfile.hp < (float)AsyncGlobals.max_Powercores)
+				if (PlayblazerManager.userProfile.hp < AsyncGlobals.max_Powercores)
 				{
 					auto_refilling_text.Text = "Auto Refilling Power Cores in " + mins.ToString("00") + ":" + secs.ToString("00");
 				}
@@ -530,7 +530,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					auto_refilling_text.Text = string.Empty;
 				}
 			}
-			else if (PlayblazerManager.userProfile.hp < (float)AsyncGlobals.max_Powercores)
+			else if (PlayblazerManager.userProfile.hp < AsyncGlobals.max_Powercores)
 			{
 				auto_refilling_text.Text = string.Empty;
 				get_more_power_cores_text.Text = "You are low on Power Cores. Refill now to play further!";

@@ -149,7 +149,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
             AsyncUtility.FindTransform(trans, "profile_icon").renderer.material.SetTexture("_MainTex", a_friend.picture);
             if (!AsyncGlobals.ProfileImagesHash.Contains(a_friend.userId))
             {
-                AsyncGlobals.ProfileImagesHash[a_friend.userId] = (Texture2D)a_friend.picture;
+                AsyncGlobals.ProfileImagesHash[a_friend.userId] = a_friend.picture;
             }
             data.IsImageUpdated = true;
         }
@@ -660,9 +660,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
             {
                 if (a_Gift.picture != null)
                 {
-                    AsyncGlobals.ProfileImagesHash[a_Gift.userId] = (Texture2D)a_Gift.picture;
+                    AsyncGlobals.ProfileImagesHash[a_Gift.userId] = a_Gift.picture;
                     AsyncUtility.FindTransform(trans, "profile_icon").renderer.material.mainTextureScale = new Vector2(1.7f, 1.7f);
-                    AsyncUtility.FindTransform(trans, "profile_icon").renderer.material.SetTexture("_MainTex", (Texture2D)a_Gift.picture);
+                    AsyncUtility.FindTransform(trans, "profile_icon").renderer.material.SetTexture("_MainTex", a_Gift.picture);
                 }
 
             }

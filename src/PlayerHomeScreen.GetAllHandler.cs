@@ -17,10 +17,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 
 		// get asycn main controller
 		if (m_objMainControllerHandle == null) 
-			m_objMainControllerHandle = GameObject.Find ("MenuUIController").GetComponent<AsyncMainController>() as AsyncMainController;
+			m_objMainControllerHandle = GameObject.Find ("MenuUIController").GetComponent<AsyncMainController>();
 
         if (m_objPopupController == null)
-            m_objPopupController = GameObject.Find("popup_message_screen").GetComponent<PopupMessageScreen>() as PopupMessageScreen;
+            m_objPopupController = GameObject.Find("popup_message_screen").GetComponent<PopupMessageScreen>();
 
         Transform child;
         for (int i = 0, count = transform.GetChildCount(); i < count; i++)

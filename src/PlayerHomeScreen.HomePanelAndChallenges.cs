@@ -111,7 +111,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		
 			//POWER CORES COUNT
 		float fpc_count = (PlayblazerManager.userProfile.hp>AsyncGlobals.max_Powercores)?AsyncGlobals.max_Powercores:PlayblazerManager.userProfile.hp;
-		AsyncUtility.FindTransform(m_trans_L_Home_panel, "power_cores_progressbar").GetComponent<UIProgressBar>().Value = (float)fpc_count/AsyncGlobals.max_Powercores;
+		AsyncUtility.FindTransform(m_trans_L_Home_panel, "power_cores_progressbar").GetComponent<UIProgressBar>().Value = fpc_count/AsyncGlobals.max_Powercores;
 		
 		fpc_count = 0;
 		if(PlayblazerManager.userProfile.hp>AsyncGlobals.max_Powercores)
@@ -181,7 +181,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 			levelc = PlayblazerManager.userProfile.level_completion.ToString("0.00");
 		}
 		AsyncUtility.FindTransform(m_trans_L_PC_panel, "level_bar_text").GetComponent<SpriteText>().Text = ""+levelc+"%";
-		AsyncUtility.FindTransform(m_trans_L_PC_panel, "level_pbar").GetComponent<UIProgressBar>().Value = (float)PlayblazerManager.userProfile.level_completion/100f;
+		AsyncUtility.FindTransform(m_trans_L_PC_panel, "level_pbar").GetComponent<UIProgressBar>().Value = PlayblazerManager.userProfile.level_completion/100f;
 	
 	}
 	

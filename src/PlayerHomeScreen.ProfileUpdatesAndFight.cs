@@ -150,10 +150,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	
 	void OnUserProfileUpdateSuccess()
 	{
-		if((m_trans_L_PC_panel as Transform).gameObject.active)
+		if(m_trans_L_PC_panel.gameObject.active)
 			updateCharacterPanel();
 					
-		if((m_trans_L_Home_panel as Transform).gameObject.active)
+		if(m_trans_L_Home_panel.gameObject.active)
 			UpdateHomePanel();
 		
 		if(Globals.isBackFromStoreScene)
@@ -235,10 +235,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			}
 		}
 		
-		if((m_trans_L_PC_panel as Transform).gameObject.active)
+		if(m_trans_L_PC_panel.gameObject.active)
 			updateCharacterPanel();
 					
-		if((m_trans_L_Home_panel as Transform).gameObject.active)
+		if(m_trans_L_Home_panel.gameObject.active)
 			UpdateHomePanel();
 		
 		MissionsController.SetMissionProgress(MISSION.VIGOR,PlayblazerManager.userProfile.level);
@@ -304,7 +304,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	{
 		Texture2D img = PlayblazerManager.userProfile.picture;
 		if(img == null)
-			img = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/icon_profile.png",AssetBundles.abMenuPrefabs, typeof(Texture2D)) as Texture2D;
+			img = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/icon_profile.png",AssetBundles.abMenuPrefabs, typeof(Texture2D));
 		
 		DropDownAnimation.ShowAnim(img,"Welcome "+PlayblazerManager.userProfile.first_name + "!",2);
 	}
@@ -313,7 +313,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	{
 		AsyncGlobals.bWeeklyResultDisplayed = false;
 		
-		Texture2D img = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/icon_weekly_result.png",AssetBundles.abMenuPrefabs, typeof(Texture2D)) as Texture2D;
+		Texture2D img = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/icon_weekly_result.png",AssetBundles.abMenuPrefabs, typeof(Texture2D));
 		DropDownAnimation.ShowAnim(img,"New weekly league started!",2);
 		AsyncGlobals.bWeeklyResultDisplayed = false;
 	}

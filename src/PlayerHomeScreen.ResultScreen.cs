@@ -48,17 +48,17 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			int userPower = userRobot.armor + userRobot.power + userRobot.speed;
 			
 			//name
-			((Component)AsyncUtility.FindTransform(player_transform,"name")).GetComponent<SpriteText>().Text =  AsyncUtility.FormatName((PlayblazerManager.userProfile.first_name + " " + PlayblazerManager.userProfile.last_name));
+			AsyncUtility.FindTransform(player_transform,"name").GetComponent<SpriteText>().Text =  AsyncUtility.FormatName((PlayblazerManager.userProfile.first_name + " " + PlayblazerManager.userProfile.last_name));
 			//level
-			((Component)AsyncUtility.FindTransform(player_transform,"level_text")).GetComponent<SpriteText>().Text =  PlayblazerManager.userProfile.level.ToString();
+			AsyncUtility.FindTransform(player_transform,"level_text").GetComponent<SpriteText>().Text =  PlayblazerManager.userProfile.level.ToString();
 			//aps
-			UIProgressBar progress_bar = (UIProgressBar)((Component)AsyncUtility.FindTransform(player_transform,"armor")).GetComponent<UIProgressBar>();
+			UIProgressBar progress_bar = AsyncUtility.FindTransform(player_transform,"armor").GetComponent<UIProgressBar>();
 			progress_bar.Value = (float)(userRobot.armor) / (float)(APS.MAX_APS_INDIVISUAL);
 			progress_bar.Text =  userRobot.armor.ToString();
-			progress_bar = (UIProgressBar)((Component)AsyncUtility.FindTransform(player_transform,"power")).GetComponent<UIProgressBar>();
+			progress_bar = AsyncUtility.FindTransform(player_transform,"power").GetComponent<UIProgressBar>();
 			progress_bar.Value = (float)(userRobot.power) / (float)(APS.MAX_APS_INDIVISUAL);
 			progress_bar.Text =  userRobot.power.ToString();
-			progress_bar = (UIProgressBar)((Component)AsyncUtility.FindTransform(player_transform,"speed")).GetComponent<UIProgressBar>();
+			progress_bar = AsyncUtility.FindTransform(player_transform,"speed").GetComponent<UIProgressBar>();
 			progress_bar.Value = (float)(userRobot.speed) / (float)(APS.MAX_APS_INDIVISUAL);
 			progress_bar.Text =  userRobot.speed.ToString();
 			//picture
@@ -121,17 +121,17 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			int opponentRobotPower = opponentRobot.armor + opponentRobot.power + opponentRobot.speed;
 			
 			//name
-			((Component)AsyncUtility.FindTransform(opponent_transform,"name")).GetComponent<SpriteText>().Text =  AsyncUtility.FormatName((PlayblazerManager.oppnProfile.first_name + " " + PlayblazerManager.oppnProfile.last_name));
+			AsyncUtility.FindTransform(opponent_transform,"name").GetComponent<SpriteText>().Text =  AsyncUtility.FormatName((PlayblazerManager.oppnProfile.first_name + " " + PlayblazerManager.oppnProfile.last_name));
 			//level
-			((Component)AsyncUtility.FindTransform(opponent_transform,"level_text")).GetComponent<SpriteText>().Text =  PlayblazerManager.oppnProfile.level.ToString();
+			AsyncUtility.FindTransform(opponent_transform,"level_text").GetComponent<SpriteText>().Text =  PlayblazerManager.oppnProfile.level.ToString();
 			//aps
-			progress_bar = (UIProgressBar)((Component)AsyncUtility.FindTransform(opponent_transform,"armor")).GetComponent<UIProgressBar>();
+			progress_bar = AsyncUtility.FindTransform(opponent_transform,"armor").GetComponent<UIProgressBar>();
 			progress_bar.Value = (float)(opponentRobot.armor) / (float)(APS.MAX_APS_INDIVISUAL);
 			progress_bar.Text =  opponentRobot.armor.ToString();
-			progress_bar = (UIProgressBar)((Component)AsyncUtility.FindTransform(opponent_transform,"power")).GetComponent<UIProgressBar>();
+			progress_bar = AsyncUtility.FindTransform(opponent_transform,"power").GetComponent<UIProgressBar>();
 			progress_bar.Value = (float)(opponentRobot.power) / (float)(APS.MAX_APS_INDIVISUAL);
 			progress_bar.Text =  opponentRobot.power.ToString();
-			progress_bar = (UIProgressBar)((Component)AsyncUtility.FindTransform(opponent_transform,"speed")).GetComponent<UIProgressBar>();	
+			progress_bar = AsyncUtility.FindTransform(opponent_transform,"speed").GetComponent<UIProgressBar>();	
 			progress_bar.Value = (float)(opponentRobot.speed) / (float)(APS.MAX_APS_INDIVISUAL);
 			progress_bar.Text =  opponentRobot.speed.ToString();
 			//picture
@@ -174,15 +174,15 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				}
 			}
 			
-			SpriteText user_score = ((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_score_value")).GetComponent<SpriteText>();
-			SpriteText user_xp = ((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_xp_value")).GetComponent<SpriteText>();
-			SpriteText opponent_score = ((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_score_value")).GetComponent<SpriteText>();
-			SpriteText opponent_xp = ((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_xp_value")).GetComponent<SpriteText>();
+			SpriteText user_score = AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_score_value").GetComponent<SpriteText>();
+			SpriteText user_xp = AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_xp_value").GetComponent<SpriteText>();
+			SpriteText opponent_score = AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_score_value").GetComponent<SpriteText>();
+			SpriteText opponent_xp = AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_xp_value").GetComponent<SpriteText>();
 			
 			if(Debug.isDebugBuild)
 				Debug.Log("here in LoadingTypes.RESULT.");
 			
-			((Component)m_obj_next_button).gameObject.SetActiveRecursively(true);
+			m_obj_next_button.gameObject.SetActiveRecursively(true);
 			
 			Transform winImgTransform = AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"win_image");
 			Transform lostImgTransform = AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"lost_image");
@@ -199,10 +199,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					show_lost_bonus = false;
 					user_xp.Text = "+10";
 					opponent_xp.Text = "+4";
-					((Component)m_obj_fb_share_button).gameObject.SetActiveRecursively(true);
+					m_obj_fb_share_button.gameObject.SetActiveRecursively(true);
 					m_obj_fb_share_button.controlIsEnabled = true;
-					((Component)winImgTransform).gameObject.SetActiveRecursively(true);
-					((Component)lostImgTransform).gameObject.SetActiveRecursively(false);
+					winImgTransform.gameObject.SetActiveRecursively(true);
+					lostImgTransform.gameObject.SetActiveRecursively(false);
 					user_score.Color = new Color(0.0f, 1.0f, 0.0f);	
 					opponent_score.Color = new Color(1.0f,0.0f,0.0f);	
 					FTUE_POPUP.ShowFTUE(FTUE_POPUP.FTUE_POPUP_EVENTS.FTUE_NARRATOR_CHALLENGE_WIN);
@@ -215,9 +215,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					show_lost_bonus = true;
 					user_xp.Text = "+4";
 					opponent_xp.Text ="+10";
-					((Component)m_obj_fb_share_button).gameObject.SetActiveRecursively(false);
-					((Component)winImgTransform).gameObject.SetActiveRecursively(false);
-					((Component)lostImgTransform).gameObject.SetActiveRecursively(true);
+					m_obj_fb_share_button.gameObject.SetActiveRecursively(false);
+					winImgTransform.gameObject.SetActiveRecursively(false);
+					lostImgTransform.gameObject.SetActiveRecursively(true);
 					user_score.Color = new Color(1.0f, 0.0f, 0.0f);	
 					opponent_score.Color = new Color(0.0f, 1.0f, 0.0f);	
 					FTUE_POPUP.ShowFTUE(FTUE_POPUP.FTUE_POPUP_EVENTS.FTUE_NARRATOR_CHALLENGE_LOST);
@@ -227,9 +227,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					show_win_bonus = true;
 					show_lost_bonus = true;
 					strResult = "MATCH TIED!";
-					((Component)m_obj_fb_share_button).gameObject.SetActiveRecursively(false);
-					((Component)winImgTransform).gameObject.SetActiveRecursively(false);
-					((Component)lostImgTransform).gameObject.SetActiveRecursively(false);	
+					m_obj_fb_share_button.gameObject.SetActiveRecursively(false);
+					winImgTransform.gameObject.SetActiveRecursively(false);
+					lostImgTransform.gameObject.SetActiveRecursively(false);	
 					user_score.Color = new Color(0.0f, 1.0f, 0.0f);
 					opponent_score.Color = new Color(0.0f, 1.0f, 0.0f);				
 				}
@@ -255,8 +255,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				string opp_result = opp_rp_change.ToString();
 				if(user_rp_change > 0) user_result = "+" + user_result;
 				if(opp_rp_change > 0) opp_result = "+" + opp_result;
-				((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_trophy_value")).GetComponent<SpriteText>().Text = user_result;
-				((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_trophy_value")).GetComponent<SpriteText>().Text = opp_result;
+				AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_trophy_value").GetComponent<SpriteText>().Text = user_result;
+				AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_trophy_value").GetComponent<SpriteText>().Text = opp_result;
 		
 				bool bNewResult = AsyncGlobals.bResultSendPending == true || bRemoveResultFromChallenge;
 				if(bNewResult)
@@ -279,8 +279,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				{
 						userWinBonusCoins = VirtualCoins.GetWinBonus(currentChallenge.challenge_result.user_level);
 						user_coins += userWinBonusCoins;
-						((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_win_bonus")).gameObject.SetActiveRecursively(false);
-						((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_bonus_value")).GetComponent<SpriteText>().Text = "+" + userWinBonusCoins.ToString();
+						AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_win_bonus").gameObject.SetActiveRecursively(false);
+						AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_bonus_value").GetComponent<SpriteText>().Text = "+" + userWinBonusCoins.ToString();
 				}
 		
 			
@@ -296,14 +296,14 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				{
 						oppWinBonusCoins = VirtualCoins.GetWinBonus(currentChallenge.challenge_result.oppn_level);
 						opp_coins += oppWinBonusCoins;
-						((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_win_bonus")).gameObject.SetActiveRecursively(false);
-						((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_bonus_value")).GetComponent<SpriteText>().Text = "+" + oppWinBonusCoins.ToString();
+						AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_win_bonus").gameObject.SetActiveRecursively(false);
+						AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_bonus_value").GetComponent<SpriteText>().Text = "+" + oppWinBonusCoins.ToString();
 				}
 				if(Debug.isDebugBuild)Debug.Log("WINBONUS "+ oppWinBonusCoins);
 				
 				
-				((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_coin_value")).GetComponent<SpriteText>().Text = user_coins.ToString();
-				((Component)AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_coin_value")).GetComponent<SpriteText>().Text = opp_coins.ToString();
+				AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"user_coin_value").GetComponent<SpriteText>().Text = user_coins.ToString();
+				AsyncUtility.FindTransform(m_trans_L_fightresult_panel,"oppo_coin_value").GetComponent<SpriteText>().Text = opp_coins.ToString();
 				
 	
 				
@@ -351,7 +351,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		ShowPanel("player_character_panel,create_challenge_left_panel,create_challenge_right_panel,fb_login_right_panel");
 		HidePanel("fb_login_right_panel");
 		InitCreateGameRandomScrollList();
-		((Component)AsyncUtility.FindTransform(m_trans_R_create_challenge_panel,"challenge_friend_header")).GetComponent<SpriteText>().Text = "Create Challenge:";
+		AsyncUtility.FindTransform(m_trans_R_create_challenge_panel,"challenge_friend_header").GetComponent<SpriteText>().Text = "Create Challenge:";
 		
 		Common_Loading.GetInstance().ShowLoadingScreen(false,null,0.0f);
 		
@@ -536,8 +536,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	{
 		if(Debug.isDebugBuild) Debug.Log("~~~~~~~~~~~~~~~ DisplayAchievementScreen()");
 		if(m_obj_scroll_menu != null) {
-			((Component)m_obj_scroll_menu.transform.parent).gameObject.SetActiveRecursively(false);
-			((Component)m_obj_add_button).gameObject.SetActiveRecursively(false);
+			m_obj_scroll_menu.transform.parent.gameObject.SetActiveRecursively(false);
+			m_obj_add_button.gameObject.SetActiveRecursively(false);
 		}
 		//Hide settings for achievement screen
 		m_objMainControllerHandle.HideSettings();
@@ -552,8 +552,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		AchievementsController.DestroyRobot3D();
 		m_objMainControllerHandle.DisplaySettingsAdvAndBack();
 		if(m_obj_scroll_menu != null) {
-			((Component)m_obj_scroll_menu.transform.parent).gameObject.SetActiveRecursively(true);
-			((Component)m_obj_add_button).gameObject.SetActiveRecursively(true);
+			m_obj_scroll_menu.transform.parent.gameObject.SetActiveRecursively(true);
+			m_obj_add_button.gameObject.SetActiveRecursively(true);
 		}
 	}
 	

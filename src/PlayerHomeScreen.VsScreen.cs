@@ -317,7 +317,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		
 		Transform CMTransform = AsyncUtility.FindTransform(m_trans_vsloading_panel,"CM");
 		Transform objVirtualCurrencyGRP = AsyncUtility.FindTransform(CMTransform,"RewardGrp");
-		SpriteText objVirtualCurrency = ((Transform )Utility.FindTransform(objVirtualCurrencyGRP, "uCanEarnText")).GetComponent<SpriteText>();
+		SpriteText objVirtualCurrency = Utility.FindTransform(objVirtualCurrencyGRP, "uCanEarnText").GetComponent<SpriteText>();
 		objVirtualCurrency.Text =string.Empty;
 		objVirtualCurrencyGRP.gameObject.SetActiveRecursively(false);
 		
