@@ -20,8 +20,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		int giftCount = 0;
 		if (energyGiftList == null)
 		{
-			Transform listIsEmpty = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty");
-			listIsEmpty.GetComponent<SpriteText>().Text = "NO GIFTS TO REDEEM";
+			AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty").GetComponent<SpriteText>().Text = "NO GIFTS TO REDEEM";
 			if (Debug.isDebugBuild)
 			{
 				Debug.Log("PHS : Empty Received Gift List");
@@ -29,8 +28,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		}
 		else
 		{
-			Transform header = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "gift_powercores_header");
-			header.GetComponent<SpriteText>().Text = "Redeem Power Cores:";
+			AsyncUtility.FindTransform(m_trans_R_gifts_panel, "gift_powercores_header").GetComponent<SpriteText>().Text = "Redeem Power Cores:";
 			for (int i = 0; i < energyGiftList.Count; i++)
 			{
 				if (energyGiftList[i].IsRedeemed() || energyGiftList[i].IsExpired())
@@ -43,21 +41,18 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			}
 			if (giftCount == 0)
 			{
-				Transform listIsEmpty = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty");
-				listIsEmpty.GetComponent<SpriteText>().Text = "NO GIFTS TO REDEEM";
+				AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty").GetComponent<SpriteText>().Text = "NO GIFTS TO REDEEM";
 			}
 			else
 			{
-				Transform listIsEmpty = AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty");
-				listIsEmpty.GetComponent<SpriteText>().Text = string.Empty;
+				AsyncUtility.FindTransform(m_trans_R_gifts_panel, "list_is_empty").GetComponent<SpriteText>().Text = string.Empty;
 			}
 		}
 	}
 
 	private void DeleteEnergyGiftList(IUIObject obj)
 	{
-		Transform data = AsyncUtility.FindTransform(obj.transform.parent, "data");
-		ItemData itemData = data.GetComponent<ItemData>();
+		ItemData itemData = AsyncUtility.FindTransform(obj.transform.parent, "data").GetComponent<ItemData>();
 		if (itemData != null && itemData.type == EScrollItemDataType.ENERGY_GIFT)
 		{
 			AsyncGlobals.DeletedGiftIndexList.Add(itemData.index);
@@ -79,12 +74,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		}
 		else
 		{
-			UnityEngine.Object prefab = AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs);
-			a_container = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+			a_container = (UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs)) as GameObject);
 			UIListItemContainer listContainer = a_container.GetComponent<UIListItemContainer>();
 			ProfileContainerHash[a_friend.userId] = listContainer;
-			Transform profileName = AsyncUtility.FindTransform(a_container.transform, "profile_name");
-			profileName.GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_friend.first_name + " " + a_friend.last_name);
+			AsyncUtility.FindTransform(a_container.transform, "profile_name").GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_friend.first_name + " " + a_friend.last_name);
 			transform = a_container.transform;
 			itemData = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
 		}
@@ -159,13 +152,11 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		}
 		else
 		{
-			UnityEngine.Object prefab = AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs);
-			a_container = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+			a_container = (UnityEngine.Object.Instantiate(AssetBundles.LoadResource("AsyncMultiplayer/prefabs/profile_scroll_item.prefab", AssetBundles.abMenuPrefabs)) as GameObject);
 			transform = a_container.transform;
 			UIListItemContainer listContainer = transform.GetComponent<UIListItemContainer>();
 			ChallengeContainerHash[a_challenge.index] = listContainer;
-			Transform profileName = AsyncUtility.FindTransform(transform, "profile_name");
-			profileName.GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_challenge.first_name + " " + a_challenge.last_name);
+			AsyncUtility.FindTransform(transform, "profile_name").GetComponent<SpriteText>().Text = AsyncUtility.FormatName(a_challenge.first_name + " " + a_challenge.last_name);
 		}
 		ItemData itemData = AsyncUtility.FindTransform(transform, "data").GetComponent<ItemData>();
 		if (itemData != null)
@@ -351,12 +342,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			}
 		}
 		transform3 = AsyncUtility.FindTransform(transform, "delete_button");
-		UIButton deleteButton = transform3.GetComponent<UIButton>();
-		deleteButton.SetValueChangedDelegate(DeleteChallenge);
-		UIButton actionButton = action_button.GetComponent<UIButton>();
-		actionButton.SetValueChangedDelegate(CreateAndSendChallenge);
-		UIButton acceptButton = accept_button.GetComponent<UIButton>();
-		acceptButton.SetValueChangedDelegate(CreateAndSendChallenge);
+		transform3.GetComponent<UIButton>().SetValueChangedDelegate(DeleteChallenge);
+		action_button.GetComponent<UIButton>().SetValueChangedDelegate(CreateAndSendChallenge);
+		accept_button.GetComponent<UIButton>().SetValueChangedDelegate(CreateAndSendChallenge);
 	}
 
 	private void SetTextForNoChallenges()
@@ -517,8 +505,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		if (auto_refilling_text != null)
 		{
 			power_cores_cnt.Text = PlayblazerManager.userProfile.hp.ToString("000");
-			int walletSteelCoins = PlayblazerManager.GetWalletSteelCoins();
-			current_coins_cnt.Text = walletSteelCoins.ToString();
+			current_coins_cnt.Text = PlayblazerManager.GetWalletSteelCoins().ToString();
 			if (regenTimer >= 0f)
 			{
 				if (PlayblazerManager.userProfile.hp < AsyncGlobals.max_Powercores)

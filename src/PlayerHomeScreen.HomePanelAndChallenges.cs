@@ -496,8 +496,6 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 	
 	void OnOpponentProfileLoadSuccess()
 	{
-		PB_Profile temp= PlayblazerManager.oppnProfile;
-		
 		if(!AsyncGlobals.bBackFromFight && AsyncGlobals.currentItemData != null)
 		{
 			int challengeIndex=-1;

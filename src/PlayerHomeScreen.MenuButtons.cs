@@ -156,8 +156,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
                 {
                     Globals.gStoreTabSelected = eStoreTab.ROBOT;
                     Globals.nextLevelToLoad = "store";
-                    string loadLevel = "Loading";
-                    Application.LoadLevel(loadLevel);
+                    Application.LoadLevel("Loading");
                 }
                 else if (button.transform.parent.name == "profile")
                 {

@@ -37,8 +37,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 
         playerFilter = EPlayerFilter.ALL_FRIENDS;
 
-        string panelName = "player_character_panel" + ",create_challenge_left_panel,create_challenge_right_panel,fb_login_right_panel" ;
-        ShowPanel(panelName);
+        ShowPanel("player_character_panel,create_challenge_left_panel,create_challenge_right_panel,fb_login_right_panel");
 
         if (PlayblazerManager.GetLoginState() != PlayblazerLogin.GUEST_LOGIN)
         {
@@ -79,7 +78,6 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
             reward_day = DailyRewards.CheckRewardAvailable(currentDate, false);
         else
         {
-            float timeDiff = Time.realtimeSinceStartup - AsyncGlobals.dailyRewardTime;
             reward_day = DailyRewards.CheckRewardAvailable(currentDate, true);
         }
         
@@ -221,8 +219,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
                             AsyncGlobals.ProductToScroll = FindIndexInBankSectionToScroll(buyItem);
 
                             Globals.nextLevelToLoad = "store";
-                            string LoadLevel = "Loading";
-                            Application.LoadLevel(LoadLevel);
+                            Application.LoadLevel("Loading");
                         }
                     }
                 }
@@ -642,8 +639,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         m_objMainControllerHandle.PlaySound(eSound.Popup_Display);
         if (Debug.isDebugBuild) Debug.Log("HomeScreen AddpowerCoreButtonPressed");
         power_cores_cnt.Text = PlayblazerManager.userProfile.hp.ToString("000");
-        int curntcoins = PlayblazerManager.GetWalletSteelCoins();
-        current_coins_cnt.Text = curntcoins.ToString();
+        current_coins_cnt.Text = PlayblazerManager.GetWalletSteelCoins().ToString();
         ShowPanelWithouthide("powercore_panel");
         FTUE_POPUP.SetGroupVisible(FTUE_POPUP.FTUE_POPUP_GROUPS.FTUE_HS, false);
 

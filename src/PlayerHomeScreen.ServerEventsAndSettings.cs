@@ -752,8 +752,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		Globals.nextLevelToLoad = Globals.arena;
 		Globals.prevLevelLoaded = Globals.arena;
 
-		string name = "Loading";	
-		Application.LoadLevel(name);
+		Application.LoadLevel("Loading");
 	}
 
 	#endregion
