@@ -198,7 +198,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
         }
         userRobotData = OpponentAvtarController.GetStringDecodedRobotCustomization(PlayblazerManager.userProfile.robot);
         if (bSendingChallengePending) {
-            PlayerPrefs.SetFloat("AsyncChallengeScore", AsyncGlobals.challengeScore);
+            PlayerPrefs.SetFloat(AsyncGlobals.kAsyncChallengeScore, AsyncGlobals.challengeScore);
             PlayerPrefs.SetString("AsyncChallengeArena", AsyncGlobals.challengeArena);
 
             if (AsyncGlobals.fightStatus == FIGHT_STATUS.INVALID) {
