@@ -111,7 +111,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		
 			//POWER CORES COUNT
 		float fpc_count = (PlayblazerManager.userProfile.hp>AsyncGlobals.max_Powercores)?AsyncGlobals.max_Powercores:PlayblazerManager.userProfile.hp;
-		AsyncUtility.FindTransform(m_trans_L_Home_panel, "power_cores_progressbar").GetComponent<UIProgressBar>().Value = (float)fpc_count/AsyncGlobals.max_Powercores;
+		AsyncUtility.FindTransform(m_trans_L_Home_panel, "power_cores_progressbar").GetComponent<UIProgressBar>().Value = fpc_count/AsyncGlobals.max_Powercores;
 		
 		fpc_count = 0;
 		if(PlayblazerManager.userProfile.hp>AsyncGlobals.max_Powercores)
@@ -181,7 +181,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 			levelc = PlayblazerManager.userProfile.level_completion.ToString("0.00");
 		}
 		AsyncUtility.FindTransform(m_trans_L_PC_panel, "level_bar_text").GetComponent<SpriteText>().Text = ""+levelc+"%";
-		AsyncUtility.FindTransform(m_trans_L_PC_panel, "level_pbar").GetComponent<UIProgressBar>().Value = (float)PlayblazerManager.userProfile.level_completion/100f;
+		AsyncUtility.FindTransform(m_trans_L_PC_panel, "level_pbar").GetComponent<UIProgressBar>().Value = PlayblazerManager.userProfile.level_completion/100f;
 	
 	}
 	
@@ -265,10 +265,10 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		ChangeAddMobStatus();
 	}
 		
-	void SessionDeleteSuccess(int a_ChallegeIndex)
+	void SessionDeleteSuccess(int a_ChallengeIndex)
 	{
 		SessionIdToDelete ="";
-		AsyncGlobals.DeletedChallengeIndexList.Add(a_ChallegeIndex);
+		AsyncGlobals.DeletedChallengeIndexList.Add(a_ChallengeIndex);
 		InitCurrentStatus();
 		SetTextForNoChallenges();
 		Common_Loading.GetInstance().ForceCLose();
@@ -327,8 +327,8 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		}
 		else if(selItemData.type == EScrollItemDataType.CHALLENGE)
 		{
-			int chanllengeIndex = selItemData.ChallengeIndex;
-			PB_Challenge c = PlayblazerManager.GetChallenge(chanllengeIndex);
+			int challengeIndex = selItemData.ChallengeIndex;
+			PB_Challenge c = PlayblazerManager.GetChallenge(challengeIndex);
 			userID = c.userId;
 			userMode = c.mode;
 			energy_cost = 2;
@@ -473,31 +473,29 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		if(Debug.isDebugBuild)Debug.Log("Invite Friend Fail");
 	}
 	
-	void CanChallegeSuccess(string _SessionID)
+	void CanChallengeSuccess(string _SessionID)
 	{
 		if(AsyncGlobals.currentItemData != null && AsyncGlobals.currentItemData.type != EScrollItemDataType.NONE)
 		{
 			AsyncGlobals.currentItemData.ChallengeIndex = -1;
 			if(_SessionID != null && _SessionID.Length>0)
 			{
-				PB_Challenge chalengeObj = PlayblazerManager.FindChallenge(_SessionID);
-				if(chalengeObj != null)
+				PB_Challenge challenge = PlayblazerManager.FindChallenge(_SessionID);
+				if(challenge != null)
 				{
-					AsyncGlobals.currentItemData.ChallengeIndex = chalengeObj.index;
+					AsyncGlobals.currentItemData.ChallengeIndex = challenge.index;
 				}
 			}
 			PlayblazerManager.GetInstance().SelectOpponentProfile(AsyncGlobals.currentItemData.userID, AsyncGlobals.currentItemData.userMode);
 		}
 	}
 	
-	void CanChallegeFail(Hashtable a_data)
+	void CanChallengeFail(Hashtable a_data)
 	{
 	}
 	
 	void OnOpponentProfileLoadSuccess()
 	{
-		PB_Profile temp= PlayblazerManager.oppnProfile;
-		
 		if(!AsyncGlobals.bBackFromFight && AsyncGlobals.currentItemData != null)
 		{
 			int challengeIndex=-1;

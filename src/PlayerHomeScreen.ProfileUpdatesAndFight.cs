@@ -150,10 +150,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	
 	void OnUserProfileUpdateSuccess()
 	{
-		if((m_trans_L_PC_panel as Transform).gameObject.active)
+		if(m_trans_L_PC_panel.gameObject.active)
 			updateCharacterPanel();
 					
-		if((m_trans_L_Home_panel as Transform).gameObject.active)
+		if(m_trans_L_Home_panel.gameObject.active)
 			UpdateHomePanel();
 		
 		if(Globals.isBackFromStoreScene)
@@ -235,10 +235,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			}
 		}
 		
-		if((m_trans_L_PC_panel as Transform).gameObject.active)
+		if(m_trans_L_PC_panel.gameObject.active)
 			updateCharacterPanel();
 					
-		if((m_trans_L_Home_panel as Transform).gameObject.active)
+		if(m_trans_L_Home_panel.gameObject.active)
 			UpdateHomePanel();
 		
 		MissionsController.SetMissionProgress(MISSION.VIGOR,PlayblazerManager.userProfile.level);
@@ -271,14 +271,14 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		GameObject itemData = null;			
 		if(m_trans_R_create_challenge_panel.gameObject.active  && playerFilter != EPlayerFilter.RANDOM_PLAYERS)
 		{
-			UpdatePrifileContainerCreateGame(ref itemData, PlayblazerManager.GetFriend(a_index));
+			UpdateProfileContainerCreateGame(ref itemData, PlayblazerManager.GetFriend(a_index));
 		}
 	}
 	
 	void LeagueTimerReceived(PB_LeagueTime _leagueTimer)
 	{				
-		fLeagueTimeRetived = _leagueTimer.total_seconds;
-		LeagueTimeStartRetrived = Time.realtimeSinceStartup;
+		fLeagueTimeRetrieved = _leagueTimer.total_seconds;
+		LeagueTimeStartRetrieved = Time.realtimeSinceStartup;
 		TimeUpdate();
 	}
 	
@@ -304,7 +304,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	{
 		Texture2D img = PlayblazerManager.userProfile.picture;
 		if(img == null)
-			img = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/icon_profile.png",AssetBundles.abMenuPrefabs, typeof(Texture2D)) as Texture2D;
+			img = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/icon_profile.png",AssetBundles.abMenuPrefabs, typeof(Texture2D));
 		
 		DropDownAnimation.ShowAnim(img,"Welcome "+PlayblazerManager.userProfile.first_name + "!",2);
 	}
@@ -313,7 +313,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	{
 		AsyncGlobals.bWeeklyResultDisplayed = false;
 		
-		Texture2D img = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/icon_weekly_result.png",AssetBundles.abMenuPrefabs, typeof(Texture2D)) as Texture2D;
+		Texture2D img = (Texture2D)AssetBundles.LoadResource("AsyncMultiplayer/ddaRes/icon_weekly_result.png",AssetBundles.abMenuPrefabs, typeof(Texture2D));
 		DropDownAnimation.ShowAnim(img,"New weekly league started!",2);
 		AsyncGlobals.bWeeklyResultDisplayed = false;
 	}
@@ -690,20 +690,20 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			Debug.LogError("PHS Empty Image path for Userid :" + a_userID);
 	}
 
-	void OnDeviceTokenRegistationFailed(Hashtable a_data)
+	void OnDeviceTokenRegistrationFailed(Hashtable a_data)
 	{
 	}
 	
-	void OnDeviceTokenUnregistationFailed(Hashtable a_data)
+	void OnDeviceTokenUnregistrationFailed(Hashtable a_data)
 	{
 	}
 	
-	void OnDeviceTokenRegistationSuccess()
+	void OnDeviceTokenRegistrationSuccess()
 	{
         PlayerPrefs.SetInt("PushNotification" , 1);
 	}
 	
-	void OnDeviceTokenUnregistationSuccess()
+	void OnDeviceTokenUnregistrationSuccess()
 	{
         PlayerPrefs.SetInt("PushNotification" , 0);
 	}

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public partial class PlayerHomeScreen : BaseScreen, IScreen
 {
-    private void UpdatePrifileContainerCreateGame(ref GameObject a_container, PB_Friend a_friend)
+    private void UpdateProfileContainerCreateGame(ref GameObject a_container, PB_Friend a_friend)
     {
         UIListItemContainer list_container;
 
@@ -149,7 +149,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
             AsyncUtility.FindTransform(trans, "profile_icon").renderer.material.SetTexture("_MainTex", a_friend.picture);
             if (!AsyncGlobals.ProfileImagesHash.Contains(a_friend.userId))
             {
-                AsyncGlobals.ProfileImagesHash[a_friend.userId] = (Texture2D)a_friend.picture;
+                AsyncGlobals.ProfileImagesHash[a_friend.userId] = a_friend.picture;
             }
             data.IsImageUpdated = true;
         }
@@ -192,7 +192,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         int count = friend_list.Count;
         for (int i = 0; i < count; i++)
         {
-            UpdatePrifileContainerCreateGame(ref profile_container, friend_list[i]);
+            UpdateProfileContainerCreateGame(ref profile_container, friend_list[i]);
             if (playerFilter == EPlayerFilter.All)
             {
                 FriendIndexList.Add(i);
@@ -258,7 +258,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         {
             for (int i = LastIndexOfCreateGameList; i < count; i++)
             {
-                UpdatePrifileContainerCreateGame(ref profile_container, friend_list[i]);
+                UpdateProfileContainerCreateGame(ref profile_container, friend_list[i]);
                 if (playerFilter == EPlayerFilter.All)
                 {
                     FriendIndexList.Add(i);
@@ -660,9 +660,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
             {
                 if (a_Gift.picture != null)
                 {
-                    AsyncGlobals.ProfileImagesHash[a_Gift.userId] = (Texture2D)a_Gift.picture;
+                    AsyncGlobals.ProfileImagesHash[a_Gift.userId] = a_Gift.picture;
                     AsyncUtility.FindTransform(trans, "profile_icon").renderer.material.mainTextureScale = new Vector2(1.7f, 1.7f);
-                    AsyncUtility.FindTransform(trans, "profile_icon").renderer.material.SetTexture("_MainTex", (Texture2D)a_Gift.picture);
+                    AsyncUtility.FindTransform(trans, "profile_icon").renderer.material.SetTexture("_MainTex", a_Gift.picture);
                 }
 
             }
@@ -727,7 +727,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         bSendGift = true;
         m_obj_scroll_SendGifts.ClearList(false);
         List<PB_Friend> friend_list = PlayblazerManager.GetFriendList();
-        GameObject profile_conatiner = null;
+        GameObject profile_container = null;
        
         m_currentScrollList = m_obj_scroll_SendGifts;
 
@@ -748,8 +748,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
         for (int i = 0; i < friend_list.Count; i++)
         {
             
-                UpdateContainerForSendGiftList(ref profile_conatiner, friend_list[i], true);
-                m_obj_scroll_SendGifts.AddItem(profile_conatiner);
+                UpdateContainerForSendGiftList(ref profile_container, friend_list[i], true);
+                m_obj_scroll_SendGifts.AddItem(profile_container);
             
 
 
