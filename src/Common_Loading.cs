@@ -122,7 +122,7 @@ public class Common_Loading : MonoBehaviour {
 		return loading_text.Text;
 	}
 
-	public void ForceCLose() {
+	public void ForceClose() {
 		if (loading_text != null)
 		{
 			loading_text.Text = "" + defaultText;	

@@ -271,7 +271,7 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		AsyncGlobals.DeletedChallengeIndexList.Add(a_ChallengeIndex);
 		InitCurrentStatus();
 		SetTextForNoChallenges();
-		Common_Loading.GetInstance().ForceCLose();
+		Common_Loading.GetInstance().ForceClose();
 		RalletecMobileAnalyticsManager.getInstance().SendEvent("MP_Delete_Challenge","Delete_1");
 	}
 	

@@ -362,7 +362,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
                case "vsloading_panel":
                    {
                        
-					   Common_Loading.GetInstance().ForceCLose();
+					   Common_Loading.GetInstance().ForceClose();
                        m_trans_vsloading_panel.gameObject.SetActiveRecursively(true);
                        m_obj_fight_end_button.controlIsEnabled = true;
 					   if(Debug.isDebugBuild)
@@ -406,7 +406,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen {
                    break;
                case "fight_result_panel":
                    {
-					   Common_Loading.GetInstance().ForceCLose();
+					   Common_Loading.GetInstance().ForceClose();
                        m_trans_L_fightresult_panel.gameObject.SetActiveRecursively(true);
                        if (m_curr_loading_type == "Result")
 					   {

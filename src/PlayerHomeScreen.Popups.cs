@@ -48,12 +48,12 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
     }
     void FBShareSuccess()
     {
-        Common_Loading.GetInstance().ForceCLose();
+        Common_Loading.GetInstance().ForceClose();
         m_objPopupController.GetInstance().ShowPopUpMessage(NotifyPopUp.NOTIFY_OK, "FACEBOOK", "Facebook post successful.", new EZValueChangedDelegate(GoToPlayerHomeScreen));
     }
     void UserStatsLoadedSuccessfully(PB_Stats stats)
     {
-        Common_Loading.GetInstance().ForceCLose();
+        Common_Loading.GetInstance().ForceClose();
         InitProfileStatsScrollList(stats);
         
         RalletecMobileAnalyticsManager.getInstance().SendEvent("MP_Home","View_Stats",null,null,null);

@@ -250,7 +250,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	{
 		if(bFightPressed)
 		{
-			Common_Loading.GetInstance().ForceCLose();
+			Common_Loading.GetInstance().ForceClose();
 			bFightPressed = false;
 		}
 	}
@@ -623,7 +623,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	
 	void StartFight()
 	{
-		Common_Loading.GetInstance().ForceCLose();
+		Common_Loading.GetInstance().ForceClose();
 		
 		Transform grt_trans = AsyncUtility.FindTransform(m_trans_vsloading_panel,"grtf_image");
 		Transform loading_trans = AsyncUtility.FindTransform(m_trans_vsloading_panel ,"loading");

@@ -443,7 +443,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		if(Debug.isDebugBuild)
 			Debug.Log("PHS FBLoggedOut WelcomeScreen");
 		Application.LoadLevelAsync("WelcomeScreen");
-		Common_Loading.GetInstance().ForceCLose();
+		Common_Loading.GetInstance().ForceClose();
 	}
 	
 	#endregion

@@ -149,7 +149,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					
 					InitCurrentStatus();
 					SetTextForNoChallenges();
-					Common_Loading.GetInstance().ForceCLose();;
+					Common_Loading.GetInstance().ForceClose();;
 					RalletecMobileAnalyticsManager.getInstance().SendEvent("MP_Delete_Challenge", "Delete_All");
 				}
 			}
@@ -219,7 +219,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				}
 				bFightPressed = false;
 
-				Common_Loading.GetInstance().ForceCLose();
+				Common_Loading.GetInstance().ForceClose();
 				return;
 			}
 
@@ -379,7 +379,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				
 				case PlayblazerRequest.PB_SHARE_SCORE :
 				{
-					Common_Loading.GetInstance().ForceCLose();;
+					Common_Loading.GetInstance().ForceClose();;
 					m_objPopupController.GetInstance().ShowPopUpMessage(NotifyPopUp.NOTIFY_OK, "FACEBOOK", "Facebook post unsuccessful.", new EZValueChangedDelegate(GoToPlayerHomeScreen));
 					show_graceful_error_msg = true;
 					break;
@@ -408,7 +408,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	{	
 		m_objMainControllerHandle.PlaySound(eSound.Button_Click);
 		if(Debug.isDebugBuild) Debug.Log("~~~~~~~~~~~~~~~~~~~~~~ GoToPlayerHomeScreen ");
-		Common_Loading.GetInstance().ForceCLose();
+		Common_Loading.GetInstance().ForceClose();
 		m_objPopupController.GetInstance().ClosePopUpMessage();
 	}
 #endregion
