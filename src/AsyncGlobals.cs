@@ -52,7 +52,7 @@ public class AsyncGlobals {
 	public static int MAX_CUSTOM_CHARACTERS = 5;
 
 	
-	public static float max_aps = APS.MAX_APS_INDIVISUAL;
+	public static float max_aps = APS.MAX_APS_INDIVIDUAL;
 	public static int   max_Powercores = 5;	
 	
 	public static int TotalCharacterAvailable = 0;

@@ -4,8 +4,8 @@ using System;
 
 public class APS {
 	
-	public static int MAX_APS_INDIVISUAL = 30;
-	public static int MAX_APS = 3*MAX_APS_INDIVISUAL;
+	public static int MAX_APS_INDIVIDUAL = 30;
+	public static int MAX_APS = 3*MAX_APS_INDIVIDUAL;
 	public int armor;
 	public int power;
 	public int speed;
@@ -87,13 +87,13 @@ public class APS {
 			int remain = 0;
 			switch(param) {
 				case PARAMS.ARMOR:
-					remain = MAX_APS_INDIVISUAL - armor;
+					remain = MAX_APS_INDIVIDUAL - armor;
 					break;
 				case PARAMS.POWER:
-					remain = MAX_APS_INDIVISUAL - power;
+					remain = MAX_APS_INDIVIDUAL - power;
 					break;
 				case PARAMS.SPEED:
-					remain = MAX_APS_INDIVISUAL - speed;
+					remain = MAX_APS_INDIVIDUAL - speed;
 					break;
 			}
 			return (Math.Min (potential, remain));
@@ -107,13 +107,13 @@ public class APS {
 			int remain = 0;
 			switch(param) {
 				case PARAMS.ARMOR:
-					remain = MAX_APS_INDIVISUAL - armor;
+					remain = MAX_APS_INDIVIDUAL - armor;
 					break;
 				case PARAMS.POWER:
-					remain = MAX_APS_INDIVISUAL - power;
+					remain = MAX_APS_INDIVIDUAL - power;
 					break;
 				case PARAMS.SPEED:
-					remain = MAX_APS_INDIVISUAL - speed;
+					remain = MAX_APS_INDIVIDUAL - speed;
 					break;
 			}
 			int usable = Math.Min (potential, remain);
@@ -128,21 +128,21 @@ public class APS {
 		if (potential > 0 && amount <= potential && !(range > MAX_APS))  {
 			switch(param) {
 				case PARAMS.ARMOR:
-					if (!(armor + amount > MAX_APS_INDIVISUAL)) {
+					if (!(armor + amount > MAX_APS_INDIVIDUAL)) {
 						armor += amount;
 						potential -= amount;
 						AsyncGlobals.AddBuff(param, -1*amount);
 					}					
 					break;
 				case PARAMS.POWER:
-					if (!(power + amount > MAX_APS_INDIVISUAL)) {
+					if (!(power + amount > MAX_APS_INDIVIDUAL)) {
 						power += amount;
 						potential -= amount;
 						AsyncGlobals.AddBuff(param, -1*amount);
 					}
 					break;
 				case PARAMS.SPEED:
-					if (!(speed + amount > MAX_APS_INDIVISUAL)) {
+					if (!(speed + amount > MAX_APS_INDIVIDUAL)) {
 						speed += amount;
 						potential -= amount;
 						AsyncGlobals.AddBuff(param, -1*amount);

@@ -98,15 +98,15 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 		s_player_aps = new APS(userRobotDataLocalTemp[2].Trim());
 		
 		UIProgressBar bar=AsyncUtility.FindTransform(m_trans_L_Home_panel, "armor").GetComponent<UIProgressBar>();
-		bar.Value = (float)s_player_aps.armor/(float)APS.MAX_APS_INDIVISUAL;
+		bar.Value = (float)s_player_aps.armor/(float)APS.MAX_APS_INDIVIDUAL;
 		bar.Text = ""+s_player_aps.armor;
 		
 		bar=AsyncUtility.FindTransform(m_trans_L_Home_panel, "power").GetComponent<UIProgressBar>();
-		bar.Value = (float)s_player_aps.power/(float)APS.MAX_APS_INDIVISUAL;
+		bar.Value = (float)s_player_aps.power/(float)APS.MAX_APS_INDIVIDUAL;
 		bar.Text = ""+s_player_aps.power;
 		
 		bar=AsyncUtility.FindTransform(m_trans_L_Home_panel, "speed").GetComponent<UIProgressBar>();
-		bar.Value = (float)s_player_aps.speed/(float)APS.MAX_APS_INDIVISUAL;
+		bar.Value = (float)s_player_aps.speed/(float)APS.MAX_APS_INDIVIDUAL;
 		bar.Text = ""+s_player_aps.speed;
 		
 			//POWER CORES COUNT

@@ -53,13 +53,13 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			AsyncUtility.FindTransform(player_transform,"level_text").GetComponent<SpriteText>().Text =  PlayblazerManager.userProfile.level.ToString();
 			//aps
 			UIProgressBar progress_bar = AsyncUtility.FindTransform(player_transform,"armor").GetComponent<UIProgressBar>();
-			progress_bar.Value = (float)(userRobot.armor) / (float)(APS.MAX_APS_INDIVISUAL);
+			progress_bar.Value = (float)(userRobot.armor) / (float)(APS.MAX_APS_INDIVIDUAL);
 			progress_bar.Text =  userRobot.armor.ToString();
 			progress_bar = AsyncUtility.FindTransform(player_transform,"power").GetComponent<UIProgressBar>();
-			progress_bar.Value = (float)(userRobot.power) / (float)(APS.MAX_APS_INDIVISUAL);
+			progress_bar.Value = (float)(userRobot.power) / (float)(APS.MAX_APS_INDIVIDUAL);
 			progress_bar.Text =  userRobot.power.ToString();
 			progress_bar = AsyncUtility.FindTransform(player_transform,"speed").GetComponent<UIProgressBar>();
-			progress_bar.Value = (float)(userRobot.speed) / (float)(APS.MAX_APS_INDIVISUAL);
+			progress_bar.Value = (float)(userRobot.speed) / (float)(APS.MAX_APS_INDIVIDUAL);
 			progress_bar.Text =  userRobot.speed.ToString();
 			//picture
 			Transform player_image_transform = AsyncUtility.FindTransform(player_transform,"player_image");
@@ -126,13 +126,13 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			AsyncUtility.FindTransform(opponent_transform,"level_text").GetComponent<SpriteText>().Text =  PlayblazerManager.oppnProfile.level.ToString();
 			//aps
 			progress_bar = AsyncUtility.FindTransform(opponent_transform,"armor").GetComponent<UIProgressBar>();
-			progress_bar.Value = (float)(opponentRobot.armor) / (float)(APS.MAX_APS_INDIVISUAL);
+			progress_bar.Value = (float)(opponentRobot.armor) / (float)(APS.MAX_APS_INDIVIDUAL);
 			progress_bar.Text =  opponentRobot.armor.ToString();
 			progress_bar = AsyncUtility.FindTransform(opponent_transform,"power").GetComponent<UIProgressBar>();
-			progress_bar.Value = (float)(opponentRobot.power) / (float)(APS.MAX_APS_INDIVISUAL);
+			progress_bar.Value = (float)(opponentRobot.power) / (float)(APS.MAX_APS_INDIVIDUAL);
 			progress_bar.Text =  opponentRobot.power.ToString();
 			progress_bar = AsyncUtility.FindTransform(opponent_transform,"speed").GetComponent<UIProgressBar>();	
-			progress_bar.Value = (float)(opponentRobot.speed) / (float)(APS.MAX_APS_INDIVISUAL);
+			progress_bar.Value = (float)(opponentRobot.speed) / (float)(APS.MAX_APS_INDIVIDUAL);
 			progress_bar.Text =  opponentRobot.speed.ToString();
 			//picture
 			player_image_transform = AsyncUtility.FindTransform(opponent_transform,"player_image");

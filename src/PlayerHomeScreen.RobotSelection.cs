@@ -274,15 +274,15 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				else
             		containerItem.name = robot_info.strName;
 				UIProgressBar armorBar = AsyncUtility.FindTransform(containerItem.transform, "armor").GetComponent<UIProgressBar>();
-            	armorBar.Value = (float)robot_info.aps.armor / (float)APS.MAX_APS_INDIVISUAL;
+            	armorBar.Value = (float)robot_info.aps.armor / (float)APS.MAX_APS_INDIVIDUAL;
             	armorBar.Text = robot_info.aps.armor.ToString();
 
             	UIProgressBar powerBar= AsyncUtility.FindTransform(containerItem.transform, "power").GetComponent<UIProgressBar>();
-            	powerBar.Value = (float)robot_info.aps.power / (float)APS.MAX_APS_INDIVISUAL;
+            	powerBar.Value = (float)robot_info.aps.power / (float)APS.MAX_APS_INDIVIDUAL;
             	powerBar.Text = robot_info.aps.power.ToString();
 
             	UIProgressBar speedBar = AsyncUtility.FindTransform(containerItem.transform, "speed").GetComponent<UIProgressBar>();
-            	speedBar.Value = (float)robot_info.aps.speed / (float)APS.MAX_APS_INDIVISUAL;
+            	speedBar.Value = (float)robot_info.aps.speed / (float)APS.MAX_APS_INDIVIDUAL;
             	speedBar.Text = robot_info.aps.speed.ToString();
 				
 				Transform image = AsyncUtility.FindTransform(containerItem.transform,"image"); 

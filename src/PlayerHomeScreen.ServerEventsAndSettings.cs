@@ -779,15 +779,15 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					int[] iArr = OpponentAvtarController.GetDecodedAPSData(sEncodedAPSData);
 					
 					UIProgressBar armor_progress_bar = AsyncUtility.FindTransform(robot_aps, "armor").GetComponent<UIProgressBar>();
-					armor_progress_bar.Value = ((float)iArr[0] / (float)APS.MAX_APS_INDIVISUAL);
+					armor_progress_bar.Value = ((float)iArr[0] / (float)APS.MAX_APS_INDIVIDUAL);
 					armor_progress_bar.Text = iArr[0].ToString();
 					
 					UIProgressBar Power_progress_bar = AsyncUtility.FindTransform(robot_aps, "power").GetComponent<UIProgressBar>();
-					Power_progress_bar.Value = ((float)iArr[1] / (float)APS.MAX_APS_INDIVISUAL);
+					Power_progress_bar.Value = ((float)iArr[1] / (float)APS.MAX_APS_INDIVIDUAL);
 					Power_progress_bar.Text = iArr[1].ToString();
 					
 					UIProgressBar speed_progress_bar = AsyncUtility.FindTransform(robot_aps, "speed").GetComponent<UIProgressBar>();
-					speed_progress_bar.Value = ((float)iArr[2] / (float)APS.MAX_APS_INDIVISUAL);
+					speed_progress_bar.Value = ((float)iArr[2] / (float)APS.MAX_APS_INDIVIDUAL);
 					speed_progress_bar.Text = iArr[2].ToString();
 				}
 			}

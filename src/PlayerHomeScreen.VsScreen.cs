@@ -184,13 +184,13 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 			PlayblazerManager.userProfile.first_name + " " + PlayblazerManager.userProfile.last_name);
 		AsyncUtility.FindTransform(playerObj, "level_text").GetComponent<SpriteText>().Text = PlayblazerManager.userProfile.level.ToString();
 		UIProgressBar armorBar = AsyncUtility.FindTransform(playerObj, "armor").GetComponent<UIProgressBar>();
-		armorBar.Value = (float)user_aps.armor/(float)APS.MAX_APS_INDIVISUAL;
+		armorBar.Value = (float)user_aps.armor/(float)APS.MAX_APS_INDIVIDUAL;
 		armorBar.Text = user_aps.armor.ToString();
 		UIProgressBar powerBar = AsyncUtility.FindTransform(playerObj, "power").GetComponent<UIProgressBar>();
-		powerBar.Value = (float)user_aps.power/(float)APS.MAX_APS_INDIVISUAL;
+		powerBar.Value = (float)user_aps.power/(float)APS.MAX_APS_INDIVIDUAL;
 		powerBar.Text = user_aps.power.ToString();
 		UIProgressBar speedBar = AsyncUtility.FindTransform(playerObj, "speed").GetComponent<UIProgressBar>();
-		speedBar.Value = (float)user_aps.speed/(float)APS.MAX_APS_INDIVISUAL;
+		speedBar.Value = (float)user_aps.speed/(float)APS.MAX_APS_INDIVIDUAL;
 		speedBar.Text = user_aps.speed.ToString();
 		Transform robot_used = AsyncUtility.FindTransform(playerObj, "player_image");		
 		Texture2D user_robot_image = null;
@@ -250,13 +250,13 @@ public partial class PlayerHomeScreen : BaseScreen,IScreen
 			PlayblazerManager.oppnProfile.first_name + " " + PlayblazerManager.oppnProfile.last_name);
 		AsyncUtility.FindTransform(oppnselObj, "level_text").GetComponent<SpriteText>().Text = PlayblazerManager.oppnProfile.level.ToString();
 		UIProgressBar oppnArmorBar = AsyncUtility.FindTransform(oppnselObj, "armor").GetComponent<UIProgressBar>();
-		oppnArmorBar.Value = (float)oppn_aps.armor/(float)APS.MAX_APS_INDIVISUAL;
+		oppnArmorBar.Value = (float)oppn_aps.armor/(float)APS.MAX_APS_INDIVIDUAL;
 		oppnArmorBar.Text = oppn_aps.armor.ToString();
 		UIProgressBar oppnPowerBar = AsyncUtility.FindTransform(oppnselObj, "power").GetComponent<UIProgressBar>();
-		oppnPowerBar.Value = (float)oppn_aps.power/(float)APS.MAX_APS_INDIVISUAL;
+		oppnPowerBar.Value = (float)oppn_aps.power/(float)APS.MAX_APS_INDIVIDUAL;
 		oppnPowerBar.Text = oppn_aps.power.ToString();
 		UIProgressBar oppnSpeedBar = AsyncUtility.FindTransform(oppnselObj, "speed").GetComponent<UIProgressBar>();
-		oppnSpeedBar.Value = (float)oppn_aps.speed/(float)APS.MAX_APS_INDIVISUAL;
+		oppnSpeedBar.Value = (float)oppn_aps.speed/(float)APS.MAX_APS_INDIVIDUAL;
 		oppnSpeedBar.Text = oppn_aps.speed.ToString();
 		
 		Transform opprobotObj = AsyncUtility.FindTransform(oppnselObj, "player_image");

@@ -447,13 +447,13 @@ public class UpgradeRobotController : MonoBehaviour
 	{
 		if(target_aps != null)
 		{
-			armor.Value = (float)target_aps.armor/(float)APS.MAX_APS_INDIVISUAL;
-			power.Value = (float)target_aps.power/(float)APS.MAX_APS_INDIVISUAL;
-			speed.Value = (float)target_aps.speed/(float)APS.MAX_APS_INDIVISUAL;
+			armor.Value = (float)target_aps.armor/(float)APS.MAX_APS_INDIVIDUAL;
+			power.Value = (float)target_aps.power/(float)APS.MAX_APS_INDIVIDUAL;
+			speed.Value = (float)target_aps.speed/(float)APS.MAX_APS_INDIVIDUAL;
 			
-			armor_incr.Value = armor.Value + 1.0f/(float)APS.MAX_APS_INDIVISUAL;
-			power_incr.Value = power.Value + 1.0f/(float)APS.MAX_APS_INDIVISUAL;
-			speed_incr.Value = speed.Value + 1.0f/(float)APS.MAX_APS_INDIVISUAL;
+			armor_incr.Value = armor.Value + 1.0f/(float)APS.MAX_APS_INDIVIDUAL;
+			power_incr.Value = power.Value + 1.0f/(float)APS.MAX_APS_INDIVIDUAL;
+			speed_incr.Value = speed.Value + 1.0f/(float)APS.MAX_APS_INDIVIDUAL;
 			
 			armor.Text = string.Empty + target_aps.armor;
 			power.Text = string.Empty + target_aps.power;
