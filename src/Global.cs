@@ -205,8 +205,8 @@ public class AsyncRobotInfo {
     public string strName;
     public APS aps;
 	public bool   bPurchased;
-	public bool isCusomizedRobot;
-    public int CusomizedRobotIndex = -1;
+	public bool isCustomizedRobot;
+    public int CustomizedRobotIndex = -1;
 	public string RobotData = string.Empty;
 
     public AsyncRobotInfo(string _name, string _aps) {
@@ -214,28 +214,28 @@ public class AsyncRobotInfo {
 
         aps = new APS(_aps.Trim());
 		bPurchased = false;
-		isCusomizedRobot = false;
+		isCustomizedRobot = false;
     }
 	public AsyncRobotInfo(string _name, int _armor, int _power, int _speed, int _potential = 0) {
         strName = _name;
 
         aps = new APS(_armor, _power, _speed, _potential);
 		bPurchased = false;
-		isCusomizedRobot = false;
+		isCustomizedRobot = false;
     }
     public AsyncRobotInfo(string _name) {
         strName = _name;
 
         aps = new APS();
 		bPurchased = false;
-		isCusomizedRobot = false;
+		isCustomizedRobot = false;
     }
 	
 	public bool GetRobotStatus(AsyncRobotInfo ri)
 	{
 		bool bPurchased = false;
 		
-		if (ri.isCusomizedRobot) {
+		if (ri.isCustomizedRobot) {
 			bPurchased = true;
 		}
 		else {				
@@ -341,14 +341,14 @@ public class AsyncRobotInfo {
 		}
 		return InAppRobots.NONE;
 	}
-	public void SetIsCousomizedRobot(bool _bIsCustomizedRobot)
+	public void SetIsCustomizedRobot(bool _bIsCustomizedRobot)
 	{
-		isCusomizedRobot = _bIsCustomizedRobot;
+		isCustomizedRobot = _bIsCustomizedRobot;
 	}
 	
-	public bool GetISCousomizedRobot()
+	public bool GetIsCustomizedRobot()
 	{
-		return isCusomizedRobot;
+		return isCustomizedRobot;
 	}
 	
 	public int GetRobotRating() {
@@ -356,13 +356,13 @@ public class AsyncRobotInfo {
 	}
 	public void CalculateRobotData(string robotEncodedData)
 	{
-		if (isCusomizedRobot)
+		if (isCustomizedRobot)
 		{
 			string[] fields=customizeUtility.GetStringDecodedRobotCustomization(robotEncodedData);
 			
 			if (fields != null && fields.Length >= 4)
 			{
-				int robotNumber = CusomizedRobotIndex;
+				int robotNumber = CustomizedRobotIndex;
 				
 				
 				string parts=fields[0];

@@ -269,8 +269,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			CharacterSelectionHash.Add(i,containerItem);
 			if(robot_info!=null)
 			{
-				if(robot_info.isCusomizedRobot)
-					containerItem.name =  "robot_" + robot_info.CusomizedRobotIndex;
+				if(robot_info.isCustomizedRobot)
+					containerItem.name =  "robot_" + robot_info.CustomizedRobotIndex;
 				else
             		containerItem.name = robot_info.strName;
 				UIProgressBar armorBar = AsyncUtility.FindTransform(containerItem.transform, "armor").GetComponent<UIProgressBar>();
@@ -293,7 +293,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				if(Debug.isDebugBuild)
 	                Debug.Log("Robot Name : " + robot_info.strName + " Is Purchased = " + isRobotPurchased);
             	
-				if(!robot_info.isCusomizedRobot)
+				if(!robot_info.isCustomizedRobot)
 				{
 					AsyncUtility.FindTransform(containerItem.transform, "capacity_left").GetComponent<SpriteText>().Text = (robot_info.aps.potential > 0) ? "Capacity Left " + robot_info.aps.potential:"No Capacity Left";
 					
@@ -328,8 +328,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
             	UIButton upgradeBtn = AsyncUtility.FindTransform(containerItem.transform, "upgrade_button").GetComponent<UIButton>();
             	upgradeBtn.SetValueChangedDelegate(UpgradePressed);
 				
-				if(robot_info.isCusomizedRobot)
-            		upgradeBtn.name = "robot_" + robot_info.CusomizedRobotIndex + "_upgrade_button";
+				if(robot_info.isCustomizedRobot)
+            		upgradeBtn.name = "robot_" + robot_info.CustomizedRobotIndex + "_upgrade_button";
 				else
 				 	upgradeBtn.name = robot_info.strName + "_upgrade_button";
 				
@@ -357,10 +357,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					UIButton select_button_t = AsyncUtility.FindTransform(containerItem.transform, "select_button").GetComponent<UIButton>();
 					
 					int robotIndex = 0;
-					if(robot_info.isCusomizedRobot)
-						robotIndex = robot_info.CusomizedRobotIndex;
+					if(robot_info.isCustomizedRobot)
+						robotIndex = robot_info.CustomizedRobotIndex;
 					string selectedRobot = OpponentAvtarController.GetRobotName(sPlayerRobot,robotIndex);
-					if(selectedRobot != null && selectedRobot != string.Empty && ((!robot_info.isCusomizedRobot && containerItem.name == selectedRobot) || (robot_info.isCusomizedRobot && robot_info.CusomizedRobotIndex == Globals.userRobotIndex && containerItem.name == selectedRobot) ))
+					if(selectedRobot != null && selectedRobot != string.Empty && ((!robot_info.isCustomizedRobot && containerItem.name == selectedRobot) || (robot_info.isCustomizedRobot && robot_info.CustomizedRobotIndex == Globals.userRobotIndex && containerItem.name == selectedRobot) ))
 						{
 						AsyncUtility.SetTransformZ(ref select_button,posz - 50f);
 						AsyncUtility.SetTransformZ(ref tick_button,posz - 0.5f);
@@ -375,8 +375,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 						select_button_t.SetValueChangedDelegate(SelectPlayerRobotButtonClicked);
 					}
 					
-					if(robot_info.isCusomizedRobot)
-	                    select_button_t.name = "robot_" + robot_info.CusomizedRobotIndex + "_select_button";
+					if(robot_info.isCustomizedRobot)
+	                    select_button_t.name = "robot_" + robot_info.CustomizedRobotIndex + "_select_button";
 					else
 						select_button_t.name = robot_info.strName + "_select_button";
 					
@@ -500,9 +500,9 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				{
 					
 					string selectionButtonName = String.Empty;
-					if(robot_info.isCusomizedRobot)
+					if(robot_info.isCustomizedRobot)
 					{
-						selectionButtonName ="robot_" + robot_info.CusomizedRobotIndex;
+						selectionButtonName ="robot_" + robot_info.CustomizedRobotIndex;
 						selectionButtonName += "_select_button";
 					}
 					else
@@ -517,14 +517,14 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					string selectedRobot = null;
 
 					int robotIndex = 0;
-					if(robot_info.isCusomizedRobot)
-						robotIndex = robot_info.CusomizedRobotIndex;
+					if(robot_info.isCustomizedRobot)
+						robotIndex = robot_info.CustomizedRobotIndex;
 					selectedRobot = OpponentAvtarController.GetRobotName(sPlayerRobot,robotIndex);
 					if(Debug.isDebugBuild)
 						Debug.Log("#### UpdateCharacterSelectionScreen - sPlayerRobot -"+ sPlayerRobot);
 					if(Debug.isDebugBuild)
 						Debug.Log("#### UpdateCharacterSelectionScreen - selectedRobot -"+selectedRobot + " Container.name"+containerItem.name);
-					if(selectedRobot != null && selectedRobot != string.Empty && ((!robot_info.isCusomizedRobot && containerItem.name == selectedRobot) || (robot_info.isCusomizedRobot && robot_info.CusomizedRobotIndex == Globals.userRobotIndex && containerItem.name == selectedRobot) ))
+					if(selectedRobot != null && selectedRobot != string.Empty && ((!robot_info.isCustomizedRobot && containerItem.name == selectedRobot) || (robot_info.isCustomizedRobot && robot_info.CustomizedRobotIndex == Globals.userRobotIndex && containerItem.name == selectedRobot) ))
 						{
 						AsyncUtility.SetTransformZ(ref select_button,posz - 50f);
 						AsyncUtility.SetTransformZ(ref tick_button,posz - 0.5f);
