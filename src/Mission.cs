@@ -26,7 +26,7 @@ public class Mission
 	public int[] levelTargets = new int[3];
 	public int[] levelRewards = new int[3];
 	public LEVEL curlevel;
-	public int curPrgress;
+	public int curProgress;
 	public int pendingReward;			// level whose reward is not claimed yet, -1 if none
 
 	public Mission(MISSION id, string line)
@@ -43,21 +43,21 @@ public class Mission
 
 		string[] saved = PlayerPrefs.GetString("mission_" + id, "-1,0,-1").Split(',');
 		curlevel = (LEVEL)Convert.ToInt32(saved[0]);
-		curPrgress = Convert.ToInt32(saved[1]);
+		curProgress = Convert.ToInt32(saved[1]);
 		pendingReward = Convert.ToInt32(saved[2]);
 	}
 
 	// reaching the next level's target leaves its reward pending and announces it
 	public void CheckLevel()
 	{
-		bool reached = pendingReward == -1 && curlevel < LEVEL.LEVEL_3 && curPrgress >= levelTargets[(int)curlevel + 1];
+		bool reached = pendingReward == -1 && curlevel < LEVEL.LEVEL_3 && curProgress >= levelTargets[(int)curlevel + 1];
 		if (reached)
 		{
 			curlevel++;
 			pendingReward = (int)curlevel;
 			PlayerPrefs.SetInt("RecentMissionsAccomplished", MissionsController.GetRecentMissionsAccomplished() + 1);
 		}
-		PlayerPrefs.SetString("mission_" + missionId, (int)curlevel + "," + curPrgress + "," + pendingReward);
+		PlayerPrefs.SetString("mission_" + missionId, (int)curlevel + "," + curProgress + "," + pendingReward);
 
 		if (reached && missionAccomplished != null)
 			missionAccomplished(missionId);

@@ -26,7 +26,7 @@ public static class MissionsController
 	public static void SetMissionProgress(MISSION id, int progress)
 	{
 		Mission mission = GetMissionInfo(id);
-		mission.curPrgress = mission.bSetProgress ? progress : mission.curPrgress + progress;
+		mission.curProgress = mission.bSetProgress ? progress : mission.curProgress + progress;
 		mission.CheckLevel();
 	}
 

@@ -75,7 +75,7 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 					{
 						targetLevel = 2;
 					}
-					Utility.FindTransform(gameObject.transform, "level_completion").GetComponent<SpriteText>().Text = string.Format("{0}/{1}", missionInfo.curPrgress, missionInfo.levelTargets[targetLevel]);
+					Utility.FindTransform(gameObject.transform, "level_completion").GetComponent<SpriteText>().Text = string.Format("{0}/{1}", missionInfo.curProgress, missionInfo.levelTargets[targetLevel]);
 					coinButton.controlIsEnabled = true;
 					claimButton.methodIndex = (int)missionInfo.missionId;
 					claimButton.SetValueChangedDelegate(new EZValueChangedDelegate(this.ClaimReward));

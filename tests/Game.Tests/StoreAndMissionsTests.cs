@@ -103,7 +103,7 @@ public class StoreAndMissionsTests : IDisposable
 		MissionsController.SetMissionProgress(MISSION.VIGOR, 4);
 		MissionsController.SetMissionProgress(MISSION.VIGOR, 4);
 
-		Assert.Equal(4, MissionsController.GetMissionInfo(MISSION.VIGOR).curPrgress);
+		Assert.Equal(4, MissionsController.GetMissionInfo(MISSION.VIGOR).curProgress);
 		Assert.Equal(LEVEL.NONE, MissionsController.GetMissionInfo(MISSION.VIGOR).curlevel);
 	}
 }
