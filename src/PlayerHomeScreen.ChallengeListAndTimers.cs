@@ -143,7 +143,6 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 	private void UpdateContainerForCurrentStatus(ref GameObject a_container, PB_Challenge a_challenge)
 	{
 		Transform transform;
-		Transform transform8;
 		if (ChallengeContainerHash.ContainsKey(a_challenge.index))
 		{
 			UIListItemContainer listContainer = (UIListItemContainer)ChallengeContainerHash[a_challenge.index];
@@ -199,16 +198,13 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			pos_trans = AsyncUtility.FindTransform(transform, "tick_button");
 			AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 50f);
 		}
-		Transform transform3 = AsyncUtility.FindTransform(transform, "me");
-		transform3.GetComponent<SpriteText>().Text = "Me";
-		Transform pos_trans2 = transform3;
-		AsyncUtility.SetTransformZ(ref pos_trans2, transform.position.z - 0.5f);
-		transform3 = AsyncUtility.FindTransform(transform, "new_image");
-		pos_trans2 = transform3;
-		AsyncUtility.SetTransformZ(ref pos_trans2, transform.position.z - 50f);
-		transform3 = AsyncUtility.FindTransform(transform, "score_text");
-		pos_trans2 = transform3;
-		AsyncUtility.SetTransformZ(ref pos_trans2, transform.position.z - 0.5f);
+		Transform child = AsyncUtility.FindTransform(transform, "me");
+		child.GetComponent<SpriteText>().Text = "Me";
+		AsyncUtility.SetTransformZ(ref child, transform.position.z - 0.5f);
+		child = AsyncUtility.FindTransform(transform, "new_image");
+		AsyncUtility.SetTransformZ(ref child, transform.position.z - 50f);
+		child = AsyncUtility.FindTransform(transform, "score_text");
+		AsyncUtility.SetTransformZ(ref child, transform.position.z - 0.5f);
 		AsyncUtility.FindTransform(transform, "action_button_text").GetComponent<SpriteText>().Text = a_challenge.yourState;
 		AsyncUtility.FindTransform(transform, "level_button_text").GetComponent<SpriteText>().Text = a_challenge.oppn_level.ToString();
 		AsyncUtility.FindTransform(transform, "trophy_button_text").GetComponent<SpriteText>().Text = a_challenge.oppn_rp.ToString();
@@ -227,10 +223,10 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		Transform accept_button = AsyncUtility.FindTransform(transform, "accept_button");
 		Transform waiting_button = AsyncUtility.FindTransform(transform, "waiting_button");
 		Transform gameover_button = AsyncUtility.FindTransform(transform, "gameover_button");
-		transform8 = AsyncUtility.FindTransform(transform, "new_bg");
-		AsyncUtility.SetTransformZ(ref transform8, transform.position.z - 50f);
-		transform8 = AsyncUtility.FindTransform(transform, "bg");
-		AsyncUtility.SetTransformZ(ref transform8, transform.position.z);
+		child = AsyncUtility.FindTransform(transform, "new_bg");
+		AsyncUtility.SetTransformZ(ref child, transform.position.z - 50f);
+		child = AsyncUtility.FindTransform(transform, "bg");
+		AsyncUtility.SetTransformZ(ref child, transform.position.z);
 		if (a_challenge.yourState == "game over")
 		{
 			AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 50f);
@@ -255,21 +251,21 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 			{
 				AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 50f);
 				AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 0.5f);
-				transform8 = AsyncUtility.FindTransform(transform, "score_text");
-				AsyncUtility.SetTransformZ(ref transform8, transform.position.z - 50f);
+				child = AsyncUtility.FindTransform(transform, "score_text");
+				AsyncUtility.SetTransformZ(ref child, transform.position.z - 50f);
 				AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 0.5f);
 				AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 50f);
-				transform8 = AsyncUtility.FindTransform(transform, "me");
-				transform8.GetComponent<SpriteText>().Text = "Me";
-				AsyncUtility.SetTransformZ(ref transform8, transform.position.z - 50f);
-				transform8 = AsyncUtility.FindTransform(transform, "new_image");
-				AsyncUtility.SetTransformZ(ref transform8, transform.position.z - 2f);
-				transform8 = AsyncUtility.FindTransform(transform, "new_bg");
-				AsyncUtility.SetTransformZ(ref transform8, transform.position.z);
-				transform8 = AsyncUtility.FindTransform(transform, "bg");
-				AsyncUtility.SetTransformZ(ref transform8, transform.position.z - 50f);
-				transform8 = AsyncUtility.FindTransform(transform, "level_button");
-				AsyncUtility.SetTransformZ(ref transform8, transform.position.z - 50f);
+				child = AsyncUtility.FindTransform(transform, "me");
+				child.GetComponent<SpriteText>().Text = "Me";
+				AsyncUtility.SetTransformZ(ref child, transform.position.z - 50f);
+				child = AsyncUtility.FindTransform(transform, "new_image");
+				AsyncUtility.SetTransformZ(ref child, transform.position.z - 2f);
+				child = AsyncUtility.FindTransform(transform, "new_bg");
+				AsyncUtility.SetTransformZ(ref child, transform.position.z);
+				child = AsyncUtility.FindTransform(transform, "bg");
+				AsyncUtility.SetTransformZ(ref child, transform.position.z - 50f);
+				child = AsyncUtility.FindTransform(transform, "level_button");
+				AsyncUtility.SetTransformZ(ref child, transform.position.z - 50f);
 			}
 			else
 			{
@@ -341,8 +337,8 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				HideLoadingScreen(null);
 			}
 		}
-		transform3 = AsyncUtility.FindTransform(transform, "delete_button");
-		transform3.GetComponent<UIButton>().SetValueChangedDelegate(DeleteChallenge);
+		child = AsyncUtility.FindTransform(transform, "delete_button");
+		child.GetComponent<UIButton>().SetValueChangedDelegate(DeleteChallenge);
 		action_button.GetComponent<UIButton>().SetValueChangedDelegate(CreateAndSendChallenge);
 		accept_button.GetComponent<UIButton>().SetValueChangedDelegate(CreateAndSendChallenge);
 	}

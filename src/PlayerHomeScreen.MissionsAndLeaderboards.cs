@@ -303,23 +303,23 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 		}
 		transform.position = new Vector3(0f, 0f, 0f);
 		UIButton actionButton = AsyncUtility.FindTransform(transform, "action_button").GetComponent<UIButton>();
-		Transform transform2 = AsyncUtility.FindTransform(transform, "score_text");
-		AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 0.5f);
-		transform2 = AsyncUtility.FindTransform(transform, "me");
-		transform2.GetComponent<SpriteText>().Text = "Me";
-		AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 0.5f);
-		transform2 = AsyncUtility.FindTransform(transform, "level_button");
-		AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 0.5f);
-		transform2 = AsyncUtility.FindTransform(transform, "trophy_button");
-		AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 0.5f);
-		transform2 = AsyncUtility.FindTransform(transform, "new_bg");
-		AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 50f);
-		transform2 = AsyncUtility.FindTransform(transform, "delete_button");
-		AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 50f);
-		transform2 = AsyncUtility.FindTransform(transform, "tick_button");
-		AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 50f);
-		transform2 = AsyncUtility.FindTransform(transform, "new_image");
-		AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 50f);
+		Transform pos_trans = AsyncUtility.FindTransform(transform, "score_text");
+		AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 0.5f);
+		pos_trans = AsyncUtility.FindTransform(transform, "me");
+		pos_trans.GetComponent<SpriteText>().Text = "Me";
+		AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 0.5f);
+		pos_trans = AsyncUtility.FindTransform(transform, "level_button");
+		AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 0.5f);
+		pos_trans = AsyncUtility.FindTransform(transform, "trophy_button");
+		AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 0.5f);
+		pos_trans = AsyncUtility.FindTransform(transform, "new_bg");
+		AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 50f);
+		pos_trans = AsyncUtility.FindTransform(transform, "delete_button");
+		AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 50f);
+		pos_trans = AsyncUtility.FindTransform(transform, "tick_button");
+		AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 50f);
+		pos_trans = AsyncUtility.FindTransform(transform, "new_image");
+		AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 50f);
 		AsyncUtility.FindTransform(transform, "action_button_text").GetComponent<SpriteText>().Text = "PLAY GAME";
 		Transform action_button = AsyncUtility.FindTransform(transform, "action_button");
 		Transform accept_button = AsyncUtility.FindTransform(transform, "accept_button");
@@ -345,12 +345,12 @@ public partial class PlayerHomeScreen : BaseScreen, IScreen
 				{
 					AsyncUtility.SetTransformZ(ref accept_button, transform.position.z - 0.5f);
 					AsyncUtility.SetTransformZ(ref action_button, transform.position.z - 50f);
-					transform2 = AsyncUtility.FindTransform(transform, "new_image");
-					AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 1f);
-					transform2 = AsyncUtility.FindTransform(transform, "new_bg");
-					AsyncUtility.SetTransformZ(ref transform2, transform.position.z);
-					transform2 = AsyncUtility.FindTransform(transform, "bg");
-					AsyncUtility.SetTransformZ(ref transform2, transform.position.z - 50f);
+					pos_trans = AsyncUtility.FindTransform(transform, "new_image");
+					AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 1f);
+					pos_trans = AsyncUtility.FindTransform(transform, "new_bg");
+					AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z);
+					pos_trans = AsyncUtility.FindTransform(transform, "bg");
+					AsyncUtility.SetTransformZ(ref pos_trans, transform.position.z - 50f);
 				}
 			}
 		}
