@@ -102,8 +102,9 @@ public class SocialTests
 		Assert.Equal(2, shown.Split('\n').Count(l => l.EndsWith("leaderboard_scroll_item(Clone)/value_text: 1")));
 		Assert.Contains("leaderboard_you_item/value_text: 1", shown);
 
+		PlayblazerManager.setNotificationRequest(false);	// a failed notification poll would put its NETWORK ERROR popup over this one
 		server.Stop();
-		Assert.StartsWith("tapped", Program.Tap("trophy_button"));	// looked for as it comes: a failed notification poll may replace it later
+		Assert.StartsWith("tapped", Program.Tap("trophy_button"));
 		Assert.True(EngineLoop.RunUntil(() => TestGame.Shown().Contains("popup_header_text: LEADERBOARD FETCHING ERROR")));
 	}
 
